@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members of its own; everything comes from Boss.
+/// </summary>
+public class Golem : Boss {
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LogManager
+{
+    public static void Log(string strLog, LogType logType = LogType.Default)
+    {
+	}
+}

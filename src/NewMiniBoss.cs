@@ -1,0 +1,15 @@
+    /// <summary>
+    /// Both overrides only call the MiniBoss base.
+    /// </summary>
+    public class NewMiniBoss : MiniBoss
+    {
+        protected override void Start()
+        {
+            base.Start();
+        }
+
+        public override void StartSelfBehavior()
+        {
+            base.StartSelfBehavior();
+        }
+    }

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Save container for owned ships; the list starts empty, not null.
+/// </summary>
+public class PlayerShip {
+    public List<ShipInfo> ships = new List<ShipInfo>();
+	
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty subclass; all behaviour comes from Boss.
+/// </summary>
+public class Vision : Boss
+{
+
+}
