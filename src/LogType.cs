@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of a LogManager line.
+/// </summary>
+public enum LogType
+{
+    Default
+}

@@ -1,0 +1,176 @@
+// Stand-in for UnityEngine.Resources: loads from the Resources folder beside the program (the game's
+// src/Resources, copied by the build). <path>.txt or .json is a TextAsset; a ScriptableObject type is
+// read from <path>.json (its serialized fields; an untyped load takes the type named like the file);
+// a GameObject prefab is <path>.prefab, one component type name a line. Art and sound asked for by
+// type are blank placeholders. The same path gives the same object each time, as in Unity.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+
+        /// <summary>The folder that holds the resources.</summary>
+        public static string Root { get; set; } = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        public static Object Load(string path)
+        {
+            return Load(path, null);
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return Load(path, typeof(T)) as T;
+        }
+
+        public static Object Load(string path, Type type)
+        {
+            string key = path + "|" + (type == null ? "" : type.FullName);
+            Object found;
+            if (cache.TryGetValue(key, out found) && found)
+            {
+                return found;
+            }
+            found = Read(path, type);
+            if (found != null)
+            {
+                cache[key] = found;
+            }
+            return found;
+        }
+
+        static Object Read(string path, Type type)
+        {
+            string file = System.IO.Path.Combine(Root, path);
+            bool wantsAny = type == null || type == typeof(Object);
+            if ((wantsAny || type == typeof(GameObject)) && File.Exists(file + ".prefab"))
+            {
+                return LoadPrefab(path, file + ".prefab");
+            }
+            string text = File.Exists(file + ".json") ? file + ".json" : File.Exists(file + ".txt") ? file + ".txt" : null;
+            if (text != null)
+            {
+                Type assetType = type;
+                if (wantsAny)
+                {
+                    assetType = FindType(System.IO.Path.GetFileName(path));
+                    if (assetType == null || !typeof(ScriptableObject).IsAssignableFrom(assetType))
+                    {
+                        assetType = typeof(TextAsset);
+                    }
+                }
+                if (assetType == typeof(TextAsset))
+                {
+                    return new TextAsset(File.ReadAllText(text)) { name = System.IO.Path.GetFileName(path) };
+                }
+                if (typeof(ScriptableObject).IsAssignableFrom(assetType))
+                {
+                    ScriptableObject asset = ScriptableObject.CreateInstance(assetType);
+                    JsonUtility.FromJsonOverwrite(File.ReadAllText(text), asset);
+                    asset.name = System.IO.Path.GetFileName(path);
+                    return asset;
+                }
+            }
+            if (!wantsAny && type != typeof(GameObject) && type != typeof(TextAsset) && !typeof(ScriptableObject).IsAssignableFrom(type)
+                && !typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+            {
+                Object blank = (Object)Activator.CreateInstance(type, true);
+                blank.name = System.IO.Path.GetFileName(path);
+                return blank;
+            }
+            return null;
+        }
+
+        static GameObject LoadPrefab(string path, string file)
+        {
+            List<Type> types = new List<Type>();
+            foreach (string line in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+            {
+                Type t = FindType(line);
+                if (t == null)
+                {
+                    throw new TypeLoadException("Prefab " + path + " names an unknown component " + line);
+                }
+                types.Add(t);
+            }
+            return Engine.CreateAsset(System.IO.Path.GetFileName(path), types);
+        }
+
+        internal static Type FindType(string name)
+        {
+            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type t = a.GetType(name, false);
+                if (t != null)
+                {
+                    return t;
+                }
+            }
+            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type t = a.GetType("UnityEngine." + name, false) ?? a.GetType("UnityEngine.UI." + name, false);
+                if (t != null)
+                {
+                    return t;
+                }
+            }
+            return null;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            string dir = System.IO.Path.Combine(Root, path);
+            if (!Directory.Exists(dir))
+            {
+                return new T[0];
+            }
+            return Directory.GetFiles(dir).Select(f => System.IO.Path.GetFileNameWithoutExtension(f)).Distinct()
+                .Select(n => Load<T>(path + "/" + n)).Where(o => o != null).ToArray();
+        }
+
+        public static void UnloadUnusedAssets()
+        {
+        }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            return (ScriptableObject)Activator.CreateInstance(type, true);
+        }
+
+        public static T CreateInstance<T>() where T : ScriptableObject
+        {
+            return (T)CreateInstance(typeof(T));
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        readonly string content;
+
+        public TextAsset() : this("")
+        {
+        }
+
+        public TextAsset(string text)
+        {
+            content = text;
+        }
+
+        public string text
+        {
+            get { return content; }
+        }
+
+        public byte[] bytes
+        {
+            get { return System.Text.Encoding.UTF8.GetBytes(content); }
+        }
+    }
+}

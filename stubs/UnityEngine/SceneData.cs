@@ -1,0 +1,137 @@
+// The engine stand-in's part of scene and prefab loading. Unity fills a script's serialized fields
+// from the scene or prefab; there is none here, so a serialized field of an engine type that is still
+// null gets a blank new instance (a component type on a new GameObject of its own). Lists and arrays
+// stay as the code leaves them. Instantiate copies serialized fields, as Unity does.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class SceneData
+    {
+        static readonly Assembly engine = typeof(Engine).Assembly;
+
+        internal static bool IsSerialized(FieldInfo f)
+        {
+            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+            {
+                return false;
+            }
+            return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+        }
+
+        internal static IEnumerable<FieldInfo> Fields(Type type, bool all)
+        {
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                if (t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(Object) || t == typeof(ScriptableObject))
+                {
+                    yield break;
+                }
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (all ? !f.IsStatic && !f.IsLiteral : IsSerialized(f))
+                    {
+                        yield return f;
+                    }
+                }
+            }
+        }
+
+        /// <summary>Gives each null serialized field of an engine type a blank instance.</summary>
+        internal static void Fill(MonoBehaviour mb)
+        {
+            foreach (FieldInfo f in Fields(mb.GetType(), false))
+            {
+                Type type = f.FieldType;
+                if (!typeof(Object).IsAssignableFrom(type) || type.Assembly != engine || type.IsAbstract)
+                {
+                    continue;
+                }
+                Object current = f.GetValue(mb) as Object;
+                if (!ReferenceEquals(current, null))
+                {
+                    continue;
+                }
+                f.SetValue(mb, Blank(type, f.Name, mb.gameObject));
+            }
+        }
+
+        static Object Blank(Type type, string name, GameObject owner)
+        {
+            if (type == typeof(GameObject))
+            {
+                GameObject go = new GameObject(name);
+                go.owner = owner;
+                return go;
+            }
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject go = new GameObject(name);
+                go.owner = owner;
+                return go.AddComponent(type);
+            }
+            Object asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = name;
+            return asset;
+        }
+
+        /// <summary>Copies the fields that Unity would serialize, mapping references into the copy.</summary>
+        internal static void CopyFields(object from, object to, Dictionary<object, object> map, bool all)
+        {
+            foreach (FieldInfo f in Fields(from.GetType(), all))
+            {
+                f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
+            }
+        }
+
+        static object CopyValue(object value, Dictionary<object, object> map, int depth)
+        {
+            if (value == null || value is string || value.GetType().IsValueType)
+            {
+                return value;
+            }
+            object mapped;
+            if (map.TryGetValue(value, out mapped))
+            {
+                return mapped;
+            }
+            if (value is Object || value is Delegate || depth > 8)
+            {
+                return value;
+            }
+            Type type = value.GetType();
+            if (value is Array array)
+            {
+                Array copy = Array.CreateInstance(type.GetElementType(), array.Length);
+                for (int i = 0; i < array.Length; i++)
+                {
+                    copy.SetValue(CopyValue(array.GetValue(i), map, depth + 1), i);
+                }
+                return copy;
+            }
+            if (value is IList list && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                IList copy = (IList)Activator.CreateInstance(type);
+                foreach (object item in list)
+                {
+                    copy.Add(CopyValue(item, map, depth + 1));
+                }
+                return copy;
+            }
+            if (type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                object copy = Activator.CreateInstance(type);
+                foreach (FieldInfo f in Fields(type, false))
+                {
+                    f.SetValue(copy, CopyValue(f.GetValue(value), map, depth + 1));
+                }
+                return copy;
+            }
+            return value;
+        }
+    }
+}
