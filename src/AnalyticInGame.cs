@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lean.Pool;
 using UnityEngine;
 
 public class AnalyticInGame

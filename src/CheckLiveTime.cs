@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Stores;
 
 /// <summary>
 /// Persistent singleton that polls timed data (buffs, offers, packs) and computes notification

@@ -7,7 +7,7 @@ using Firebase;
 using DG.Tweening;
 
 public enum FormulaType {
-    Low = 1, Medium, Hard
+    Low = 1, Medium, Hard, LowInflation
 };
 /// <summary>
 /// Persistent singleton holding level content, the user-data JSON kept in ud.txt, and the data and

@@ -25,8 +25,8 @@ public class LoadingController : MonoBehaviour
 
     void Start()
     {
-        // As the app loading screen, it starts no load here, and the tip appears after 0.2 s.
-        // Loading then waits for StartLoadingScreen.
+        // As the app loading screen, the tip appears after 0.2 s, and the home screen loads once
+        // AssetLoader has the data in.
         if (!isLoadingApp)
         {
             ShowTipLoading();
@@ -36,7 +36,14 @@ public class LoadingController : MonoBehaviour
         else
         {
             Invoke("ShowTipLoading", 0.2f);
+            StartCoroutine(WaitForAppLoaded());
         }
+    }
+
+    IEnumerator WaitForAppLoaded()
+    {
+        yield return new WaitUntil(() => AssetLoader.Instance != null && AssetLoader.Instance.isLoaded);
+        StartLoadingScreen(SCREEN_NAME.HOME);
     }
 
     void ShowTipLoading()

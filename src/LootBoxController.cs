@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using UnityEngine;
 using System;
 using DG.Tweening;
-using Stores;
 using UnityEngine.Events;
 
 public class LootBoxController : SingletonLayer<LootBoxController>

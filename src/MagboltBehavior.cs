@@ -1,4 +1,3 @@
-using HedgehogTeam.EasyTouch;
 using SimpleJSON;
 using System.Collections;
 using System.Collections.Generic;

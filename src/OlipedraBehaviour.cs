@@ -1,4 +1,3 @@
-using Doozy.Engine.UI;
 using DG.Tweening;
 using System.Collections;
 using UnityEngine;

@@ -228,7 +228,7 @@ public class SaveLoad
         }
         SaveJSONString("/Data/", "ships.txt", array.ToString());
     }
-    public static Dictionary<string, ShipData> LoadShip(bool editorLoad, string json = "")
+    public static Dictionary<string, ShipData> LoadShip(bool editorLoad = false, string json = "")
     {
         if (json == string.Empty)
         {

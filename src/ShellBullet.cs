@@ -1,5 +1,4 @@
 using System;
-using DataControl;
 using UnityEngine;
 
 public class ShellBullet : Bullet

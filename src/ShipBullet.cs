@@ -1,4 +1,3 @@
-using DataControl;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using GlobalScripts;
 using UnityEngine;
 using UnityEngine.UI;
 

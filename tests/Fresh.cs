@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -12,8 +11,8 @@ public static class Fresh
     public static string World()
     {
         Engine.Reset();
-        string folder = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
-        Directory.CreateDirectory(folder);
+        string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.IO.Path.GetRandomFileName());
+        System.IO.Directory.CreateDirectory(folder);
         Application.persistentDataPath = folder;
         return folder;
     }

@@ -187,6 +187,7 @@ namespace UnityEngine
             AdvanceSceneLoad();
             Broadcast("LateUpdate");
             CheckVisibility();
+            Broadcast("OnGUI");
             inEndOfFrame = true;
             ResumeCoroutines(c => c.wait is WaitForEndOfFrame);
             inEndOfFrame = false;

@@ -1,0 +1,8 @@
+/// <summary>
+/// In-game actions that advance quests.
+/// </summary>
+public enum ACTION_INGAME
+{
+    KILL_ENEMY,
+    PASS_LEVEL
+}

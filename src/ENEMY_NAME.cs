@@ -1,0 +1,7 @@
+/// <summary>
+/// Enemy kinds credited to quests.
+/// </summary>
+public enum ENEMY_NAME
+{
+    DIVER
+}

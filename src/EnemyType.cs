@@ -1,0 +1,8 @@
+public enum EnemyType
+{
+    Creep,
+    BigCreep,
+    Meteor,
+    MiniBoss,
+    Boss
+}

@@ -1,0 +1,41 @@
+/// <summary>
+/// Events posted through EventDispatcher and QuestEventDispatcher.
+/// </summary>
+public enum EventID
+{
+    UpdateUI,
+    UpdateGoldAndRuby,
+    UpdateQuest,
+    UPDATE_BUFF,
+    CHANGE_LANG,
+    HasFinishQuest,
+    NOTI_CAN_EVOLVE,
+    NOTI_FREE_SUPPLY_BOX,
+    NOTI_HIDE_TOOL_TIP,
+    REVIVE_SHIP,
+    SHIELD_UP,
+    SHIELD_OFF,
+    SHIP_IN,
+    ShipInPosition,
+    EnemyInFormation,
+    WaveEnd,
+    NOTI_ENEMY_KILLED,
+    NOTI_HOADER_KILLER,
+    NOTI_BOSS_KILLED,
+    NOTI_MINI_BOSS_KILLED,
+    NOTI_KILL_ENEMY_BY_SHIP,
+    NOTI_KILLED_XENEMY_WITH_OVERLOAD,
+    NOTI_SPEND_GOLD,
+    NOTI_SPEND_CRYSTAL,
+    NOTI_UPGRADE,
+    NOTI_EVOLVE,
+    NOTI_GET_GOODRATING,
+    NOTI_PASS_LEVEL_NOTREVIVE,
+    NOTI_PASS_NEWCAMPAIGN,
+    NOTI_PASS_WAVE_WITH_TIME,
+    NOTI_PASS_WAVEX_ENDLESS,
+    NOTI_PASS_XWAVE_WITH_SHIELD,
+    NOTI_GOLD_COLLECTED,
+    NOTI_POWER_UP_COLLECTED,
+    NOTI_FINISH_XGAME_QUICKMODE
+}

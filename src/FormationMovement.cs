@@ -1,0 +1,7 @@
+public enum FormationMovement
+{
+    Idle,
+    Swing,
+    Circle,
+    Swap
+}

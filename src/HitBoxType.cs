@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of boss hit box.
+/// </summary>
+public enum HitBoxType
+{
+    Vunerable
+}

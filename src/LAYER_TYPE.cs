@@ -1,0 +1,8 @@
+/// <summary>
+/// Where LayerManager shows a layer.
+/// </summary>
+public enum LAYER_TYPE
+{
+    BELOW_NAVIGATOR,
+    POPUP
+}

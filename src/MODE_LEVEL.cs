@@ -1,0 +1,6 @@
+/// <summary>
+/// Level mode kept by UIPlayerInfor. No mode is named anywhere yet.
+/// </summary>
+public enum MODE_LEVEL
+{
+}

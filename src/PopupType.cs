@@ -1,0 +1,8 @@
+/// <summary>
+/// Kinds of PopupManager popup.
+/// </summary>
+public enum PopupType
+{
+    Inform,
+    Confirm
+}

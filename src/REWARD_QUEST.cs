@@ -1,0 +1,7 @@
+/// <summary>
+/// Reward flown by CoinEffectController.
+/// </summary>
+public enum REWARD_QUEST
+{
+    GOLD
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Tooltip looks.
+/// </summary>
+public enum TOOLTIP_TYPE
+{
+    NORMAL
+}

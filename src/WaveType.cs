@@ -1,0 +1,10 @@
+public enum WaveType
+{
+    Formation,
+    Elite,
+    Stalk,
+    Free,
+    Meteor,
+    MiniBoss,
+    Boss
+}
