@@ -34,7 +34,7 @@ public class BaseEnemy : MonoBehaviour
     public EnemyType enemyType;
     public EnemySlot enemySlot;
     public int damage;
-    public IHealth health;
+    public IHealth health = new IHealth();
 
     public Dictionary<BehaviorType, EnemyBehavior> behaviors = new Dictionary<BehaviorType, EnemyBehavior>();
 
@@ -419,7 +419,7 @@ public class BaseEnemy : MonoBehaviour
     /// <summary>
     /// Every overload ends here. The shorter ones pass index 0.
     /// </summary>
-    public void PlayAnimationState(AnimatorState state, int index = 0, bool looping = false, bool hasFinishAnimation = false, bool hasStartAnimation = false)
+    public void PlayAnimationState(AnimatorState state, int index = 0, bool loop = false, bool exitLoop = false, bool hasStartAnimation = false)
     {
         switch (state)
         {
@@ -450,13 +450,13 @@ public class BaseEnemy : MonoBehaviour
                 break;
             // Available for attack transitions
             case AnimatorState.Attack:
-                TriggerAttack(index, looping, hasFinishAnimation, hasStartAnimation);
+                TriggerAttack(index, loop, exitLoop, hasStartAnimation);
                 break;
             // Available for action transitions
             case AnimatorState.Action:
                 // Stunned is cleared first so the action transition can leave the stun state.
                 animator.SetBool("Stunned", false);
-                TriggerAction(index, looping, hasFinishAnimation, hasStartAnimation);
+                TriggerAction(index, loop, exitLoop, hasStartAnimation);
                 break;
         }
     }

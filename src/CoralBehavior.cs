@@ -143,7 +143,7 @@ public class CoralBehavior : MinibossBehavior
                 float speed = 4f + Random.Range(-30, 30) / 100f * 4f;
                 bullet.Setup(direct, speed, 10f);
                 // Each bubble goes back to the pool on a 4 s cooldown, whether or not it hits.
-                Pooling.Instance.ReturnObject("BubbleBullet", bullet.gameObject, coolDown: 4f);
+                Pooling.Instance.ReturnObject("BubbleBullet", bullet.gameObject, delayTime: 4f);
                 yield return new WaitForSeconds(0.09f);
             }
             isAttackBubble = false;

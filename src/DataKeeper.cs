@@ -164,7 +164,8 @@ public class DataKeeper
 
 	public string GetPlayerDataJson ()
 	{
-		return JsonConvert.SerializeObject (playerData);
+		playerData.Set ();
+		return Static.Encrypt (JsonConvert.SerializeObject (playerData));
 	}
 
 	/// <summary>
@@ -546,7 +547,7 @@ public class DataKeeper
 
 	public string GetPlayerShipJson ()
 	{
-		return JsonConvert.SerializeObject (playerShip);
+		return Static.Encrypt (JsonConvert.SerializeObject (playerShip));
 	}
 
 	public void SetPlayerShipFromJson (string json)
@@ -708,7 +709,7 @@ public class DataKeeper
 
 	public string GetPlayerProgressJson ()
 	{
-		return JsonConvert.SerializeObject (playerProgress);
+		return Static.Encrypt (JsonConvert.SerializeObject (playerProgress));
 	}
 
 	public void SetPlayerProgressFromJson (string json)
@@ -1072,7 +1073,7 @@ public class DataKeeper
 
 	public string GetPlayerInappJson ()
 	{
-		return JsonConvert.SerializeObject (playerInapp);
+		return Static.Encrypt (JsonConvert.SerializeObject (playerInapp));
 	}
 
 	public void SetPlayerInappFromJson (string json)
@@ -1378,7 +1379,7 @@ public class DataKeeper
 
 	public string GetTrackingJson ()
 	{
-		return JsonConvert.SerializeObject (trackingData);
+		return Static.Encrypt (JsonConvert.SerializeObject (trackingData));
 	}
 
 	public void SetTrackingFromJson (string json)
@@ -2105,7 +2106,8 @@ public class DataKeeper
 
 	public string GetPilotTrainingJson ()
 	{
-		return JsonConvert.SerializeObject (pilotTraining);
+		pilotTraining.Set ();
+		return Static.Encrypt (JsonConvert.SerializeObject (pilotTraining));
 	}
 
 	public void SetPilotTrainingFromJson (string json)

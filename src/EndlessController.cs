@@ -60,7 +60,7 @@ public class EndlessController : GameController {
     #region Property
 
     public override bool isEndless { get { return true; } }
-    public int CurrentWaveNumber { get { return currentWave; } }
+    public override int CurrentWaveNumber { get { return currentWave; } }
 
     #endregion
 

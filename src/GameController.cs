@@ -23,6 +23,7 @@ public class GameController : MonoBehaviour
     [SerializeField] protected Level currentLevel;
     public string currentLevelNumber;
     public int currentWaveIndex;
+    public virtual int CurrentWaveNumber => currentWaveIndex + 1;
 
     protected List<GameWave> waveLists = new List<GameWave>();
     public List<GameWave> WaveLists => waveLists;

@@ -25,8 +25,8 @@ public class LoadingController : MonoBehaviour
 
     void Start()
     {
-        // As the app loading screen, the tip appears after 0.2 s, and the home screen loads once
-        // AssetLoader has the data in.
+        // As the app loading screen, the tip appears after 0.2 s, and once AssetLoader has the data
+        // in, the player's session starts and the home screen loads.
         if (!isLoadingApp)
         {
             ShowTipLoading();
@@ -43,6 +43,8 @@ public class LoadingController : MonoBehaviour
     IEnumerator WaitForAppLoaded()
     {
         yield return new WaitUntil(() => AssetLoader.Instance != null && AssetLoader.Instance.isLoaded);
+        UIPlayerInfor.Instance.Init();
+        CheckLiveTime.Instance.Init();
         StartLoadingScreen(SCREEN_NAME.HOME);
     }
 

@@ -150,7 +150,7 @@ public class Pooling : MonoBehaviour
     /// delayTime of zero or less returns at once. Otherwise the object stays active for that many
     /// real seconds, unaffected by Time.timeScale.
     /// </summary>
-    public void ReturnObject(string name, GameObject obj, float delayTime)
+    public void ReturnObject(string name, GameObject obj, float delayTime = 0)
     {
         if (delayTime <= 0)
         {

@@ -2,17 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public interface IQuestInfor
-{
-    void LoadAct();
-    void UpdateQuestKillEnemy(int idEnemy);
-    void UpdateQuestPassLevel();
-    void UpdateQuestUseTry();
-    void UpdateQuestOutGame(ACTION_OUTGAME action);
-    void SetListener(QuestMNG listener);
-    void InitData(GameData gameData,UserData userData);
-}
-
 /// <summary>
 /// Singleton that holds the daily and weekly quest lists and passes each player event to every
 /// quest in both lists, daily first.

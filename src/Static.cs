@@ -114,9 +114,17 @@ public static class Static
     /// <summary>
     /// Turns the transform about z so that its up axis points at target.
     /// </summary>
-    public static void LookAtDirection2DMinus90(Transform transform, Vector3 target)
+    public static void LookAtDirection2DMinus90(this Transform transform, Vector3 target)
     {
         transform.rotation = Quaternion.Euler(0f, 0f, AngleTo(transform.position, target) - 90f);
+    }
+
+    /// <summary>
+    /// Turns the transform about z so that its up axis, along which it flies, points at target.
+    /// </summary>
+    public static void LookAtTarget(this Transform transform, Vector3 target)
+    {
+        LookAtDirection2DMinus90(transform, target);
     }
 
     /// <summary>
@@ -188,7 +196,7 @@ public static class Static
     /// <summary>
     /// Fisher-Yates shuffle in place on UnityEngine.Random, so a seeded Random repeats the order.
     /// </summary>
-    public static void Shuffle<T>(IList<T> list)
+    public static void Shuffle<T>(this IList<T> list)
     {
         for (int i = list.Count - 1; i > 0; i--)
         {

@@ -41,7 +41,7 @@ public class UIEffector
     /// <summary>
     /// The callback runs only after the move completes, and it may be null.
     /// </summary>
-    public static void MoveUIEffect(GameObject obj, Vector3 pos, float time, UnityEngine.Events.UnityAction callBack)
+    public static void MoveUIEffect(GameObject obj, Vector3 pos, float time, UnityEngine.Events.UnityAction callBack = null)
     {
         obj.transform.DOLocalMove(pos, time).OnComplete(() =>
         {

@@ -337,7 +337,7 @@ public class WaveController : MonoBehaviour
         {
             return;
         }
-        UIInGame.Instance.WarningUI();
+        UIInGame.Instance.WarningUI(true);
         StartCoroutine(nameof(IncreaseMobDiff));
     }
 

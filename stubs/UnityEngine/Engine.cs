@@ -113,6 +113,12 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>Finds a script or engine type by its name.</summary>
+        public static Type FindType(string name)
+        {
+            return Resources.FindType(name);
+        }
+
         /// <summary>Creates a GameObject that is an asset (a prefab): its scripts don't run.</summary>
         public static GameObject CreateAsset(string name, IEnumerable<Type> componentTypes)
         {
@@ -543,7 +549,7 @@ namespace UnityEngine
         {
             foreach (Coroutine c in coroutines.ToArray())
             {
-                if (c.owner == owner && which(c))
+                if (ReferenceEquals(c.owner, owner) && which(c))
                 {
                     c.done = true;
                     coroutines.Remove(c);
@@ -674,12 +680,12 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
+            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
         }
 
         internal static bool IsInvoking(MonoBehaviour owner, string method)
         {
-            return invokes.Any(i => i.owner == owner && (method == null || i.method == method));
+            return invokes.Any(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
         }
 
         static void RunInvokes()
@@ -768,7 +774,7 @@ namespace UnityEngine
             }
             go.destroyed = true;
             objects.Remove(go);
-            foreach (GameObject owned in objects.Where(o => o.owner == go).ToArray())
+            foreach (GameObject owned in objects.Where(o => ReferenceEquals(o.owner, go)).ToArray())
             {
                 DestroyNow(owned);
             }
@@ -787,7 +793,7 @@ namespace UnityEngine
                     Deactivate(mb);
                 }
                 StopCoroutines(mb, x => true);
-                invokes.RemoveAll(i => i.owner == mb);
+                invokes.RemoveAll(i => ReferenceEquals(i.owner, mb));
                 if (mb.awoken)
                 {
                     Call(mb, "OnDestroy");

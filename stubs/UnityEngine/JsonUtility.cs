@@ -83,9 +83,13 @@ namespace UnityEngine
             protected override JsonObjectContract CreateObjectContract(Type objectType)
             {
                 JsonObjectContract c = base.CreateObjectContract(objectType);
-                if (c.DefaultCreator == null && !objectType.IsAbstract)
+                if (!objectType.IsAbstract)
                 {
-                    c.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+                    // Unity makes a serialized object without calling a constructor that takes arguments.
+                    bool plain = objectType.IsValueType || objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+                    c.DefaultCreator = () => plain ? Activator.CreateInstance(objectType, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+                    c.DefaultCreatorNonPublic = false;
+                    c.OverrideCreator = null;
                 }
                 return c;
             }

@@ -163,6 +163,12 @@ namespace UnityEngine.Networking
                     r.operation.Finish();
                 }
             }
+            // Frames run on simulated time, requests on real time: while one is in flight, a frame
+            // lasts as long as it would on the phone.
+            if (pending.Count > 0)
+            {
+                System.Threading.Thread.Sleep((int)(Engine.FrameTime * 1000));
+            }
         }
 
         public void Dispose()

@@ -98,7 +98,7 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Enemy" };
+        static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Enemy", "Ship", "PlayerBullet", "EnemyBullet" };
 
         int mask;
 
@@ -136,6 +136,27 @@ namespace UnityEngine
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         static float lastStep = -1f;
 
+        static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore)
+            {
+                ignored.Add((layer1, layer2));
+                ignored.Add((layer2, layer1));
+            }
+            else
+            {
+                ignored.Remove((layer1, layer2));
+                ignored.Remove((layer2, layer1));
+            }
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        {
+            return ignored.Contains((layer1, layer2));
+        }
+
         internal static void Hook()
         {
             Engine.AfterFixedUpdate -= Step;
@@ -164,7 +185,8 @@ namespace UnityEngine
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     if ((!all[i].isTrigger && !all[j].isTrigger) || (bodies[i] == null && bodies[j] == null)
-                        || ReferenceEquals(bodies[i], bodies[j]) || !Shape2D.Overlaps(shapes[i], shapes[j]))
+                        || ReferenceEquals(bodies[i], bodies[j]) || GetIgnoreLayerCollision(all[i].gameObject.layer, all[j].gameObject.layer)
+                        || !Shape2D.Overlaps(shapes[i], shapes[j]))
                     {
                         continue;
                     }

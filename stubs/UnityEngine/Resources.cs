@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Resources: loads from the Resources folder beside the program (the game's
 // src/Resources, copied by the build). <path>.txt or .json is a TextAsset; a ScriptableObject type is
 // read from <path>.json (its serialized fields; an untyped load takes the type named like the file);
-// a GameObject prefab is <path>.prefab, one component type name a line. Art and sound asked for by
+// a GameObject prefab is <path>.prefab, one component type name a line (see LoadPrefab). Art and sound asked for by
 // type are blank placeholders. The same path gives the same object each time, as in Unity.
 using System;
 using System.Collections.Generic;
@@ -85,19 +85,62 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>
+        /// A prefab file: one component type name a line, "tag NAME", "layer NAME|NUMBER", and
+        /// "child NAME" whose own lines follow indented by two more spaces.
+        /// </summary>
         static GameObject LoadPrefab(string path, string file)
         {
-            List<Type> types = new List<Type>();
-            foreach (string line in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+            string[] lines = File.ReadAllLines(file).Where(l => l.Trim().Length > 0 && !l.Trim().StartsWith("#")).ToArray();
+            int index = 0;
+            Engine.creatingAsset = true;
+            try
             {
-                Type t = FindType(line);
-                if (t == null)
-                {
-                    throw new TypeLoadException("Prefab " + path + " names an unknown component " + line);
-                }
-                types.Add(t);
+                return Build(System.IO.Path.GetFileName(path), lines, ref index, 0);
             }
-            return Engine.CreateAsset(System.IO.Path.GetFileName(path), types);
+            finally
+            {
+                Engine.creatingAsset = false;
+            }
+        }
+
+        static GameObject Build(string name, string[] lines, ref int index, int indent)
+        {
+            GameObject go = new GameObject(name);
+            while (index < lines.Length)
+            {
+                string line = lines[index];
+                int depth = line.Length - line.TrimStart().Length;
+                if (depth < indent)
+                {
+                    break;
+                }
+                index++;
+                string[] words = line.Trim().Split(new[] { ' ' }, 2);
+                if (words[0] == "tag")
+                {
+                    go.tag = words[1];
+                }
+                else if (words[0] == "layer")
+                {
+                    int layer;
+                    go.layer = int.TryParse(words[1], out layer) ? layer : LayerMask.NameToLayer(words[1]);
+                }
+                else if (words[0] == "child")
+                {
+                    Build(words[1], lines, ref index, indent + 2).transform.SetParent(go.transform, false);
+                }
+                else
+                {
+                    Type t = FindType(words[0]);
+                    if (t == null)
+                    {
+                        throw new TypeLoadException("Prefab " + name + " names an unknown component " + words[0]);
+                    }
+                    go.AddComponent(t);
+                }
+            }
+            return go;
         }
 
         internal static Type FindType(string name)

@@ -41,38 +41,56 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Gives each null serialized field of an engine type a blank instance.</summary>
+        static readonly List<Type> filling = new List<Type>();
+
+        /// <summary>
+        /// Gives each null serialized field of an engine type a blank instance. A field of a script
+        /// type gets the script of that type on the same object, as a prefab links it, or else a
+        /// blank one on a new object (not while one of that type is being filled).
+        /// </summary>
         internal static void Fill(MonoBehaviour mb)
         {
-            foreach (FieldInfo f in Fields(mb.GetType(), false))
+            filling.Add(mb.GetType());
+            try
             {
-                Type type = f.FieldType;
-                if (!typeof(Object).IsAssignableFrom(type) || type.Assembly != engine || type.IsAbstract)
+                foreach (FieldInfo f in Fields(mb.GetType(), false))
                 {
-                    continue;
+                    Type type = f.FieldType;
+                    if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || !ReferenceEquals(f.GetValue(mb), null))
+                    {
+                        continue;
+                    }
+                    if (type.Assembly == engine)
+                    {
+                        f.SetValue(mb, Blank(type, f.Name, mb.gameObject));
+                    }
+                    else if (typeof(Component).IsAssignableFrom(type))
+                    {
+                        Component sibling = mb.gameObject.GetComponent(type);
+                        if (sibling == null && filling.Contains(type))
+                        {
+                            continue;
+                        }
+                        f.SetValue(mb, sibling ?? Blank(type, f.Name, mb.gameObject));
+                    }
                 }
-                Object current = f.GetValue(mb) as Object;
-                if (!ReferenceEquals(current, null))
-                {
-                    continue;
-                }
-                f.SetValue(mb, Blank(type, f.Name, mb.gameObject));
+            }
+            finally
+            {
+                filling.RemoveAt(filling.Count - 1);
             }
         }
 
+        /// <summary>A blank object of its own, under a blank parent, as scene objects sit in a hierarchy.</summary>
         static Object Blank(Type type, string name, GameObject owner)
         {
-            if (type == typeof(GameObject))
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
+                GameObject holder = new GameObject(name + " parent");
+                holder.owner = owner;
                 GameObject go = new GameObject(name);
-                go.owner = owner;
-                return go;
-            }
-            if (typeof(Component).IsAssignableFrom(type))
-            {
-                GameObject go = new GameObject(name);
-                go.owner = owner;
-                return go.AddComponent(type);
+                go.transform.SetParent(holder.transform, false);
+                return type == typeof(GameObject) ? (Object)go : go.AddComponent(type);
             }
             Object asset = (Object)Activator.CreateInstance(type, true);
             asset.name = name;

@@ -1,0 +1,118 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The player's touches as typed lines, each standing for a tap on a button that the scene would wire:
+/// "Type.Method [argument]" calls that public method on the live component, as the button's listener
+/// would; "key NAME" holds a key down for one frame; "wait SECONDS" runs the frame loop that long;
+/// "show Type" prints the texts that the live component shows.
+/// </summary>
+public static class TypedInput
+{
+    public static void Run(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#"))
+        {
+            return;
+        }
+        string argument = words.Length > 1 ? words[1].Trim() : null;
+        switch (words[0])
+        {
+            case "wait":
+                Engine.RunFor(float.Parse(argument, CultureInfo.InvariantCulture));
+                return;
+            case "key":
+                Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument, true));
+                Engine.Frame();
+                return;
+            case "show":
+                Show(argument);
+                return;
+        }
+        int dot = words[0].LastIndexOf('.');
+        if (dot < 0)
+        {
+            Console.WriteLine("? " + line);
+            return;
+        }
+        Tap(words[0].Substring(0, dot), words[0].Substring(dot + 1), argument);
+        Engine.Frame();
+    }
+
+    static Component Live(string typeName)
+    {
+        Type type = Engine.FindType(typeName);
+        Component found = type == null ? null : UnityEngine.Object.FindObjectsOfType(type).OfType<Component>().LastOrDefault();
+        if (found == null)
+        {
+            Console.WriteLine("? no live " + typeName);
+        }
+        return found;
+    }
+
+    static void Tap(string typeName, string methodName, string argument)
+    {
+        Component target = Live(typeName);
+        if (target == null)
+        {
+            return;
+        }
+        MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+            .Where(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1))
+            .FirstOrDefault();
+        if (method == null)
+        {
+            Console.WriteLine("? " + typeName + " has no public " + methodName);
+            return;
+        }
+        object[] args = argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
+        try
+        {
+            method.Invoke(target, args);
+        }
+        catch (TargetInvocationException e)
+        {
+            Engine.LogException(e.InnerException ?? e);
+        }
+    }
+
+    static object Convert(string argument, Type type)
+    {
+        if (type.IsEnum)
+        {
+            return Enum.Parse(type, argument, true);
+        }
+        if (type == typeof(string))
+        {
+            return argument;
+        }
+        if (typeof(Component).IsAssignableFrom(type))
+        {
+            return Live(argument);
+        }
+        return System.Convert.ChangeType(argument, type, CultureInfo.InvariantCulture);
+    }
+
+    static void Show(string typeName)
+    {
+        Component target = Live(typeName);
+        if (target == null)
+        {
+            return;
+        }
+        for (Type t = target.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (f.GetValue(target) is UnityEngine.UI.Text text && text)
+                {
+                    Console.WriteLine(typeName + "." + f.Name + " = " + text.text);
+                }
+            }
+        }
+    }
+}
