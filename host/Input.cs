@@ -7,8 +7,9 @@ using UnityEngine;
 /// <summary>
 /// The player's touches as typed lines, each standing for a tap on a button that the scene would wire:
 /// "Type.Method [argument]" calls that public method on the live component, as the button's listener
-/// would; "key NAME" holds a key down for one frame; "wait SECONDS" runs the frame loop that long;
-/// "show Type" prints the texts that the live component shows.
+/// would ("Type#N.Method" for the Nth of several live ones); "key NAME" holds a key down for one
+/// frame; "wait SECONDS" runs the frame loop that long; "show Type" prints the texts that the live
+/// component shows.
 /// </summary>
 public static class TypedInput
 {
@@ -43,10 +44,19 @@ public static class TypedInput
         Engine.Frame();
     }
 
+    /// <summary>The live component of that type; "Type#N" takes the Nth (from 0, in creation order).</summary>
     static Component Live(string typeName)
     {
+        int index = -1;
+        int hash = typeName.IndexOf('#');
+        if (hash > 0)
+        {
+            index = int.Parse(typeName.Substring(hash + 1));
+            typeName = typeName.Substring(0, hash);
+        }
         Type type = Engine.FindType(typeName);
-        Component found = type == null ? null : UnityEngine.Object.FindObjectsOfType(type).OfType<Component>().LastOrDefault();
+        Component[] live = type == null ? new Component[0] : UnityEngine.Object.FindObjectsOfType(type).OfType<Component>().ToArray();
+        Component found = index < 0 ? live.LastOrDefault() : index < live.Length ? live[index] : null;
         if (found == null)
         {
             Console.WriteLine("? no live " + typeName);

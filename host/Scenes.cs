@@ -2,11 +2,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 /// <summary>
 /// What each scene holds: its root objects, with the serialized values that the start needs.
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
     public const string First = "LoadingApp";
 
@@ -15,11 +16,16 @@ public static class Scenes
         Engine.RegisterScene(First, LoadingApp);
         Engine.RegisterScene("LoadingScene", () => Loading(false));
         Engine.RegisterScene("HomeScene", Home);
+        Engine.RegisterScene("LevelMap", Home);
+        Engine.RegisterScene("SceneInGame", InGame);
+        Engine.RegisterScene("SceneEndless", Endless);
+        Engine.RegisterScene("GachaScene", Gacha);
+        Engine.RegisterScene("SceneTestShip", TestShip);
     }
 
     static GameObject Root(string name, params Type[] components)
     {
-        return new GameObject(name, components);
+        return Engine.SceneObject(name, components);
     }
 
     /// <summary>Every scene has a camera and an event system.</summary>
@@ -49,19 +55,11 @@ public static class Scenes
         {
             Common();
         }
-        GameObject go = new GameObject("LoadingController");
+        GameObject go = Root("LoadingController");
         go.SetActive(false);
         LoadingController loading = go.AddComponent<LoadingController>();
         Engine.SetField(loading, "isLoadingApp", app);
         Engine.SetField(loading, "listTip", new List<string> { "txt_tip_loading_1", "txt_tip_loading_2", "txt_tip_loading_3" });
         go.SetActive(true);
-    }
-
-    static void Home()
-    {
-        Common();
-        GameObject layers = Root("LayerManager", typeof(LayerManager));
-        new GameObject("UIHomeController", typeof(UIHomeController)).transform.SetParent(layers.transform, false);
-        Root("UINavigatorController", typeof(UINavigatorController));
     }
 }

@@ -34,7 +34,7 @@ public class BaseEnemy : MonoBehaviour
     public EnemyType enemyType;
     public EnemySlot enemySlot;
     public int damage;
-    public IHealth health = new IHealth();
+    public IHealth health;
 
     public Dictionary<BehaviorType, EnemyBehavior> behaviors = new Dictionary<BehaviorType, EnemyBehavior>();
 

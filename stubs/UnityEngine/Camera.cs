@@ -11,7 +11,7 @@ namespace UnityEngine
             get
             {
                 return Engine.LiveObjects().Where(g => g.activeInHierarchy && g.CompareTag("MainCamera"))
-                    .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+                    .Select(g => (Camera)g.Find(typeof(Camera))).FirstOrDefault(c => c != null && c.enabled);
             }
         }
 

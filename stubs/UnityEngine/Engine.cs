@@ -27,6 +27,7 @@ namespace UnityEngine
         static string pendingScene;
         static AsyncOperation pendingSceneOperation;
         internal static bool creatingAsset;
+        internal static bool creatingStandIn;
         internal static bool inFixedStep;
         static bool inEndOfFrame;
         static bool quitting;
@@ -111,6 +112,24 @@ namespace UnityEngine
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Creates an object that stands in for one of the scene's, whose parts the scene file would
+        /// hold: asked for a component or a child that it lacks, it answers with a blank one.
+        /// </summary>
+        public static GameObject SceneObject(string name, params Type[] components)
+        {
+            bool was = creatingStandIn;
+            creatingStandIn = true;
+            try
+            {
+                return new GameObject(name, components);
+            }
+            finally
+            {
+                creatingStandIn = was;
+            }
         }
 
         /// <summary>Finds a script or engine type by its name.</summary>
@@ -240,7 +259,16 @@ namespace UnityEngine
         /// <summary>Forgets every object and registration (a fresh start for a test).</summary>
         public static void Reset()
         {
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components)
+                {
+                    c.destroyed = true;
+                }
+            }
             objects.Clear();
+            Resources.ClearCache();
             pendingStart.Clear();
             coroutines.Clear();
             invokes.Clear();
@@ -522,7 +550,8 @@ namespace UnityEngine
         public static void LogException(Exception e)
         {
             ExceptionCount++;
-            string where = (e.StackTrace ?? "").Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.Length > 0) ?? "";
+            string where = (e.StackTrace ?? "").Split('\n').Select(l => l.Trim())
+                .FirstOrDefault(l => l.Length > 0 && !l.StartsWith("at System.") && !l.StartsWith("at UnityEngine.Engine")) ?? "";
             Debug.Log(e.GetType().Name + ": " + e.Message + " " + where);
         }
 
@@ -900,6 +929,7 @@ namespace UnityEngine
             go.tag = source.tag;
             go.layer = source.layer;
             go.activeSelfFlag = source.activeSelfFlag;
+            go.standIn = source.standIn;
             map[source] = go;
             map[source.transform] = go.transform;
             go.transform.localPosition = source.transform.localPosition;

@@ -13,6 +13,7 @@ namespace UnityEngine
         internal bool activeSelfFlag = true;
         internal bool dontDestroyOnLoad;
         internal bool isAsset;
+        internal bool standIn;
         internal GameObject owner;
         internal string sceneName;
         Transform myTransform;
@@ -30,6 +31,7 @@ namespace UnityEngine
             this.name = name;
             tag = "Untagged";
             isAsset = Engine.creatingAsset;
+            standIn = Engine.creatingStandIn;
             sceneName = Engine.ActiveSceneName;
             myTransform = new RectTransform();
             myTransform.Attach(this);
@@ -130,7 +132,22 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
+        /// <summary>
+        /// An object that stands in for one of the scene's (see Engine.SceneObject) answers with a
+        /// blank component of a concrete type that it lacks, as the scene's object would hold it.
+        /// </summary>
         public Component GetComponent(Type type)
+        {
+            Component found = Find(type);
+            if (found == null && standIn && !isAsset && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract
+                && type != typeof(Transform) && type != typeof(RectTransform))
+            {
+                found = AddComponent(type);
+            }
+            return found;
+        }
+
+        internal Component Find(Type type)
         {
             return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         }

@@ -17,6 +17,11 @@ namespace UnityEngine
         /// <summary>The folder that holds the resources.</summary>
         public static string Root { get; set; } = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 
+        internal static void ClearCache()
+        {
+            cache.Clear();
+        }
+
         public static Object Load(string path)
         {
             return Load(path, null);
@@ -86,17 +91,25 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A prefab file: one component type name a line, "tag NAME", "layer NAME|NUMBER", and
-        /// "child NAME" whose own lines follow indented by two more spaces.
+        /// A prefab file: one component type name a line, "tag NAME", "layer NAME|NUMBER", "child
+        /// NAME" whose own lines follow indented by two more spaces, and "set Type.field VALUE" for a
+        /// serialized value: a number, word or enum name; for a list, its items, or a count of blank
+        /// art items; for an object reference, the names of objects below.
         /// </summary>
         static GameObject LoadPrefab(string path, string file)
         {
             string[] lines = File.ReadAllLines(file).Where(l => l.Trim().Length > 0 && !l.Trim().StartsWith("#")).ToArray();
             int index = 0;
+            List<KeyValuePair<GameObject, string>> sets = new List<KeyValuePair<GameObject, string>>();
             Engine.creatingAsset = true;
             try
             {
-                return Build(System.IO.Path.GetFileName(path), lines, ref index, 0);
+                GameObject root = Build(System.IO.Path.GetFileName(path), lines, ref index, 0, sets);
+                foreach (KeyValuePair<GameObject, string> set in sets)
+                {
+                    Set(set.Key, set.Value);
+                }
+                return root;
             }
             finally
             {
@@ -104,7 +117,7 @@ namespace UnityEngine
             }
         }
 
-        static GameObject Build(string name, string[] lines, ref int index, int indent)
+        static GameObject Build(string name, string[] lines, ref int index, int indent, List<KeyValuePair<GameObject, string>> sets)
         {
             GameObject go = new GameObject(name);
             while (index < lines.Length)
@@ -128,19 +141,83 @@ namespace UnityEngine
                 }
                 else if (words[0] == "child")
                 {
-                    Build(words[1], lines, ref index, indent + 2).transform.SetParent(go.transform, false);
+                    Build(words[1], lines, ref index, indent + 2, sets).transform.SetParent(go.transform, false);
+                }
+                else if (words[0] == "set")
+                {
+                    sets.Add(new KeyValuePair<GameObject, string>(go, words[1]));
                 }
                 else
                 {
-                    Type t = FindType(words[0]);
-                    if (t == null)
-                    {
-                        throw new TypeLoadException("Prefab " + name + " names an unknown component " + words[0]);
-                    }
-                    go.AddComponent(t);
+                    go.AddComponent(FindType(words[0]) ?? throw new TypeLoadException("Prefab " + name + " names an unknown component " + words[0]));
                 }
             }
             return go;
+        }
+
+        static void Set(GameObject go, string text)
+        {
+            string[] words = text.Split(new[] { ' ' }, 2);
+            int dot = words[0].IndexOf('.');
+            Component target = go.Find(FindType(words[0].Substring(0, dot)));
+            string field = words[0].Substring(dot + 1);
+            Type type = target.GetType();
+            System.Reflection.FieldInfo f = null;
+            for (Type t = type; f == null && t != null; t = t.BaseType)
+            {
+                f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                    | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            }
+            string[] items = words.Length > 1 ? words[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
+            Type fieldType = f.FieldType;
+            Type element = fieldType.IsArray ? fieldType.GetElementType() : fieldType.IsGenericType ? fieldType.GetGenericArguments()[0] : null;
+            if (element == null || fieldType == typeof(string))
+            {
+                f.SetValue(target, Value(go, fieldType, words.Length > 1 ? words[1] : ""));
+                return;
+            }
+            int count;
+            List<object> values = new List<object>();
+            if (items.Length == 1 && int.TryParse(items[0], out count) && typeof(Object).IsAssignableFrom(element))
+            {
+                for (int i = 0; i < count; i++)
+                {
+                    Object blank = (Object)Activator.CreateInstance(element, true);
+                    blank.name = field + i;
+                    values.Add(blank);
+                }
+            }
+            else
+            {
+                values.AddRange(items.Select(item => Value(go, element, item)));
+            }
+            System.Collections.IList list = fieldType.IsArray ? Array.CreateInstance(element, values.Count) : (System.Collections.IList)Activator.CreateInstance(fieldType);
+            for (int i = 0; i < values.Count; i++)
+            {
+                if (fieldType.IsArray)
+                {
+                    list[i] = values[i];
+                }
+                else
+                {
+                    list.Add(values[i]);
+                }
+            }
+            f.SetValue(target, list);
+        }
+
+        static object Value(GameObject go, Type type, string text)
+        {
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                Transform named = go.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == text);
+                return named == null ? null : type == typeof(GameObject) ? (object)named.gameObject : named.gameObject.Find(type);
+            }
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, text);
+            }
+            return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         internal static Type FindType(string name)

@@ -1,6 +1,8 @@
 // The engine stand-in's part of scene and prefab loading. Unity fills a script's serialized fields
-// from the scene or prefab; there is none here, so a serialized field of an engine type that is still
-// null gets a blank new instance (a component type on a new GameObject of its own). Lists and arrays
+// from the scene or prefab; there is none here, so a serialized field of an engine or script type
+// that is still null gets the object below named like the field, or else a blank new instance (a
+// component type on a new GameObject of its own, under a blank parent, or the one on the same object),
+// and one of a [Serializable] class a new instance, as Unity's serializer gives. Lists and arrays
 // stay as the code leaves them. Instantiate copies serialized fields, as Unity does.
 using System;
 using System.Collections;
@@ -56,17 +58,32 @@ namespace UnityEngine
                 foreach (FieldInfo f in Fields(mb.GetType(), false))
                 {
                     Type type = f.FieldType;
-                    if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || !ReferenceEquals(f.GetValue(mb), null))
+                    if (type.IsAbstract || !ReferenceEquals(f.GetValue(mb), null))
                     {
                         continue;
                     }
-                    if (type.Assembly == engine)
+                    if (!typeof(Object).IsAssignableFrom(type))
+                    {
+                        // Unity's serializer never leaves a field of a [Serializable] class null.
+                        if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(IEnumerable).IsAssignableFrom(type)
+                            && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                        {
+                            f.SetValue(mb, Activator.CreateInstance(type, true));
+                        }
+                        continue;
+                    }
+                    GameObject named = Named(mb.transform, f.Name);
+                    if (named != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+                    {
+                        f.SetValue(mb, type == typeof(GameObject) ? (Object)named : named.GetComponent(type));
+                    }
+                    else if (type.Assembly == engine)
                     {
                         f.SetValue(mb, Blank(type, f.Name, mb.gameObject));
                     }
                     else if (typeof(Component).IsAssignableFrom(type))
                     {
-                        Component sibling = mb.gameObject.GetComponent(type);
+                        Component sibling = mb.gameObject.Find(type);
                         if (sibling == null && filling.Contains(type))
                         {
                             continue;
@@ -81,14 +98,28 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The object below, named like the field, that a prefab or scene links to it.</summary>
+        static GameObject Named(Transform root, string name)
+        {
+            foreach (Transform child in root.children)
+            {
+                GameObject found = child.name == name ? child.gameObject : Named(child, name);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
         /// <summary>A blank object of its own, under a blank parent, as scene objects sit in a hierarchy.</summary>
         static Object Blank(Type type, string name, GameObject owner)
         {
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                GameObject holder = new GameObject(name + " parent");
+                GameObject holder = Engine.SceneObject(name + " parent");
                 holder.owner = owner;
-                GameObject go = new GameObject(name);
+                GameObject go = Engine.SceneObject(name);
                 go.transform.SetParent(holder.transform, false);
                 return type == typeof(GameObject) ? (Object)go : go.AddComponent(type);
             }

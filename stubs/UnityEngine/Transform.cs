@@ -153,8 +153,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A scene object's stand-in has blank children up to any index asked for.</summary>
         public Transform GetChild(int index)
         {
+            while (gameObject.standIn && index >= children.Count && index < 1000)
+            {
+                Engine.SceneObject("Child " + children.Count).transform.SetParent(this, false);
+            }
             if (index < 0 || index >= children.Count)
             {
                 throw new UnityException("Transform child out of bounds");
