@@ -10,9 +10,36 @@ using Xunit;
 /// </summary>
 public static class Fresh
 {
+    static System.Collections.Generic.Dictionary<System.Reflection.FieldInfo, object> statics;
+
+    /// <summary>
+    /// Each test is a fresh launch: the engine starts over and the game's static fields get back
+    /// the values they had at the first launch, as a new process would give them.
+    /// </summary>
     public static string World()
     {
         Engine.Reset();
+        if (statics == null)
+        {
+            statics = new System.Collections.Generic.Dictionary<System.Reflection.FieldInfo, object>();
+            foreach (System.Type type in typeof(GameData).Assembly.GetTypes())
+            {
+                if (!type.ContainsGenericParameters)
+                {
+                    foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    {
+                        if (!f.IsLiteral && !f.IsInitOnly)
+                        {
+                            statics[f] = f.GetValue(null);
+                        }
+                    }
+                }
+            }
+        }
+        foreach (System.Collections.Generic.KeyValuePair<System.Reflection.FieldInfo, object> pair in statics)
+        {
+            pair.Key.SetValue(null, pair.Value);
+        }
         string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.IO.Path.GetRandomFileName());
         System.IO.Directory.CreateDirectory(folder);
         Application.persistentDataPath = folder;
