@@ -25,7 +25,10 @@ public static partial class Scenes
             button.GetComponent<ButtonPressed>().tabType = tab;
             tabs.Add(button.GetComponent<Button>());
         }
+        GameObject.Find("g_tabs_quest").transform.SetParent(navigator.transform, false);
         Engine.SetField(navigator.AddComponent<UINavigatorController>(), "listTabs", tabs);
+        Engine.SetField(navigator.GetComponent<UINavigatorController>(), "btnTabShop", tabs[(int)TAB_TYPE.TAB_SHOP]);
+        Engine.SetField(navigator.GetComponent<UINavigatorController>(), "btnTabGacha", tabs[(int)TAB_TYPE.TAB_GACHA]);
         navigator.SetActive(true);
     }
 

@@ -8,7 +8,8 @@ using UnityEngine;
 /// The player's touches as typed lines, each standing for a tap on a button that the scene would wire:
 /// "Type.Method [argument]" calls that public method on the live component, as the button's listener
 /// would ("Type#N.Method" for the Nth of several live ones); "key NAME" holds a key down for one
-/// frame; "wait SECONDS" runs the frame loop that long; "show Type" prints the texts that the live
+/// frame; "wait SECONDS" runs the frame loop that long; "click NAME" taps the live button of that
+/// object name, as wired by code ("NAME#N" for the Nth); "show Type" prints the texts that the live
 /// component shows.
 /// </summary>
 public static class TypedInput
@@ -32,6 +33,10 @@ public static class TypedInput
                 return;
             case "show":
                 Show(argument);
+                return;
+            case "click":
+                Click(argument);
+                Engine.Frame();
                 return;
         }
         int dot = words[0].LastIndexOf('.');
@@ -102,9 +107,33 @@ public static class TypedInput
         }
         if (typeof(Component).IsAssignableFrom(type))
         {
-            return Live(argument);
+            GameObject named = Engine.FindType(argument) == null ? GameObject.Find(argument) : null;
+            return named != null ? named.GetComponent(type) : Live(argument);
+        }
+        if (type == typeof(GameObject))
+        {
+            return GameObject.Find(argument);
         }
         return System.Convert.ChangeType(argument, type, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>A tap on the live button of that object name ("NAME#N" for the Nth), wired by code or scene.</summary>
+    static void Click(string name)
+    {
+        int index = 0;
+        int hash = name.LastIndexOf('#');
+        if (hash > 0)
+        {
+            index = int.Parse(name.Substring(hash + 1));
+            name = name.Substring(0, hash);
+        }
+        UnityEngine.UI.Button button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Where(b => b.name == name).Skip(index).FirstOrDefault();
+        if (button == null)
+        {
+            Console.WriteLine("? no live button " + name);
+            return;
+        }
+        button.OnPointerClick(null);
     }
 
     static void Show(string typeName)

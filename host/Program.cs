@@ -22,7 +22,7 @@ public static class Program
         Scenes.Register();
         Engine.LoadSceneNow(Scenes.First);
         string line;
-        while ((line = Console.ReadLine()) != null)
+        while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         {
             Console.WriteLine("> " + line);
             TypedInput.Run(line);

@@ -359,8 +359,10 @@ public class ItemQuest : MonoBehaviour
 
             // The result decides in SetNextStatusQuestClaimed whether this item is reused or, for
             // LOGIN quests, removed.
+            var reward = quest2.reward;
+            var sumReward = (int) quest2.sumReward;
             hasNewNextQuest = quest2.UpdateNewLevelContent();
-            StartCoroutine(ShowEffClaim());
+            StartCoroutine(ShowEffClaim(reward, sumReward));
             OutGameSound.Instance.PlaySoundClickButton();
         }
     }
@@ -369,7 +371,7 @@ public class ItemQuest : MonoBehaviour
     /// Plays the reward fly-out at the reward slot for 0.8 s, then applies the claim and grants the
     /// reward.
     /// </summary>
-    private IEnumerator ShowEffClaim()
+    private IEnumerator ShowEffClaim(ITEM_NAME reward, int sumReward)
     {
         var    ui = GameObject.Find("UICanvas");
         GameObject fx = null;
@@ -395,7 +397,7 @@ public class ItemQuest : MonoBehaviour
 
         isShowEffectClaimed = false;
         SetNextStatusQuestClaimed();
-        UIPlayerInfor.Instance.AddReward(quest2.reward, (int) quest2.sumReward);
+        UIPlayerInfor.Instance.AddReward(reward, sumReward);
     }
 
     /// <summary>

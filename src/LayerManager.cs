@@ -89,6 +89,8 @@ public class LayerManager : MonoBehaviour
         {
             curLayerBelowNavigator = null;
         }
+        // Detached first: Destroy waits for the frame's end, and a CreateLayer before then must not find it.
+        layer.transform.SetParent(null);
         Destroy(layer.gameObject);
     }
 }

@@ -982,7 +982,7 @@ public class ShipController : MonoBehaviour
             // If the level has ended while the ship was dead, it flies in and then straight out.
             if (gameEnd)
             {
-                StartCoroutine(ToInfinityAndBeyond());
+                isDead = false;
             }
             else
             {

@@ -31,6 +31,7 @@ namespace UnityEngine
         internal static bool inFixedStep;
         static bool inEndOfFrame;
         static bool quitting;
+        static bool focused;
 
         /// <summary>Name of the scene that is active now.</summary>
         public static string ActiveSceneName { get; private set; } = "";
@@ -187,6 +188,15 @@ namespace UnityEngine
         {
             Time.BeginFrame(FrameTime);
             RunStarts();
+            if (!focused)
+            {
+                // The app has the focus from its first frame on, as the player opens it.
+                focused = true;
+                foreach (MonoBehaviour mb in AllBehaviours().ToArray())
+                {
+                    Call(mb, "OnApplicationFocus", true);
+                }
+            }
             Time.fixedAccumulator += Time.deltaTime;
             while (Time.fixedAccumulator >= Time.fixedDeltaTime - 1e-6f && Time.fixedDeltaTime > 0f)
             {
@@ -279,6 +289,7 @@ namespace UnityEngine
             pendingSceneOperation = null;
             ActiveSceneName = "";
             quitting = false;
+            focused = false;
             AfterFixedUpdate = null;
             AfterUpdate = null;
             ExceptionCount = 0;
@@ -553,6 +564,7 @@ namespace UnityEngine
             string where = (e.StackTrace ?? "").Split('\n').Select(l => l.Trim())
                 .FirstOrDefault(l => l.Length > 0 && !l.StartsWith("at System.") && !l.StartsWith("at UnityEngine.Engine")) ?? "";
             Debug.Log(e.GetType().Name + ": " + e.Message + " " + where);
+            if (Environment.GetEnvironmentVariable("DTRACE") != null) Debug.Log(e.StackTrace); // DTEMP
         }
 
         // ---- coroutines ----

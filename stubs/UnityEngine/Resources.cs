@@ -94,7 +94,8 @@ namespace UnityEngine
         /// A prefab file: one component type name a line, "tag NAME", "layer NAME|NUMBER", "child
         /// NAME" whose own lines follow indented by two more spaces, and "set Type.field VALUE" for a
         /// serialized value: a number, word or enum name; for a list, its items, or a count of blank
-        /// art items; for an object reference, the names of objects below.
+        /// art items; for an object reference, the names of objects below (or a prefab's path); for a [Serializable] class
+        /// item, field=value pairs joined by commas (a list there: its items joined by '|').
         /// </summary>
         static GameObject LoadPrefab(string path, string file)
         {
@@ -211,11 +212,47 @@ namespace UnityEngine
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 Transform named = go.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == text);
+                if (named == null && text.Contains("/"))
+                {
+                    // Another prefab, by its path under Resources.
+                    GameObject asset = Load<GameObject>(text);
+                    return asset == null || type == typeof(GameObject) ? asset : (object)asset.Find(type);
+                }
                 return named == null ? null : type == typeof(GameObject) ? (object)named.gameObject : named.gameObject.Find(type);
             }
             if (type.IsEnum)
             {
                 return Enum.Parse(type, text);
+            }
+            if (typeof(System.Collections.IList).IsAssignableFrom(type))
+            {
+                // A list in an item: its items joined by '|'.
+                Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                object[] values = text.Split('|').Select(v => Value(go, element, v)).ToArray();
+                System.Collections.IList list = type.IsArray ? Array.CreateInstance(element, values.Length) : (System.Collections.IList)Activator.CreateInstance(type);
+                for (int i = 0; i < values.Length; i++)
+                {
+                    if (type.IsArray)
+                    {
+                        list[i] = values[i];
+                    }
+                    else
+                    {
+                        list.Add(values[i]);
+                    }
+                }
+                return list;
+            }
+            if (type.IsClass && type != typeof(string) && text.Contains("="))
+            {
+                // An item of a [Serializable] class: field=value pairs joined by commas.
+                object item = Activator.CreateInstance(type, true);
+                foreach (string[] pair in text.Split(',').Select(p => p.Split('=')))
+                {
+                    System.Reflection.FieldInfo f = type.GetField(pair[0]);
+                    f.SetValue(item, Value(go, f.FieldType, pair[1]));
+                }
+                return item;
             }
             return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }

@@ -1,0 +1,228 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class CampaignTests
+{
+    static DataKeeper Keeper
+    {
+        get { return GameData.Instance.dataKeeper; }
+    }
+
+    static GameController Game
+    {
+        get { return GameController.Instance; }
+    }
+
+    static ShipController Ship
+    {
+        get { return GameController.Instance.PlayerShip; }
+    }
+
+    static T Live<T>() where T : Object
+    {
+        return Object.FindObjectOfType<T>();
+    }
+
+    static T Field<T>(object target, string field)
+    {
+        return (T)Engine.GetField(target, field);
+    }
+
+    static Button LevelButton(int level)
+    {
+        return Field<Transform>(Live<UICampaignController>(), "levelMap").GetChild(level - 1).GetComponent<Button>();
+    }
+
+    /// <summary>Home's play button, the level on the map, then Play, until the first wave flies in.</summary>
+    static void StartLevel(int level, params string[] inPopup)
+    {
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick " + level);
+        Fresh.Type(inPopup);
+        Fresh.Type("PopupLevelConfirm.Play_OnClick");
+        Assert.True(Engine.RunUntil(() => Game && Game.enemies.Count > 0, 20f));
+    }
+
+    /// <summary>Flies the ship into an enemy on screen (a test can't steer it by touch).</summary>
+    static void Crash()
+    {
+        Assert.True(Engine.RunUntil(() => !Ship.invulnerable && !Ship.Shielding && Game.enemies.Any(e => e.inScreen), 30f));
+        Ship.myTransform.position = Game.enemies.First(e => e.inScreen).myTransform.position;
+        Assert.True(Engine.RunUntil(() => Ship.isDead, 1f));
+    }
+
+    static void Win()
+    {
+        Assert.True(Engine.RunUntil(() => Live<PopupVictory>(), 400f));
+        Engine.RunFor(8f);
+    }
+
+    [Fact]
+    public void ClearingLevelOneWinsItsRewardsAndStarsAndUnlocksLevelTwoOnTheMap()
+    {
+        Fresh.Home();
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 11");
+        Assert.False(LevelButton(2).enabled);
+        Assert.False(Field<Button>(Live<PopupLevelConfirm>(), "btnPlay").interactable);
+        Fresh.Type("PopupLevelConfirm.Close_OnClick");
+        int gold = Keeper.Gold;
+        StartLevel(1);
+        Assert.Equal(4, Game.WaveLists.Count);
+        Assert.True(Engine.RunUntil(() => Game.enemies.Any(e => e.name == "Magbolt"), 200f));
+        Win();
+
+        PopupVictory victory = Live<PopupVictory>();
+        int stars = Keeper.GetStarRatingByLevel(1);
+        Assert.InRange(stars, 1, 3);
+        GameObject starView = Field<GameObject>(victory, "g_star");
+        Assert.Equal(stars, Enumerable.Range(0, 3).Count(i => starView.transform.GetChild(i).gameObject.activeSelf));
+        Assert.Equal(Game.collectedGold, victory.rewardGoldDrop);
+        Assert.True(victory.rewardGold > 0);
+        Assert.True(Keeper.Gold >= gold + victory.rewardGoldDrop + victory.rewardGold);
+        Assert.Equal(2, Keeper.GetMaxLevel());
+
+        Fresh.Type("PopupVictory.BackMenu_OnClick");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene" && Live<UICampaignController>(), 10f));
+        Engine.RunFor(1f);
+        Assert.True(LevelButton(2).enabled);
+        Assert.False(LevelButton(3).enabled);
+        Assert.Equal(Static.FormatNumberAddChar(Keeper.Gold, ",", 999999999), Field<Text>(Live<UINavigatorController>(), "lb_gold").text);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void TheAutomaticFireKillsEnemiesLevelOneCantBeLostAndTheShipPicksUpTheDroppedCoinsAndPowerUps()
+    {
+        Fresh.Home();
+        StartLevel(1);
+        Assert.True(Engine.RunUntil(() => Field<int>(UINaviInGame.instance, "numEnemyKilled") > 0, 10f));
+        Crash();
+        Engine.RunFor(3f);
+        Assert.Null(Live<PopupDieCountDown>());
+        Assert.False(Ship.isDead);
+        // The ship follows the falling drops along the bottom of the screen.
+        Assert.True(Engine.RunUntil(() =>
+        {
+            Item drop = Game.items.FirstOrDefault(i => Game.collectedGold == 0 ? i is Coin : !(i is Coin));
+            if (drop)
+            {
+                Ship.myTransform.position = new Vector3(drop.myTransform.position.x, -5f);
+            }
+            return Game.collectedGold > 0 && (Ship.CurrentPowerUp > 0 || Ship.Shielding);
+        }, 90f));
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void DyingInLevelTwoOffersARevivalButNoAdThenSurrenderingShowsTheDefeatAndLeadsBackToTheMap()
+    {
+        Fresh.Home();
+        Keeper.UpdateLevelProgress(1, true, 3);
+        StartLevel(2);
+        Crash();
+        Assert.True(Engine.RunUntil(() => Live<PopupDieCountDown>(), 3f));
+        PopupDieCountDown revive = Live<PopupDieCountDown>();
+        Assert.Equal(0f, Time.timeScale);
+        Assert.False(Field<Button>(revive, "btn_ReviveAds").gameObject.activeSelf);
+        Assert.True(Field<Button>(revive, "btn_Surrender").gameObject.activeSelf);
+
+        Fresh.Type("PopupDieCountDown.Surrender_OnClick", "wait 3");
+        Assert.True(Live<PopupDefeat>());
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Game.enemies);
+        Fresh.Type("PopupDefeat.MainMenu_OnClick");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene" && Live<UICampaignController>(), 10f));
+        Assert.Equal(2, Keeper.GetMaxLevel());
+        Assert.Equal(1, Keeper.GetLevelPlayedTimes(2));
+        Assert.Equal(0, Keeper.GetStarRatingByLevel(2));
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void TheFirstRevivalIsFreeTheNextCostsTwoCrystalsAndLettingTheCountdownRunOutIsADefeat()
+    {
+        Fresh.Home();
+        Keeper.UpdateLevelProgress(1, true, 3);
+        StartLevel(2);
+        Crash();
+        Assert.True(Engine.RunUntil(() => Live<PopupDieCountDown>(), 3f));
+        Fresh.Type("PopupDieCountDown.Revive_OnClick");
+        Assert.True(Engine.RunUntil(() => !Ship.isDead && !Ship.invulnerable, 5f));
+        Assert.True(Vector3.Distance(new Vector3(0, -5), Ship.myTransform.position) < 0.01f);
+        Assert.Equal(8, Keeper.Crystal);
+
+        Crash();
+        Assert.True(Engine.RunUntil(() => Live<PopupDieCountDown>(), 3f));
+        Assert.Equal("2", Field<Text>(Live<PopupDieCountDown>(), "lb_price_revive").text);
+        Fresh.Type("PopupDieCountDown.Revive_OnClick");
+        Assert.Equal(6, Keeper.Crystal);
+        Assert.Equal(1, UINaviInGame.instance.reviveCount);
+
+        Crash();
+        Assert.True(Engine.RunUntil(() => Live<PopupDieCountDown>(), 3f));
+        Assert.Equal("4", Field<Text>(Live<PopupDieCountDown>(), "lb_price_revive").text);
+        Fresh.Type("wait 6");
+        Assert.Null(Live<PopupDieCountDown>());
+        Assert.True(Live<PopupDefeat>());
+        Assert.Equal(6, Keeper.Crystal);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void TheBackKeyPausesTheLevelResumeGoesOnAndQuitLeavesForTheMap()
+    {
+        Fresh.Home();
+        StartLevel(1);
+        Fresh.Type("key Escape");
+        Assert.True(Live<PopupMenuInGame>());
+        Assert.Equal(0f, Time.timeScale);
+        Vector3 enemy = Game.enemies[0].myTransform.position;
+        Fresh.Type("wait 2");
+        Assert.Equal(enemy, Game.enemies[0].myTransform.position);
+
+        Fresh.Type("PopupMenuInGame.Resume_OnClick", "wait 1");
+        Assert.Null(Live<PopupMenuInGame>());
+        Assert.Equal(1f, Time.timeScale);
+        Fresh.Type("key Escape", "PopupMenuInGame.Back_MainMenu");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene" && Live<UICampaignController>(), 10f));
+        Assert.Equal(1, Keeper.GetMaxLevel());
+        Assert.Equal(1, Keeper.GetLevelPlayedTimes(1));
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void ArmedBoostersAreSpentOnPlayAndStartTheLevelShieldedWithTwoGunUpgrades()
+    {
+        Fresh.Home();
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 1",
+            "PopupLevelConfirm.Booster_OnClick booster_shield");
+        // None held: the slot stays empty.
+        Assert.False(UIPlayerInfor.Instance.IsShieldBoostActived);
+        Keeper.AddBoosterShield(1);
+        Keeper.AddBoosterGun(1);
+        Keeper.AddBoosterOverload(1);
+        StartLevel(1, "PopupLevelConfirm.Booster_OnClick booster_shield", "PopupLevelConfirm.Booster_OnClick booster_gun",
+            "PopupLevelConfirm.Booster_OnClick booster_overload", "PopupLevelConfirm.Booster_OnClick booster_overload");
+        Assert.Equal(0, Keeper.BoosterShieldCount);
+        Assert.Equal(0, Keeper.BoosterGunCount);
+        Assert.Equal(1, Keeper.BoosterOverloadCount);
+        Assert.True(Engine.RunUntil(() => Ship.Shielding && Ship.CurrentPowerUp == 2, 5f));
+        Assert.False(Ship.overLoading);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void AfterAVictoryNextLevelConfirmsAndPlaysLevelTwo()
+    {
+        Fresh.Home();
+        StartLevel(1);
+        Win();
+        Fresh.Type("PopupVictory.NextLevel_Onclick", "PopupLevelConfirm.Play_OnClick");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneInGame" && Game && Game.enemies.Count > 0, 20f));
+        Assert.Equal("2", Game.currentLevelNumber);
+        Assert.Equal(5, Game.WaveLists.Count);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+}
