@@ -130,7 +130,19 @@ public static partial class Scenes
             case ShipValiant _:
                 Engine.SetField(ship, "turrets", turrets);
                 break;
+            case ShipSpitfire _:
+                Engine.SetField(ship, "turretBulletName", "SpitfireMissile");
+                Engine.SetField(ship, "overloadMissile", "SpitfireMissile");
+                break;
+            case ShipCryo _:
+                Engine.SetField(ship, "turretBulletName", "CryoIce");
+                for (int e = 0; e < 4; e++)
+                {
+                    Engine.SetField(ship, "mainGunIces" + e, Blanks<SpriteRenderer>(go, "ice" + e, 2));
+                }
+                break;
             case ShipFizard _:
+                Engine.SetField(ship, "turretBulletName", "HeatSeekingMissile");
                 Engine.SetField(ship, "specialBullet", "Bullet");
                 for (int e = 1; e <= 3; e++)
                 {
@@ -143,6 +155,7 @@ public static partial class Scenes
                 Engine.SetField(ship, "turretChainCounts", new[] { 2, 3, 4 });
                 break;
             case ShipProximo _:
+                Engine.SetField(ship, "turretBulletName", "ProximoEnergySphere");
                 Engine.SetField(ship, "specialBullet", "Bullet");
                 break;
             case ShipCorvus _:

@@ -46,7 +46,18 @@ public class ItemTraining : MonoBehaviour {
     }
 
     public void RefreshUI() {
-
+        UpgradeTraining config = UIConfig.Instance.GetUpgradeConfig().GetSkillConfig(idItem);
+        OwnedSkill skill = UIPlayerInfor.Instance.dataPlayer.listSkill.Find(s => s.idSkill == idItem);
+        int level = skill == null ? 0 : skill.level;
+        lb_name.text = config.nameSkill.ToString();
+        lb_decs.text = config.description;
+        lb_status.text = level + "/" + config.max_level;
+        slider_progress_collect.value = GameData.Instance.dataKeeper.TrainingCardAmount;
+        lb_progress_collect.text = GameData.Instance.dataKeeper.TrainingCardAmount + "/" + config.num_card_to_upgrade;
+        lb_gold.text = Static.FormatNumberAddChar((long)UIConfig.Instance.GetUpgradeConfig().GetInforGoldToUpLevelSkill(level + 1, idItem), ",");
+        // Training needs an owned skill below its max level; the gold is checked on the click.
+        btnTrain.interactable = skill != null && level < config.max_level;
+        btnMaxLevel.gameObject.SetActive(skill != null && level >= config.max_level);
     }
 
     public void SetListener (PilotTrainingController listener) {

@@ -195,6 +195,7 @@ public class LootBox : MonoBehaviour
 
     public void SetDelegate(GachaController cbLootBox)
     {
+        this.cbLootBox = cbLootBox;
     }
 
     public void OpenLootBox()

@@ -63,8 +63,24 @@ public class PopupDetailTraining : MonoBehaviour {
     }
 
     public void SetContentView(int idSkill) {
- 
-
+        curIdSkill = idSkill;
+        UpgradeTraining config = UIConfig.Instance.GetUpgradeConfig().GetSkillConfig(idSkill);
+        OwnedSkill skill = UIPlayerInfor.Instance.dataPlayer.listSkill.Find(s => s.idSkill == idSkill);
+        int numUpgrade = skill == null ? 0 : skill.num_upgrade;
+        float power = skill == null ? config.base_power : skill.power;
+        int sumCard = GameData.Instance.dataKeeper.TrainingCardAmount;
+        int cardNeed = UIConfig.Instance.GetUpgradeConfig().GetSumCardToUpGradeSkill(idSkill, numUpgrade);
+        lb_name.text = config.nameSkill.ToString();
+        lb_status.text = GetStringInforUpGrade(numUpgrade);
+        lb_level.text = (skill == null ? 0 : skill.level).ToString();
+        lb_power.text = power.ToString();
+        lb_power_up.text = (power * (100 + config.base_percent_damage_inc_after_upgrade) / 100f).ToString();
+        lb_num_card_progress.text = sumCard + "/" + cardNeed;
+        slider_Progr_Collected.maxValue = cardNeed;
+        slider_Progr_Collected.value = sumCard;
+        g_owner.SetActive(skill != null);
+        // The upgrade layout shows only while the cards are there and upgrades are left.
+        SetViewDetailPopup(sumCard < cardNeed || numUpgrade >= config.max_upgrade);
     }
 
     /// <summary>

@@ -235,7 +235,7 @@ public class PopupLevelConfirm : SingletonLayer<PopupLevelConfirm>
         // In gameplay scenes, closing also leaves the level. After a win, the victory popup's own
         // back action runs. Otherwise a loss is logged with the revives left, 3 − reviveCount,
         // before returning to the level map.
-        if (SceneManager.GetActiveScene().name.Equals("SceneIngame"))
+        if (SceneManager.GetActiveScene().name.Equals("SceneInGame"))
         {
             if (GameController.Instance.isWon)
             {
@@ -436,7 +436,7 @@ public class PopupLevelConfirm : SingletonLayer<PopupLevelConfirm>
     {
         // From gameplay scenes the upgrade tab is preselected before loading home. On the home
         // screen the popup closes and the tab switches in place.
-        if (SceneManager.GetActiveScene().name.Equals("SceneIngame") || SceneManager.GetActiveScene().name.Equals("SceneEndless"))
+        if (SceneManager.GetActiveScene().name.Equals("SceneInGame") || SceneManager.GetActiveScene().name.Equals("SceneEndless"))
         {
             UIPlayerInfor.Instance.curTab = TAB_TYPE.TAB_UPGRADE;
             FaderScene.Instance.GotoScreen(SCREEN_NAME.HOME);

@@ -77,9 +77,13 @@ public class TestPanel : MonoBehaviour {
     }
 
     public void ToggleEnemy() {
+        foreach (BaseEnemy enemy in GameController.Instance.enemies)
+            if (enemy.enemyType != EnemyType.Boss) enemy.gameObject.SetActive(enemyToggle.isOn);
     }
 
     public void ToggleBoss() {
+        foreach (BaseEnemy enemy in GameController.Instance.enemies)
+            if (enemy.enemyType == EnemyType.Boss) enemy.gameObject.SetActive(bossToggle.isOn);
     }
 
     public void ToggleBG() {

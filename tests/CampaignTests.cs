@@ -99,9 +99,9 @@ public class CampaignTests
         StartLevel(1);
         Assert.True(Engine.RunUntil(() => Field<int>(UINaviInGame.instance, "numEnemyKilled") > 0, 10f));
         Crash();
-        Engine.RunFor(3f);
+        Assert.True(Engine.RunUntil(() => !Ship.isDead, 3f));
+        Engine.RunFor(2f);
         Assert.Null(Live<PopupDieCountDown>());
-        Assert.False(Ship.isDead);
         // The ship follows the falling drops along the bottom of the screen.
         Assert.True(Engine.RunUntil(() =>
         {
@@ -214,7 +214,7 @@ public class CampaignTests
     }
 
     [Fact]
-    public void AfterAVictoryNextLevelConfirmsAndPlaysLevelTwo()
+    public void NextLevelAfterAVictoryPlaysLevelTwoWhoseGolemBossEndsInAVictoryThatUnlocksLevelThree()
     {
         Fresh.Home();
         StartLevel(1);
@@ -223,6 +223,18 @@ public class CampaignTests
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneInGame" && Game && Game.enemies.Count > 0, 20f));
         Assert.Equal("2", Game.currentLevelNumber);
         Assert.Equal(5, Game.WaveLists.Count);
+        Assert.True(Engine.RunUntil(() => Game.enemies.Any(e => e.name == "Golem" && e.enemyType == EnemyType.Boss), 200f));
+        // Revived whenever the ship is shot down.
+        Assert.True(Engine.RunUntil(() =>
+        {
+            if (Live<PopupDieCountDown>())
+            {
+                Live<PopupDieCountDown>().Revive_OnClick();
+            }
+            return Live<PopupVictory>();
+        }, 400f));
+        Assert.Equal(3, Keeper.GetMaxLevel());
+        Assert.InRange(Keeper.GetStarRatingByLevel(2), 1, 3);
         Assert.Equal(0, Engine.ExceptionCount);
     }
 }

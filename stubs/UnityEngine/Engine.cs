@@ -564,7 +564,6 @@ namespace UnityEngine
             string where = (e.StackTrace ?? "").Split('\n').Select(l => l.Trim())
                 .FirstOrDefault(l => l.Length > 0 && !l.StartsWith("at System.") && !l.StartsWith("at UnityEngine.Engine")) ?? "";
             Debug.Log(e.GetType().Name + ": " + e.Message + " " + where);
-            if (Environment.GetEnvironmentVariable("DTRACE") != null) Debug.Log(e.StackTrace); // DTEMP
         }
 
         // ---- coroutines ----

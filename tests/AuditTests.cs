@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs that the first commit's empty members left without a result.</summary>
+public class AuditTests
+{
+    static DataKeeper Keeper
+    {
+        get { return GameData.Instance.dataKeeper; }
+    }
+
+    static string Label(object target, string field)
+    {
+        return ((Text)Engine.GetField(target, field)).text;
+    }
+
+    [Fact]
+    public void TheGachaSceneHasALootBoxCardThatOpensForFiveCrystals()
+    {
+        Fresh.Home();
+        Fresh.Type("FaderScene.GotoScreen GACHA", "wait 3");
+        LootBox card = Object.FindObjectOfType<LootBox>();
+        Assert.Same(Object.FindObjectOfType<GachaController>(), Engine.GetField(card, "cbLootBox"));
+        int crystal = Keeper.Crystal;
+        int won = ((List<UIReward>)Engine.GetField(card, "listRewardBox"))
+            .Where(r => r.itemReward == ITEM_NAME.CRYSTAL_SMALL_AMOUNT || r.itemReward == ITEM_NAME.CRYSTAL_MEDIUM_AMOUNT).Sum(r => (int)r.sumReward);
+        Fresh.Type("LootBox.OpenLootBox", "wait 1");
+        Assert.Equal(crystal - 5 + won, Keeper.Crystal);
+        Assert.NotNull(Object.FindObjectOfType<PopupOpenBox>());
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void ATrainingRowShowsItsCardsAndOpensTheSkillsDetail()
+    {
+        Fresh.Home();
+        Keeper.EarnTrainingCard(1);
+        Fresh.Type("UINavigatorController.SwitchTab TAB_UPGRADE", "wait 1", "UIUpgradeController.SwitchTab_Onclick btn_tab_upgrade_pilot", "wait 1",
+            "ItemTraining#2.GetMore_OnClick");
+        Assert.All(Object.FindObjectsOfType<ItemTraining>(), row => Assert.Equal("1/2", Label(row, "lb_progress_collect")));
+        PopupDetailTraining popup = Object.FindObjectOfType<PopupDetailTraining>();
+        Assert.Equal("PILOT_SHIELD", Label(popup, "lb_name"));
+        Assert.Equal(STRING_TRAING_UPGRADE.UNLOCK, Label(popup, "lb_status"));
+        Assert.Equal("1/2", Label(popup, "lb_num_card_progress"));
+        Assert.Equal("105", Label(popup, "lb_power_up"));
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+}
