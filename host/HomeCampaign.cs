@@ -7,7 +7,7 @@ public static partial class Scenes
 {
     /// <summary>
     /// The play tab, placed in the home scene unopened: the campaign tab with its level map, one
-    /// button a level (its children: the stars, the ring).
+    /// button a level (its children: the stars, the ring); and the endless tab with its six reward slots.
     /// </summary>
     static partial void HomeCampaign(GameObject layers)
     {
@@ -20,6 +20,13 @@ public static partial class Scenes
             Child(map, "Level" + level, typeof(Button), typeof(Image));
         }
         campaign.AddComponent<UICampaignController>();
+        GameObject endless = Child(tab, "tab_endLess");
+        GameObject rewards = Child(endless, "listViewReward");
+        for (int i = 0; i < 6; i++)
+        {
+            Child(rewards, "reward" + i);
+        }
+        endless.AddComponent<UIEndLessController>();
         tab.AddComponent<TabPlayMode>();
     }
 

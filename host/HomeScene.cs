@@ -10,7 +10,11 @@ public static partial class Scenes
     {
         Common();
         GameObject layers = Root("LayerManager", typeof(LayerManager));
-        Root("UIHomeController", typeof(UIHomeController)).transform.SetParent(layers.transform, false);
+        // The home layer waits inactive: the navigator shows the tab that the player comes back to.
+        GameObject home = Root("UIHomeController");
+        home.SetActive(false);
+        home.AddComponent<UIHomeController>();
+        home.transform.SetParent(layers.transform, false);
         HomeUpgrades(layers);
         HomeShop(layers);
         HomeMeta(layers);

@@ -80,6 +80,7 @@ public static partial class Scenes
         player.tag = "Ship";
         player.layer = 9;
         player.transform.position = new Vector3(0, -5);
+        Lightning(player);
         ShipController ship = player.AddComponent<ShipController>();
         Engine.SetField(ship, "inScreenPosition", new Vector3(0, -5));
         Engine.SetField(ship, "startPosition", new Vector3(0, -10));
@@ -150,6 +151,7 @@ public static partial class Scenes
                 }
                 break;
             case ShipTempest _:
+                Engine.SetField(ship, "lightningManager", Lightning(go));
                 Engine.SetField(ship, "specialBulletName", "Bullet");
                 Engine.SetField(ship, "specialMiddleBulletName", "Bullet");
                 Engine.SetField(ship, "turretChainCounts", new[] { 2, 3, 4 });
@@ -163,6 +165,14 @@ public static partial class Scenes
                 break;
         }
         return ship;
+    }
+
+    /// <summary>The chain lightning of a ship, which hops between enemies.</summary>
+    static LightningManager Lightning(GameObject ship)
+    {
+        LightningManager lightning = Child(ship, "lightningManager", typeof(LightningManager)).GetComponent<LightningManager>();
+        Engine.SetField(lightning, "enemyMask", (LayerMask)LayerMask.GetMask("Enemy"));
+        return lightning;
     }
 
     /// <summary>Blank scene objects under a parent, named name0, name1 ..., as a component type.</summary>

@@ -5,9 +5,9 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    /// <summary>The ship test screen.</summary>
+    /// <summary>The ship test: the in-game scene with the test controller, which flies level "-100".</summary>
     static void TestShip()
     {
-        Common();
+        InGameScene(typeof(ShipTestController)).SetActive(true);
     }
 }

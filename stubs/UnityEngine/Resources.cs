@@ -91,7 +91,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A prefab file: one component type name a line, "tag NAME", "layer NAME|NUMBER", "child
+        /// A prefab file: one component type name a line, "tag NAME", "layer NAME|NUMBER", "rotation Z", "child
         /// NAME" whose own lines follow indented by two more spaces, and "set Type.field VALUE" for a
         /// serialized value: a number, word or enum name; for a list, its items, or a count of blank
         /// art items; for an object reference, the names of objects below (or a prefab's path); for a [Serializable] class
@@ -139,6 +139,10 @@ namespace UnityEngine
                 {
                     int layer;
                     go.layer = int.TryParse(words[1], out layer) ? layer : LayerMask.NameToLayer(words[1]);
+                }
+                else if (words[0] == "rotation")
+                {
+                    go.transform.localEulerAngles = new Vector3(0, 0, float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                 }
                 else if (words[0] == "child")
                 {
@@ -223,6 +227,10 @@ namespace UnityEngine
             if (type.IsEnum)
             {
                 return Enum.Parse(type, text);
+            }
+            if (type == typeof(LayerMask))
+            {
+                return (LayerMask)LayerMask.GetMask(text.Split(' ', '|'));
             }
             if (typeof(System.Collections.IList).IsAssignableFrom(type))
             {

@@ -1,0 +1,166 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class EndlessTests
+{
+    static DataKeeper Keeper
+    {
+        get { return GameData.Instance.dataKeeper; }
+    }
+
+    static EndlessController Endless
+    {
+        get { return (EndlessController)GameController.Instance; }
+    }
+
+    static ShipController Ship
+    {
+        get { return GameController.Instance.PlayerShip; }
+    }
+
+    static T Live<T>() where T : Object
+    {
+        return Object.FindObjectOfType<T>();
+    }
+
+    static T Field<T>(object target, string field)
+    {
+        return (T)Engine.GetField(target, field);
+    }
+
+    /// <summary>Endless unlocked and every unlock already seen; home's endless button, then Play.</summary>
+    static void StartEndless()
+    {
+        Keeper.SetCurrentLevelUnlock(6);
+        foreach (UNLOCK_PROGRESS unlock in System.Enum.GetValues(typeof(UNLOCK_PROGRESS)))
+        {
+            Keeper.SetFirstTimeProgression(unlock.ToString());
+        }
+        Fresh.Type("UIHomeController.Endless_OnClick", "wait 1", "UIEndLessController.PlayEndless_OnClick");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneEndless" && GameController.Instance && Endless.enemies.Count > 0, 20f));
+    }
+
+    /// <summary>The ship dodges every shot (a test can't steer it by touch) until that wave has come.</summary>
+    static void FlyTo(int wave, float seconds)
+    {
+        Assert.True(Engine.RunUntil(() =>
+        {
+            Ship.invulnerable = true;
+            return Endless.CurrentWaveNumber == wave && Endless.enemies.Count > 0;
+        }, seconds));
+        Ship.invulnerable = false;
+    }
+
+    /// <summary>Flies the ship into an enemy on screen.</summary>
+    static void Crash()
+    {
+        GameController game = GameController.Instance;
+        Assert.True(Engine.RunUntil(() => !Ship.invulnerable && !Ship.Shielding && game.enemies.Any(e => e.inScreen), 30f));
+        Ship.myTransform.position = game.enemies.First(e => e.inScreen).myTransform.position;
+        Assert.True(Engine.RunUntil(() => Ship.isDead, 1f));
+    }
+
+    static void Die()
+    {
+        Crash();
+        Assert.True(Engine.RunUntil(() => Live<PopupDieCountDown>(), 4f));
+        Fresh.Type("PopupDieCountDown.Surrender_OnClick", "wait 6");
+    }
+
+    [Fact]
+    public void EndlessOpensAtItsUnlockAndARunOfRisingWavesEndsInAGameOverThatKeepsTheGoldTheBestWaveAndTheQuest()
+    {
+        Fresh.Home();
+        Button button = Field<Button>(Live<UIHomeController>(), "btnEndless");
+        Assert.False(button.interactable);
+        Keeper.SetCurrentLevelUnlock(6);
+        Fresh.Type("UINavigatorController.SwitchTab TAB_UPGRADE", "wait 1", "UINavigatorController.SwitchTab TAB_PLAY", "wait 1");
+        Assert.True(button.interactable);
+        Fresh.Type("UIHomeController.Endless_OnClick", "wait 1");
+        UIEndLessController tab = Live<UIEndLessController>();
+        Assert.Equal("1", Field<Text>(tab, "lb_level").text);
+        Assert.Equal("Best wave: 0", Field<Text>(tab, "lb_best_wave").text);
+
+        int gold = Keeper.Gold;
+        IQuest quest = GameData.Instance.questKeeper.GetQuest("PASS_WAVE_X_ENDLESS");
+        StartEndless();
+        Assert.Equal(1, Endless.CurrentWaveNumber);
+        float hp = Endless.CurrentGameWave.waveDifficult.mobHP;
+        FlyTo(3, 60f);
+        Assert.True(Endless.CurrentGameWave.waveDifficult.mobHP > hp);
+        Assert.Equal(2, quest.curProgress);
+
+        Crash();
+        Assert.True(Engine.RunUntil(() => Live<PopupDieCountDown>(), 4f));
+        // No free first revival in endless: it costs a crystal.
+        Assert.Equal("1", Field<Text>(Live<PopupDieCountDown>(), "lb_price_revive").text);
+        Fresh.Type("PopupDieCountDown.Surrender_OnClick", "wait 6");
+        PopupGameOverEndless over = Live<PopupGameOverEndless>();
+        Assert.True(over);
+        Assert.Empty(Endless.enemies);
+        Assert.Equal(Endless.collectedGold > 0 ? 1 : 0, Field<GameObject>(over, "listViewReward").transform.childCount);
+        Assert.Equal(gold + Endless.collectedGold, Keeper.Gold);
+        Assert.Equal(3, Keeper.GetHighestEndlessPassedWave());
+        Assert.Equal(0, Keeper.NumEndlessRewardReceived);
+
+        Fresh.Type("PopupGameOverEndless.MainMenu_OnClick");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene", 10f));
+        Engine.RunFor(1f);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void PassingFiveWavesPastTheMiniBossWinsTheFirstEndlessRewardOnce()
+    {
+        Fresh.Home();
+        StartEndless();
+        int gold = Keeper.Gold;
+        FlyTo(5, 60f);
+        Assert.Equal(EnemyType.MiniBoss, Endless.enemies[0].enemyType);
+        FlyTo(6, 150f);
+        Die();
+        Assert.Equal(1, Keeper.NumEndlessRewardReceived);
+        Assert.Equal(gold + Endless.collectedGold + 500, Keeper.Gold);
+
+        // Replayed the same day, the same waves win no reward again.
+        gold = Keeper.Gold;
+        Fresh.Type("PopupGameOverEndless.Retry_Onclick");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneEndless" && GameController.Instance && Endless.enemies.Count > 0, 20f));
+        FlyTo(6, 150f);
+        Die();
+        Assert.Equal(gold + Endless.collectedGold, Keeper.Gold);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void TryingAnUnownedShipFliesTheTestLevelRevivedFreeWithNoGoldNorQuestsThenReturnsToTheUpgradeTab()
+    {
+        Fresh.Home();
+        int gold = Keeper.Gold;
+        int crystal = Keeper.Crystal;
+        Fresh.Type("UINavigatorController.SwitchTab TAB_UPGRADE", "wait 1", "UIUpgradeController.NextChoose_OnClick",
+            "UIUpgradeController.NextChoose_OnClick", "UIUpgradeController.ButtonTryShip");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneTestShip" && GameController.Instance && GameController.Instance.enemies.Count > 0, 20f));
+        GameController game = GameController.Instance;
+        Assert.Equal("-100", game.currentLevelNumber);
+        Assert.Equal("RedTail", Ship.CurrentShip.name);
+        Assert.False(UIPlayerInfor.Instance.HasOwnShip(2));
+        Crash();
+        Assert.True(Engine.RunUntil(() => !Ship.isDead, 3f));
+        Assert.Null(Live<PopupDieCountDown>());
+        Assert.True(Engine.RunUntil(() => game.currentWaveIndex == 1, 30f));
+        Assert.True(Field<int>(UINaviInGame.instance, "numEnemyKilled") > 0);
+        Assert.Equal(0, game.collectedGold);
+        Assert.Equal(0, GameData.Instance.questKeeper.GetQuest("ANY_ENEMY").curProgress);
+
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene", 60f));
+        Engine.RunFor(1f);
+        Assert.Equal(2, Field<int>(Live<UIUpgradeController>(), "currentItemShipChoose"));
+        Assert.Equal(gold, Keeper.Gold);
+        Assert.Equal(crystal, Keeper.Crystal);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+}
