@@ -16,6 +16,8 @@ public static partial class Scenes
         Engine.RegisterScene(First, LoadingApp);
         Engine.RegisterScene("LoadingScene", () => Loading(false));
         Engine.RegisterScene("HomeScene", Home);
+        // Loaded only by the older quest screens (UIQuest) and an unused FaderScene step: the home
+        // scene holds the level map (SCREEN_NAME.LEVELMAP loads HomeScene too).
         Engine.RegisterScene("LevelMap", Home);
         Engine.RegisterScene("SceneInGame", InGame);
         Engine.RegisterScene("SceneEndless", Endless);
