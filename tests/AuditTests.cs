@@ -3,15 +3,11 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Fresh;
 
 /// <summary>Jobs that the first commit's empty members left without a result.</summary>
 public class AuditTests
 {
-    static DataKeeper Keeper
-    {
-        get { return GameData.Instance.dataKeeper; }
-    }
-
     static string Label(object target, string field)
     {
         return ((Text)Engine.GetField(target, field)).text;

@@ -3,32 +3,13 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Fresh;
 
 public class EndlessTests
 {
-    static DataKeeper Keeper
-    {
-        get { return GameData.Instance.dataKeeper; }
-    }
-
     static EndlessController Endless
     {
         get { return (EndlessController)GameController.Instance; }
-    }
-
-    static ShipController Ship
-    {
-        get { return GameController.Instance.PlayerShip; }
-    }
-
-    static T Live<T>() where T : Object
-    {
-        return Object.FindObjectOfType<T>();
-    }
-
-    static T Field<T>(object target, string field)
-    {
-        return (T)Engine.GetField(target, field);
     }
 
     /// <summary>Endless unlocked and every unlock already seen; home's endless button, then Play.</summary>

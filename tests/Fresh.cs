@@ -61,6 +61,26 @@ public static class Fresh
         return folder;
     }
 
+    public static DataKeeper Keeper
+    {
+        get { return GameData.Instance.dataKeeper; }
+    }
+
+    public static ShipController Ship
+    {
+        get { return GameController.Instance.PlayerShip; }
+    }
+
+    public static T Live<T>() where T : Object
+    {
+        return Object.FindObjectOfType<T>();
+    }
+
+    public static T Field<T>(object target, string field)
+    {
+        return (T)Engine.GetField(target, field);
+    }
+
     /// <summary>Taps and waits as typed on the host's input.</summary>
     public static void Type(params string[] lines)
     {

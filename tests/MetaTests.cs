@@ -3,27 +3,13 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Fresh;
 
 public class MetaTests
 {
-    static DataKeeper Keeper
-    {
-        get { return GameData.Instance.dataKeeper; }
-    }
-
     static QuestKeeper Quests
     {
         get { return GameData.Instance.questKeeper; }
-    }
-
-    static T Live<T>() where T : Object
-    {
-        return Object.FindObjectOfType<T>();
-    }
-
-    static T Field<T>(object target, string field)
-    {
-        return (T)Engine.GetField(target, field);
     }
 
     static ItemQuest Item(IQuest quest)

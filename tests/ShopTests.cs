@@ -3,14 +3,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Fresh;
 
 public class ShopTests
 {
-    static DataKeeper Keeper
-    {
-        get { return GameData.Instance.dataKeeper; }
-    }
-
     static List<UIReward> Rewards()
     {
         return (List<UIReward>)Engine.GetField(LootBoxController.Instance, "listRewardBox");

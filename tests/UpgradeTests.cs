@@ -2,22 +2,13 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Fresh;
 
 public class UpgradeTests
 {
-    static DataKeeper Keeper
-    {
-        get { return GameData.Instance.dataKeeper; }
-    }
-
     static UIPlayerInfor Player
     {
         get { return UIPlayerInfor.Instance; }
-    }
-
-    static T Live<T>() where T : Object
-    {
-        return Object.FindObjectOfType<T>();
     }
 
     static string Label(Component c, string field)
