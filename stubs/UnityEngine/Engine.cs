@@ -257,15 +257,6 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        /// <summary>Sends OnApplicationPause to every script, as when the phone puts the app away or back.</summary>
-        public static void Pause(bool paused)
-        {
-            foreach (MonoBehaviour mb in AllBehaviours().ToArray())
-            {
-                Call(mb, "OnApplicationPause", paused);
-            }
-        }
-
         /// <summary>Forgets every object and registration (a fresh start for a test).</summary>
         public static void Reset()
         {
