@@ -218,6 +218,7 @@ namespace UnityEngine
             Broadcast("Update");
             ResumeCoroutines(c => !(c.wait is WaitForFixedUpdate) && !(c.wait is WaitForEndOfFrame));
             RunInvokes();
+            ClipEvents.Update();
             Guard(AfterUpdate);
             AdvanceSceneLoad();
             Broadcast("LateUpdate");
@@ -273,6 +274,7 @@ namespace UnityEngine
             pendingStart.Clear();
             coroutines.Clear();
             invokes.Clear();
+            ClipEvents.Clear();
             destroyQueue.Clear();
             visible.Clear();
             scenes.Clear();
@@ -467,7 +469,7 @@ namespace UnityEngine
 
         // ---- messages ----
 
-        static MethodInfo FindMethod(Type type, string name, int argCount)
+        internal static MethodInfo FindMethod(Type type, string name, int argCount)
         {
             string key = type.FullName + "." + name + "/" + argCount;
             MethodInfo found;
@@ -884,6 +886,7 @@ namespace UnityEngine
                     if (from is Behaviour b)
                     {
                         ((Behaviour)pair.Value).SetEnabledSilently(b.enabled);
+                        ClipEvents.Track((Behaviour)pair.Value);
                     }
                 }
             }

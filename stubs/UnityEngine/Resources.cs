@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources: loads from the Resources folder beside the program (the game's
 // src/Resources, copied by the build). <path>.txt or .json is a TextAsset; a ScriptableObject type is
 // read from <path>.json (its serialized fields; an untyped load takes the type named like the file);
-// a GameObject prefab is <path>.prefab, one component type name a line (see LoadPrefab). Art and sound asked for by
+// a GameObject prefab is <path>.prefab, one component type name a line, with its serialized values and its
+// animation events (see LoadPrefab). Art and sound asked for by
 // type are blank placeholders. The same path gives the same object each time, as in Unity.
 using System;
 using System.Collections.Generic;
@@ -96,6 +97,10 @@ namespace UnityEngine
         /// serialized value: a number, word or enum name; for a list, its items, or a count of blank
         /// art items; for an object reference, the names of objects below (or a prefab's path); for a [Serializable] class
         /// item, field=value pairs joined by commas (a list there: its items joined by '|').
+        /// "event STATE TIME METHOD [ARGUMENT]" is an animation event of the object's Animator (or
+        /// Animation): the clip entered by the trigger or bool STATE (with the parameter values it needs:
+        /// "Attack[AttackIndex=1]"), by playing the clip named STATE, or by enabling the object ("enable"),
+        /// calls METHOD on the object's scripts TIME seconds after it starts (see ClipEvents).
         /// </summary>
         static GameObject LoadPrefab(string path, string file)
         {
@@ -108,7 +113,17 @@ namespace UnityEngine
                 GameObject root = Build(System.IO.Path.GetFileName(path), lines, ref index, 0, sets);
                 foreach (KeyValuePair<GameObject, string> set in sets)
                 {
-                    Set(set.Key, set.Value);
+                    string[] words = set.Value.Split(new[] { ' ' }, 2);
+                    if (words[0] == "event")
+                    {
+                        ClipEvent e = ClipEvent.Parse(words[1]);
+                        Animator animator = set.Key.GetComponent<Animator>();
+                        (animator != null ? animator.clipEvents : set.Key.GetComponent<Animation>().clipEvents).Add(e);
+                    }
+                    else
+                    {
+                        Set(set.Key, words[1]);
+                    }
                 }
                 return root;
             }
@@ -148,9 +163,9 @@ namespace UnityEngine
                 {
                     Build(words[1], lines, ref index, indent + 2, sets).transform.SetParent(go.transform, false);
                 }
-                else if (words[0] == "set")
+                else if (words[0] == "set" || words[0] == "event")
                 {
-                    sets.Add(new KeyValuePair<GameObject, string>(go, words[1]));
+                    sets.Add(new KeyValuePair<GameObject, string>(go, line.Trim()));
                 }
                 else
                 {
