@@ -96,7 +96,8 @@ namespace UnityEngine
         /// NAME" whose own lines follow indented by two more spaces, and "set Type.field VALUE" for a
         /// serialized value: a number, word or enum name; for a list, its items, or a count of blank
         /// art items; for an object reference, the names of objects below (or a prefab's path); for a [Serializable] class
-        /// item, field=value pairs joined by commas (a list there: its items joined by '|').
+        /// item, or an engine asset such as an AnimationClip, field=value pairs joined by commas (a list
+        /// there: its items joined by '|').
         /// "event STATE TIME METHOD [ARGUMENT]" is an animation event of the object's Animator (or
         /// Animation): the clip entered by the trigger or bool STATE (with the parameter values it needs:
         /// "Attack[AttackIndex=1]"), by playing the clip named STATE, or by enabling the object ("enable"),
@@ -273,7 +274,16 @@ namespace UnityEngine
                 foreach (string[] pair in text.Split(',').Select(p => p.Split('=')))
                 {
                     System.Reflection.FieldInfo f = type.GetField(pair[0]);
-                    f.SetValue(item, Value(go, f.FieldType, pair[1]));
+                    if (f != null)
+                    {
+                        f.SetValue(item, Value(go, f.FieldType, pair[1]));
+                    }
+                    else
+                    {
+                        // An engine asset's property, such as an AnimationClip's name and length.
+                        System.Reflection.PropertyInfo p = type.GetProperty(pair[0]);
+                        p.SetValue(item, Value(go, p.PropertyType, pair[1]));
+                    }
                 }
                 return item;
             }
