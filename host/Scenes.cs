@@ -21,7 +21,6 @@ public static partial class Scenes
         Engine.RegisterScene("LevelMap", Home);
         Engine.RegisterScene("SceneInGame", InGame);
         Engine.RegisterScene("SceneEndless", Endless);
-        Engine.RegisterScene("GachaScene", Gacha);
         Engine.RegisterScene("SceneTestShip", TestShip);
     }
 

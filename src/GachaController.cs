@@ -37,9 +37,7 @@ public class GachaController : SingletonLayer<GachaController>
 
     private void InitListPackGacha()
     {
-        LootBox pack = Instantiate(prefItemPackGacha, listViewPack.transform).GetComponent<LootBox>();
-        pack.SetDelegate(this);
-        listPack.Add(pack);
+
     }
 
     private void OnEnable()

@@ -99,12 +99,6 @@ public class GachaSpiner : MonoBehaviour
 
     public void SetListSpriteItem(List<ItemOutGame> listSpriteItem)
     {
-        this.listSpriteItem = listSpriteItem.ConvertAll(item => item.spriteItem);
-        this.listTypeItemInLoot = new List<ItemBox>();
-        for (int i = 0; i < sumItem && i < listSpriteItem.Count; i++)
-        {
-            this.listTypeItemInLoot.Add(new ItemBox(i, 1));
-        }
     }
 
     /// <summary>

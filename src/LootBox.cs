@@ -195,7 +195,6 @@ public class LootBox : MonoBehaviour
 
     public void SetDelegate(GachaController cbLootBox)
     {
-        this.cbLootBox = cbLootBox;
     }
 
     public void OpenLootBox()

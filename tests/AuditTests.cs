@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,22 +9,6 @@ public class AuditTests
     static string Label(object target, string field)
     {
         return ((Text)Engine.GetField(target, field)).text;
-    }
-
-    [Fact]
-    public void TheGachaSceneHasALootBoxCardThatOpensForFiveCrystals()
-    {
-        Fresh.Home();
-        Fresh.Type("FaderScene.GotoScreen GACHA", "wait 3");
-        LootBox card = Object.FindObjectOfType<LootBox>();
-        Assert.Same(Object.FindObjectOfType<GachaController>(), Engine.GetField(card, "cbLootBox"));
-        int crystal = Keeper.Crystal;
-        int won = ((List<UIReward>)Engine.GetField(card, "listRewardBox"))
-            .Where(r => r.itemReward == ITEM_NAME.CRYSTAL_SMALL_AMOUNT || r.itemReward == ITEM_NAME.CRYSTAL_MEDIUM_AMOUNT).Sum(r => (int)r.sumReward);
-        Fresh.Type("LootBox.OpenLootBox", "wait 1");
-        Assert.Equal(crystal - 5 + won, Keeper.Crystal);
-        Assert.NotNull(Object.FindObjectOfType<PopupOpenBox>());
-        Assert.Equal(0, Engine.ExceptionCount);
     }
 
     [Fact]

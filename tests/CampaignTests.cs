@@ -194,28 +194,107 @@ public class CampaignTests
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
-    [Fact]
-    public void NextLevelAfterAVictoryPlaysLevelTwoWhoseGolemBossEndsInAVictoryThatUnlocksLevelThree()
+    /// <summary>Plays on to the victory, tapping the revive whenever the ship is shot down.</summary>
+    static void WinReviving()
     {
-        Fresh.Home();
-        StartLevel(1);
-        Win();
-        Fresh.Type("PopupVictory.NextLevel_Onclick", "PopupLevelConfirm.Play_OnClick");
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneInGame" && Game && Game.enemies.Count > 0, 20f));
-        Assert.Equal("2", Game.currentLevelNumber);
-        Assert.Equal(5, Game.WaveLists.Count);
-        Assert.True(Engine.RunUntil(() => Game.enemies.Any(e => e.name == "Golem" && e.enemyType == EnemyType.Boss), 200f));
-        // Revived whenever the ship is shot down.
         Assert.True(Engine.RunUntil(() =>
         {
-            if (Live<PopupDieCountDown>())
+            if (Live<PopupDieCountDown>() && Field<Button>(Live<PopupDieCountDown>(), "btn_Revive").interactable)
             {
-                Live<PopupDieCountDown>().Revive_OnClick();
+                Fresh.Type("PopupDieCountDown.Revive_OnClick");
             }
             return Live<PopupVictory>();
         }, 400f));
-        Assert.Equal(3, Keeper.GetMaxLevel());
-        Assert.InRange(Keeper.GetStarRatingByLevel(2), 1, 3);
+        Engine.RunFor(8f);
+    }
+
+    [Fact]
+    public void EachVictorysNextLevelPlaysTheFollowingLevelOnPastLevelTwo()
+    {
+        Fresh.Home();
+        Keeper.AddCrystal(100);
+        StartLevel(1);
+        for (int level = 2; level <= 4; level++)
+        {
+            WinReviving();
+            Assert.Equal(level, Keeper.GetMaxLevel());
+            Fresh.Type("PopupVictory.NextLevel_Onclick", "PopupLevelConfirm.Play_OnClick");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneInGame" && Game && Game.enemies.Count > 0, 20f));
+            Assert.Equal(level.ToString(), Game.currentLevelNumber);
+            Assert.Equal(GameData.Instance.levels[level.ToString()].levelWaves.Count, Game.WaveLists.Count);
+        }
+        Assert.InRange(Keeper.GetStarRatingByLevel(3), 1, 3);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    /// <summary>Steers the ship along the bottom to where the enemy shots are farthest (a test can't see the screen).</summary>
+    static void Dodge()
+    {
+        if (Ship.isDead || !Ship.moveAble)
+        {
+            return;
+        }
+        int layer = LayerMask.NameToLayer("EnemyBullet");
+        Vector3[] shots = Engine.LiveObjects().Where(g => g.activeInHierarchy && g.layer == layer && g.transform.position.y > -5.5f)
+            .Select(g => g.transform.position).ToArray();
+        float best = float.MinValue;
+        for (float x = -2.5f; x <= 2.5f; x += 0.25f)
+        {
+            float room = shots.Select(p => Vector2.Distance(p, new Vector2(x, -5f))).DefaultIfEmpty(99f).Min() - Mathf.Abs(x - Ship.myTransform.position.x) * 0.05f;
+            if (room > best)
+            {
+                best = room;
+                Ship.myTransform.position = new Vector3(x, -5f);
+            }
+        }
+    }
+
+    [Fact]
+    public void TheGolemEndingLevelEightAttacksByItselfInEachPhaseAndCanShootTheShipDown()
+    {
+        Fresh.Home();
+        for (int level = 1; level <= 7; level++)
+        {
+            Keeper.UpdateLevelProgress(level, true, 3);
+        }
+        // A returning player's fully upgraded ship.
+        while (Keeper.GetShipLevel(0) < 60)
+        {
+            Keeper.UpgradeShip(0);
+        }
+        Keeper.EvolveShip(0);
+        Keeper.EvolveShip(0);
+        StartLevel(8);
+        System.Func<bool> revive = () =>
+        {
+            if (Live<PopupDieCountDown>())
+            {
+                Fresh.Type("PopupDieCountDown.Revive_OnClick");
+            }
+            return false;
+        };
+        Assert.True(Engine.RunUntil(() => revive() || Game.enemies.Any(e => e.name == "Golem" && e.enemyType == EnemyType.Boss), 300f));
+        MobBehavior golem = Game.enemies.Single().GetComponent<MobBehavior>();
+        int[] meteors = new int[3];
+        int[] waves = new int[3];
+        int shotDown = 0;
+        bool down = false;
+        Assert.True(Engine.RunUntil(() =>
+        {
+            revive();
+            Dodge();
+            GameObject[] shots = Engine.LiveObjects().Where(g => g.activeInHierarchy && g.name.StartsWith("GolemMeteor")).ToArray();
+            int phase = Mathf.Min(golem.CurrentPhaseIndex, 2);
+            meteors[phase] = Mathf.Max(meteors[phase], shots.Length);
+            // The middle attack's ring of twelve around the body.
+            waves[phase] = Mathf.Max(waves[phase], shots.Count(g => g.transform.position.y > 2f));
+            shotDown += Ship.isDead && !down ? 1 : 0;
+            down = Ship.isDead;
+            return Live<PopupVictory>() || Live<PopupDefeat>();
+        }, 300f));
+        Assert.All(meteors, count => Assert.True(count > 0));
+        Assert.True(waves[1] >= 12 && waves[2] >= 12);
+        Assert.True(shotDown > 0);
         Assert.Equal(0, Engine.ExceptionCount);
     }
 }

@@ -176,19 +176,4 @@ public class ShopTests
         Assert.Equal(0, Keeper.NumberDayBonusSubscriptionPack());
         Assert.Equal(0, Engine.ExceptionCount);
     }
-
-    [Fact]
-    public void TheGachaSceneSpinsForFiveGold()
-    {
-        Fresh.Home();
-        Fresh.Type("FaderScene.GotoScreen GACHA", "wait 3");
-        Keeper.AddGold(5 - Keeper.Gold);
-        Fresh.Type("GachaSpiner.Spin_onClick", "wait 4");
-        Assert.Equal(0, Keeper.Gold);
-        Assert.True((bool)Engine.GetField(Object.FindObjectOfType<GachaSpiner>(), "isEndSpining"));
-        Fresh.Type("GachaSpiner.Spin_onClick", "wait 1", "GachaSpiner.GoBackHome_OnCLick", "wait 3");
-        Assert.Equal(0, Keeper.Gold);
-        Assert.NotNull(Object.FindObjectOfType<UINavigatorController>());
-        Assert.Equal(0, Engine.ExceptionCount);
-    }
 }

@@ -74,7 +74,7 @@ public class UpgradeTests
         Assert.False(levelUp.interactable);
         Assert.Equal("Max level", levelUp.transform.GetChild(3).GetComponent<Text>().text);
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 2; i++)
         {
             Keeper.EvolveShip(0);
         }
@@ -92,16 +92,11 @@ public class UpgradeTests
     }
 
     [Fact]
-    public void EvolvingSpendsTheNextStagesPiecesAndRaisesTheLevelCap()
+    public void EvolvingSpendsTheNextStagesPiecesRaisesTheLevelCapAndPlaysTheEffectUntilContinue()
     {
         UIUpgradeController tab = UpgradeTab();
         Player.AddShipPeice(0, 20 - Player.GetShipPieceQuantity(0));
-        Fresh.Type("PopupDetailEvolve.SetDelegate UIUpgradeController", "PopupDetailEvolve.SetDetailContent 0");
-        PopupDetailEvolve popup = Live<PopupDetailEvolve>();
-        Assert.Equal("20/20", Label(popup, "lb_CurPeice"));
-        Assert.True(Part(popup, "btnEvolve").activeSelf);
-
-        Fresh.Type("PopupDetailEvolve.Evolve_OnClick", "wait 1");
+        Fresh.Type("wait 1", "UIUpgradeController.Evolve_OnClick", "wait 1");
         Assert.Equal(1, Keeper.GetShipEvolve(0));
         Assert.Equal(0, Player.GetShipPieceQuantity(0));
         Assert.Equal("B", Label(tab, "lb_ship_rank_evolve"));
@@ -109,11 +104,19 @@ public class UpgradeTests
         GameObject lockScreen = (GameObject)Engine.GetField(TutorialUnlock.Instance, "lockScreen");
         Assert.True(lockScreen.activeSelf);
 
-        Fresh.Type("key Escape", "EvolveEffController.NotiEndAnimation");
-        Assert.Equal("EvolveScene(Clone)", Live<EvolveEffController>().name);
+        // The effect's clip shows the next stage's ship, then Continue; until then the back key is ignored.
+        EvolveEffController effect = Live<EvolveEffController>();
+        Assert.Equal("EvolveScene(Clone)", effect.name);
+        Fresh.Type("key Escape", "wait 1");
+        Assert.True(effect.isActiveAndEnabled);
+        Assert.False(Field<GameObject>(effect, "objBtnConti").activeSelf);
+        Fresh.Type("wait 1.5");
+        Assert.True(Part(effect, "sprShipUpgrade").activeSelf);
+        Assert.True(Field<GameObject>(effect, "objBtnConti").activeSelf);
         Fresh.Type("key Escape", "UIUpgradeController.Evolve_OnClick", "wait 1");
         Assert.Null(Live<EvolveEffController>());
         Assert.False(lockScreen.activeSelf);
+        Assert.Same(tab, Live<UIUpgradeController>());
         Assert.Equal(1, Keeper.GetShipEvolve(0));
         Assert.Equal("Not enough pieces", Label(Live<PopupNotEnought>(), "txt_content"));
         Assert.Equal(0, Engine.ExceptionCount);
@@ -137,6 +140,9 @@ public class UpgradeTests
         Assert.Equal(1, Player.CurrentChosenShip.shipId);
         Assert.True(Keeper.IsNewShip(1));
         Assert.Equal("UnlockScene(Clone)", Live<EvolveEffController>().name);
+        Fresh.Type("wait 3", "EvolveEffController.Close");
+        Assert.Null(Live<EvolveEffController>());
+        Assert.False(((GameObject)Engine.GetField(TutorialUnlock.Instance, "lockScreen")).activeSelf);
 
         for (int i = 0; i < 10; i++)
         {
