@@ -10,7 +10,8 @@ using UnityEngine;
 /// would ("Type#N.Method" for the Nth of several live ones); "key NAME" holds a key down for one
 /// frame; "wait SECONDS" runs the frame loop that long; "click NAME" taps the live button of that
 /// object name, as wired by code ("NAME#N" for the Nth); "show Type" prints the texts that the live
-/// component shows.
+/// component shows; "touch X Y" puts the finger down at that world point, "drag X Y" moves it there
+/// while held, "release" lifts it (each one frame).
 /// </summary>
 public static class TypedInput
 {
@@ -38,6 +39,15 @@ public static class TypedInput
                 Click(argument);
                 Engine.Frame();
                 return;
+            case "touch":
+            case "drag":
+                Finger(words[0], argument);
+                Engine.Frame();
+                return;
+            case "release":
+                Input.FingerUp();
+                Engine.Frame();
+                return;
         }
         int dot = words[0].LastIndexOf('.');
         if (dot < 0)
@@ -47,6 +57,27 @@ public static class TypedInput
         }
         Tap(words[0].Substring(0, dot), words[0].Substring(dot + 1), argument);
         Engine.Frame();
+    }
+
+    /// <summary>Puts the finger down at, or drags it to, the world point "X Y": the screen point that the main camera maps back to it.</summary>
+    static void Finger(string verb, string argument)
+    {
+        string[] xy = (argument ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (xy.Length != 2 || Camera.main == null)
+        {
+            Console.WriteLine("? " + verb + " " + argument + (Camera.main == null ? " (no main camera)" : ""));
+            return;
+        }
+        Vector3 world = new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+        Vector2 screen = Camera.main.WorldToScreenPoint(world);
+        if (verb == "touch")
+        {
+            Input.FingerDown(screen);
+        }
+        else
+        {
+            Input.FingerMove(screen);
+        }
     }
 
     /// <summary>The live component of that type; "Type#N" takes the Nth (from 0, in creation order).</summary>
@@ -117,7 +148,7 @@ public static class TypedInput
         return System.Convert.ChangeType(argument, type, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>A tap on the live button of that object name ("NAME#N" for the Nth), wired by code or scene.</summary>
+    /// <summary>A tap on the live button (or toggle, which switches) of that object name ("NAME#N" for the Nth), wired by code or scene.</summary>
     static void Click(string name)
     {
         int index = 0;
@@ -127,13 +158,13 @@ public static class TypedInput
             index = int.Parse(name.Substring(hash + 1));
             name = name.Substring(0, hash);
         }
-        UnityEngine.UI.Button button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Where(b => b.name == name).Skip(index).FirstOrDefault();
+        UnityEngine.UI.Selectable button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Selectable>().Where(b => b.name == name && b is UnityEngine.EventSystems.IPointerClickHandler).Skip(index).FirstOrDefault();
         if (button == null)
         {
             Console.WriteLine("? no live button " + name);
             return;
         }
-        button.OnPointerClick(null);
+        ((UnityEngine.EventSystems.IPointerClickHandler)button).OnPointerClick(null);
     }
 
     static void Show(string typeName)

@@ -243,7 +243,10 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>What Unity does when the player quits: OnApplicationQuit on every script, then PlayerPrefs are saved.</summary>
+        /// <summary>
+        /// What a phone does when the player closes the app: OnApplicationPause(true), then
+        /// OnApplicationFocus(false), then OnApplicationQuit on every script; then PlayerPrefs are saved.
+        /// </summary>
         public static void Quit()
         {
             if (quitting)
@@ -251,6 +254,14 @@ namespace UnityEngine
                 return;
             }
             quitting = true;
+            foreach (MonoBehaviour mb in AllBehaviours().ToArray())
+            {
+                Call(mb, "OnApplicationPause", true);
+            }
+            foreach (MonoBehaviour mb in AllBehaviours().ToArray())
+            {
+                Call(mb, "OnApplicationFocus", false);
+            }
             foreach (MonoBehaviour mb in AllBehaviours().ToArray())
             {
                 Call(mb, "OnApplicationQuit");
@@ -287,7 +298,7 @@ namespace UnityEngine
             AfterUpdate = null;
             ExceptionCount = 0;
             Time.Reset();
-            Input.EndFrame();
+            Input.Reset();
             PlayerPrefs.Reload();
             Random.InitState(1);
         }

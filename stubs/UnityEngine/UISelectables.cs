@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI's controls: Selectable, Button, Toggle and Slider. They keep their
 // values and raise their events as Unity does: a click on an interactable button, a toggle or slider
-// value that changes.
+// value that changes (a click on an interactable toggle switches it).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -35,7 +35,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -56,6 +56,15 @@ namespace UnityEngine.UI
                     on = value;
                     onValueChanged.Invoke(on);
                 }
+            }
+        }
+
+        /// <summary>A tap on an interactable toggle switches it.</summary>
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable())
+            {
+                isOn = !isOn;
             }
         }
     }
