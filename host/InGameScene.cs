@@ -144,7 +144,7 @@ public static partial class Scenes
                 break;
             case ShipFizard _:
                 Engine.SetField(ship, "turretBulletName", "HeatSeekingMissile");
-                Engine.SetField(ship, "specialBullet", "Bullet");
+                Engine.SetField(ship, "specialBullet", "FizardBullet");
                 for (int e = 1; e <= 3; e++)
                 {
                     Engine.SetField(ship, "subGunE" + e, Blanks<Transform>(go, "subGun" + e, 2));
@@ -152,13 +152,13 @@ public static partial class Scenes
                 break;
             case ShipTempest _:
                 Engine.SetField(ship, "lightningManager", Lightning(go));
-                Engine.SetField(ship, "specialBulletName", "Bullet");
-                Engine.SetField(ship, "specialMiddleBulletName", "Bullet");
+                Engine.SetField(ship, "specialBulletName", "TempestBullet");
+                Engine.SetField(ship, "specialMiddleBulletName", "TempestBullet");
                 Engine.SetField(ship, "turretChainCounts", new[] { 2, 3, 4 });
                 break;
             case ShipProximo _:
                 Engine.SetField(ship, "turretBulletName", "ProximoEnergySphere");
-                Engine.SetField(ship, "specialBullet", "Bullet");
+                Engine.SetField(ship, "specialBullet", "ProximoBullet");
                 break;
             case ShipCorvus _:
                 Engine.SetField(ship, "turretBulletName", "CorvusShuriken");
