@@ -914,7 +914,7 @@ public class AnalyticsManager : MonoBehaviour
     {
         Parameter[] pramList = new Parameter[]
         {
-            new Parameter(PARAM_EVENT.session_times.ToString(), Static.CurrentTimeInMilisec - AnalyticDataCollector.Instance.sessionStartTime),
+            new Parameter(PARAM_EVENT.session_times.ToString(), Static.CurrentTimeInSecond - AnalyticDataCollector.Instance.sessionStartTime),
             new Parameter(PARAM_EVENT.sound_on.ToString(), AnalyticDataCollector.Instance.soundOn),
             new Parameter(PARAM_EVENT.sound_off.ToString(), AnalyticDataCollector.Instance.soundOff),
             new Parameter(PARAM_EVENT.music_on.ToString(), AnalyticDataCollector.Instance.musicOn),

@@ -64,6 +64,7 @@ public class CheckLiveTime : MonoBehaviour
         StartCoroutine(CheckExpireBuff());
         StartCoroutine(CheckTimeCustomOfferPack());
         StartCoroutine(CheckOfferReviveReset());
+        StartCoroutine(CheckDailyCrystalIAP());
     }
 
     #region Check offer revive

@@ -11,6 +11,7 @@ public class Coin : Item
     protected override void ItemEffect()
     {
         GameController.Instance.collectedGold += coinValue;
+        QuestDataCollection.Instance.PickGold();
         base.ItemEffect();
     }
 }

@@ -78,7 +78,10 @@ public class PopupCustomOfferController : SingletonLayer<PopupCustomOfferControl
 		if (listShowOffer.Count > 0)
 		{
 			if (!Static.useCustomOffers)
-			return;
+			{
+				gameObject.SetActive(false);
+				return;
+			}
 			
 			Static.typePackInHome = listShowOffer[0].typeCrystalsPacks;
 			switch(listShowOffer[0].typeCrystalsPacks)
@@ -104,6 +107,7 @@ public class PopupCustomOfferController : SingletonLayer<PopupCustomOfferControl
 			{
 				if (!GameData.Instance.dataKeeper.SetGetStaterPack1stWinLevel(-1))
 				{
+					gameObject.SetActive(false);
 					return;
 				}
 				listShowOffer[0].gameObject.SetActive(true);

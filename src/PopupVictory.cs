@@ -358,6 +358,7 @@ public class PopupVictory : MonoBehaviour
 
         GetRewardCrystalAndPeice(star);
 
+        AnalyticDataCollector.Instance.analIngame.Reward(rewardGold, rewardGem, rewardGoldDrop, rewardPiece);
         AnalyticDataCollector.Instance.EndCampaign(true, rewardGoldDrop, rewardGold, rewardGem, star);
     }
 

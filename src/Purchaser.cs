@@ -216,8 +216,8 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
 	/// <summary>
 	/// The receipt is checked locally against the store tangles. Only a valid Google Play receipt
-	/// notifies the listener, reports to AppsFlyer and counts the purchase. Complete is returned
-	/// either way, so the store does not deliver this transaction again.
+	/// notifies the listener, reports to AppsFlyer and counts and records the purchase. Complete is
+	/// returned either way, so the store does not deliver this transaction again.
 	/// </summary>
 	public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
 	{
@@ -255,6 +255,9 @@ public class Purchaser : MonoBehaviour, IStoreListener
 					AppsflyerManager.Instance.TrackAppflyerPurchase(idProduct, GetPriceProductUSD(idProduct), "USD");
 
 					GameData.Instance.dataKeeper.CountPurchasedIAP();
+					ProductConfig prodConfig = UIConfig.Instance.GetIAPConfig().GetProductConfig(idProduct);
+					GameData.Instance.dataKeeper.Purchase(idProduct, 0, prodConfig.price, prodConfig.sumDayExceed);
+					GameData.Instance.dataKeeper.PurchaseDailyGiftPack(idProduct, prodConfig.sumDayExceed);
 				}
 			}
 		}

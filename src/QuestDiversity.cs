@@ -47,11 +47,11 @@ public class QuestDiversity : IQuest
         }
     }
     /// <summary>
-    /// Both endless conditions add 1 per event. The wave number is not compared.
+    /// The endless conditions add 1 per event. The wave number is not compared.
     /// </summary>
     private void NotiPassWaveXEndless(object wave)
     {
-        if (condition == QUEST_DIVERSITY.PASS_WAVE_X_ENDLESS)
+        if (condition == QUEST_DIVERSITY.PASS_WAVE_X_ENDLESS || condition == QUEST_DIVERSITY.PASS_WAVE_X_ENDLESS_WEEKLY)
         {
             curProgress++;
             CheckStatus();
@@ -71,7 +71,7 @@ public class QuestDiversity : IQuest
             description = "txt_quest_pass_campaign_require";
             name = "txt_quest_pass_campaign";
         }
-        else if (condition == QUEST_DIVERSITY.PASS_WAVE_X_ENDLESS|| condition == QUEST_DIVERSITY.PASS_X_ENDLESS)
+        else if (condition == QUEST_DIVERSITY.PASS_WAVE_X_ENDLESS|| condition == QUEST_DIVERSITY.PASS_WAVE_X_ENDLESS_WEEKLY|| condition == QUEST_DIVERSITY.PASS_X_ENDLESS)
         {
             description = "txt_quest_pass_endless_require";
             name = "txt_quest_pass_endless";

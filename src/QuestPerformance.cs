@@ -34,7 +34,7 @@ public class QuestPerformance : IQuest
     /// </summary>
     private void NotiPassAllWaveInTime(object level)
     {
-        if (condition.Equals(QUEST_PERFORMANCE.PASS_ALL_WAVE_IN_TIME))
+        if (condition.Equals(QUEST_PERFORMANCE.PASS_ALL_WAVE_IN_TIME) || condition.Equals(QUEST_PERFORMANCE.PASS_WAVE_WITH_TIME))
         {
             curProgress++;
             CheckStatus();
@@ -47,6 +47,11 @@ public class QuestPerformance : IQuest
         if (condition == QUEST_PERFORMANCE.PASS_ALL_WAVE_IN_TIME)
         {
             description = "txt_quest_pass_wave_require";
+            name = "txt_quest_pass_wave_name";
+        }
+        else if (condition == QUEST_PERFORMANCE.PASS_WAVE_WITH_TIME)
+        {
+            description = "txt_quest_pass_wave_time_require";
             name = "txt_quest_pass_wave_name";
         }
         LoadAct();

@@ -179,8 +179,8 @@ public class CampaignTests
         Fresh.Home();
         Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 1",
             "PopupLevelConfirm.Booster_OnClick booster_shield");
-        // None held: the slot stays empty.
-        Assert.False(UIPlayerInfor.Instance.IsShieldBoostActived);
+        // None held: the purchase opens.
+        Assert.True(Live<PopupConfirmBought>());
         Keeper.AddBoosterShield(1);
         Keeper.AddBoosterGun(1);
         Keeper.AddBoosterOverload(1);

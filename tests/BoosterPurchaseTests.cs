@@ -1,0 +1,33 @@
+using UnityEngine;
+using Xunit;
+using static Fresh;
+
+public class BoosterPurchaseTests
+{
+    [Fact]
+    public void AnEmptyBoosterSlotSellsTheBoosterForGoldArmedForPlayAndTooLittleGoldIsRefused()
+    {
+        Fresh.Home();
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 1",
+            "PopupLevelConfirm.Booster_OnClick booster_shield", "key Escape", "wait 1");
+        Assert.Null(Live<PopupConfirmBought>());
+        Assert.True(Live<PopupLevelConfirm>());
+        Assert.False(UIPlayerInfor.Instance.IsShieldBoostActived);
+
+        Fresh.Type("PopupLevelConfirm.Booster_OnClick booster_shield", "PopupConfirmBought.Buy_OnClick",
+            "PopupLevelConfirm.Booster_OnClick booster_gun", "PopupConfirmBought.Buy_OnClick", "wait 1");
+        Assert.Equal(80, Keeper.Gold);
+        Assert.True(UIPlayerInfor.Instance.IsShieldBoostActived && UIPlayerInfor.Instance.IsGunBoostActived);
+
+        Keeper.AddGold(9 - Keeper.Gold);
+        Fresh.Type("PopupLevelConfirm.Booster_OnClick booster_overload", "PopupConfirmBought.Buy_OnClick", "wait 1");
+        Assert.True(Live<PopupNotEnought>());
+        Assert.Equal(9, Keeper.Gold);
+        Assert.False(UIPlayerInfor.Instance.IsOverLoadBoostActived);
+
+        Fresh.Type("PopupNotEnought.Switch_Center_OnClick", "PopupLevelConfirm.Play_OnClick");
+        Assert.True(Engine.RunUntil(() => GameController.Instance && Ship && Ship.Shielding && Ship.CurrentPowerUp == 2, 20f));
+        Assert.Equal(0, Keeper.BoosterShieldCount + Keeper.BoosterGunCount + Keeper.BoosterOverloadCount);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+}
