@@ -250,7 +250,8 @@ public class NoxBehavior : MobBehavior
             yield return new WaitForSeconds(coolDown);
 
             attack2ing = true;
-            // Only explodeable meteors are considered, and the one nearest the ship is picked.
+            // Only explodeable meteors are considered, and the one nearest the ship is picked. With none
+            // (all shot down or spent), this round fires nothing.
             var meteors = meteorRing.Where(met => met.Explodeable()).ToArray();
             var index = 0;
             for (int i = 1; i < meteors.Length; i++)
@@ -263,7 +264,10 @@ public class NoxBehavior : MobBehavior
                 }
             }
 
-            noxLaser.ShootLaser(.2f, meteors[index]);
+            if (meteors.Length > 0)
+            {
+                noxLaser.ShootLaser(.2f, meteors[index]);
+            }
             // One laser about every 0.75 + 0.3 = 1.05 s.
             yield return new WaitForSeconds(0.3f);
             attack2ing = false;

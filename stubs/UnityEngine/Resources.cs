@@ -92,9 +92,10 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A prefab file: one component type name a line, "tag NAME", "layer NAME|NUMBER", "rotation Z", "child
-        /// NAME" whose own lines follow indented by two more spaces, and "set Type.field VALUE" for a
-        /// serialized value: a number, word or enum name; for a list, its items, or a count of blank
+        /// A prefab file: one component type name a line, "tag NAME", "layer NAME|NUMBER", "rotation Z", "position
+        /// X Y" (local), "child NAME" whose own lines follow indented by two more spaces, and "set Type.field VALUE"
+        /// for a serialized value (or an engine component's property, such as a collider's size): a number, word,
+        /// enum name or vector ("X,Y" or "X,Y,Z"); for a list, its items, or a count of blank
         /// art items; for an object reference, the names of objects below (or a prefab's path); for a [Serializable] class
         /// item, or an engine asset such as an AnimationClip, field=value pairs joined by commas (a list
         /// there: its items joined by '|').
@@ -160,6 +161,11 @@ namespace UnityEngine
                 {
                     go.transform.localEulerAngles = new Vector3(0, 0, float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                 }
+                else if (words[0] == "position")
+                {
+                    float[] xy = words[1].Split(' ').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    go.transform.localPosition = new Vector3(xy[0], xy[1], 0);
+                }
                 else if (words[0] == "child")
                 {
                     Build(words[1], lines, ref index, indent + 2, sets).transform.SetParent(go.transform, false);
@@ -188,6 +194,13 @@ namespace UnityEngine
             {
                 f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
                     | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            }
+            if (f == null)
+            {
+                // An engine component's property.
+                System.Reflection.PropertyInfo p = type.GetProperty(field);
+                p.SetValue(target, Value(go, p.PropertyType, words[1]));
+                return;
             }
             string[] items = words.Length > 1 ? words[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
             Type fieldType = f.FieldType;
@@ -243,6 +256,11 @@ namespace UnityEngine
             if (type.IsEnum)
             {
                 return Enum.Parse(type, text);
+            }
+            if (type == typeof(Vector2) || type == typeof(Vector3))
+            {
+                float[] n = text.Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                return type == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
             }
             if (type == typeof(LayerMask))
             {
