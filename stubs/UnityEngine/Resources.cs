@@ -94,7 +94,8 @@ namespace UnityEngine
         /// <summary>
         /// A prefab file: one component type name a line, "tag NAME", "layer NAME|NUMBER", "position X Y"
         /// (local), "rotation Z", "child NAME" whose own lines follow indented by two more spaces, and
-        /// "set Type.field VALUE" for a serialized value: a number, word or enum name; for a list, its
+        /// "set Type.field VALUE" for a serialized value (or an engine component's property, such as a
+        /// collider's size): a number, word, enum name or vector ("X,Y" or "X,Y,Z"); for a list, its
         /// items, or a count of blank art items; for an object reference, the names of objects in the
         /// prefab, below first (or a prefab's path); for a [Serializable] class item, or an engine asset
         /// such as an AnimationClip, field=value pairs joined by commas (a list there: its items joined
@@ -195,6 +196,13 @@ namespace UnityEngine
                 f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
                     | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
             }
+            if (f == null)
+            {
+                // An engine component's property.
+                System.Reflection.PropertyInfo p = type.GetProperty(field);
+                p.SetValue(target, Value(go, p.PropertyType, words[1]));
+                return;
+            }
             string[] items = words.Length > 1 ? words[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
             Type fieldType = f.FieldType;
             Type element = fieldType.IsArray ? fieldType.GetElementType() : fieldType.IsGenericType ? fieldType.GetGenericArguments()[0] : null;
@@ -251,6 +259,11 @@ namespace UnityEngine
             if (type.IsEnum)
             {
                 return Enum.Parse(type, text);
+            }
+            if (type == typeof(Vector2) || type == typeof(Vector3))
+            {
+                float[] n = text.Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                return type == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
             }
             if (type == typeof(LayerMask))
             {
