@@ -95,9 +95,9 @@ namespace UnityEngine
         /// A prefab file: one component type name a line, "tag NAME", "layer NAME|NUMBER", "rotation Z", "child
         /// NAME" whose own lines follow indented by two more spaces, and "set Type.field VALUE" for a
         /// serialized value: a number, word or enum name; for a list, its items, or a count of blank
-        /// art items; for an object reference, the names of objects below (or a prefab's path); for a [Serializable] class
-        /// item, or an engine asset such as an AnimationClip, field=value pairs joined by commas (a list
-        /// there: its items joined by '|').
+        /// art items; for an object reference, the names of objects below (else elsewhere in the prefab, or
+        /// a prefab's path); for a [Serializable] class item, or an engine asset such as an AnimationClip,
+        /// field=value pairs joined by commas (a list there: its items joined by '|').
         /// "event STATE TIME METHOD [ARGUMENT]" is an animation event of the object's Animator (or
         /// Animation): the clip entered by the trigger or bool STATE (with the parameter values it needs:
         /// "Attack[AttackIndex=1]"), by playing the clip named STATE, or by enabling the object ("enable"),
@@ -231,7 +231,8 @@ namespace UnityEngine
         {
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                Transform named = go.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == text);
+                Transform named = go.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == text)
+                    ?? go.transform.root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == text);
                 if (named == null && text.Contains("/"))
                 {
                     // Another prefab, by its path under Resources.
