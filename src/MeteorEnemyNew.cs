@@ -32,6 +32,8 @@ public class MeteorEnemyNew : BaseEnemy
         this.speed = speed;
         this.warningTime = warningTime;
         moving = false;
+        // A pooled meteor keeps the isInFormation its last kill set.
+        isInFormation = false;
         enemyType = EnemyType.Meteor;
     }
 

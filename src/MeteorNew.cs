@@ -37,8 +37,8 @@ public class MeteorNew : MonoBehaviour
     private MeteorNewBaseEnemy meteorNewBaseEnemy;
     bool isUseMeteorGolem;
 
-    // Start is called before the first frame update
-    void Start()
+    // Runs on each enable, so a pooled meteor wave starts its volleys again
+    void OnEnable()
     {
         isUseMeteorGolem = true;
         meteorNewBaseEnemy = transform.GetComponent<MeteorNewBaseEnemy>();
@@ -60,6 +60,9 @@ public class MeteorNew : MonoBehaviour
 
     private IEnumerator CreateMeteor()
     {
+        // The pool enables a spawned enemy and disables it again before its wave enables it, so
+        // the first volley waits a frame.
+        yield return null;
         while (true)
         {
             // Cleared here and set again only by StartMoveMeteor, after the previous volley has
@@ -288,7 +291,7 @@ public class MeteorNew : MonoBehaviour
                 }
             }
 
-            // timeWarning is set to 0 in Start; the AOE warnings were already shown at spawn.
+            // timeWarning is set to 0 in OnEnable; the AOE warnings were already shown at spawn.
             yield return new WaitForSeconds(timeWarning);
             // Shuffled so meteors don't leave in spawn order along the edges.
             Static.Shuffle(listMeteor);

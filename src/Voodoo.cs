@@ -85,7 +85,11 @@ public class Voodoo : Elite
         }
         // Restores full ship speed even if the ship is still inside a zone.
         GameController.Instance.PlayerShip.SetSlow(1);
-        Pooling.Instance.ReturnObject("SlowZone", slowZone.gameObject);
+        // A Voodoo cleared before its first attack has no zone yet.
+        if (slowZone != null)
+        {
+            Pooling.Instance.ReturnObject("SlowZone", slowZone.gameObject);
+        }
         InGameSound.Instance.EliteStopCharge();
     }
 
