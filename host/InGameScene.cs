@@ -79,6 +79,8 @@ public static partial class Scenes
         player.SetActive(false);
         player.tag = "Ship";
         player.layer = 9;
+        // The ship's hit box is its small cockpit, not the whole sprite.
+        player.GetComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.4f);
         player.transform.position = new Vector3(0, -5);
         Lightning(player);
         ShipController ship = player.AddComponent<ShipController>();

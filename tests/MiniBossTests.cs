@@ -14,7 +14,7 @@ public class MiniBossTests
     /// mini-boss fires in its wave is listed by type (a laser by its beam).
     /// </summary>
     [Theory]
-    [InlineData("Coral", "BubbleBullet Bullet EggBullet")]
+    [InlineData("Coral", "BossBullet BubbleBullet EggBullet")]
     [InlineData("MiniBossYellow", "BossBullet MiniBossYellowBullet MiniBossYellowBullet2")]
     [InlineData("SuperDiver", "BossBullet ToxicZone")]
     [InlineData("SuperShooter", "BossBullet ToxicZone")]
