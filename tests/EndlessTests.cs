@@ -35,13 +35,22 @@ public class EndlessTests
         Ship.invulnerable = false;
     }
 
-    /// <summary>Flies the ship into an enemy on screen.</summary>
-    static void Crash()
+    /// <summary>
+    /// Flies the ship into an enemy on screen while the wave has more left (its end would bring the
+    /// next one); until then the ship dodges every shot.
+    /// </summary>
+    static int Crash()
     {
         GameController game = GameController.Instance;
-        Assert.True(Engine.RunUntil(() => !Ship.invulnerable && !Ship.Shielding && game.enemies.Any(e => e.inScreen), 30f));
+        Assert.True(Engine.RunUntil(() =>
+        {
+            Ship.invulnerable = true;
+            return !Ship.Shielding && game.enemies.Count(e => e.inScreen) >= 2;
+        }, 60f));
+        Ship.invulnerable = false;
         Ship.myTransform.position = game.enemies.First(e => e.inScreen).myTransform.position;
         Assert.True(Engine.RunUntil(() => Ship.isDead, 1f));
+        return game.CurrentWaveNumber;
     }
 
     static void Die()
@@ -74,7 +83,7 @@ public class EndlessTests
         Assert.True(Endless.CurrentGameWave.waveDifficult.mobHP > hp);
         Assert.Equal(2, quest.curProgress);
 
-        Crash();
+        int wave = Crash();
         Assert.True(Engine.RunUntil(() => Live<PopupDieCountDown>(), 4f));
         // No free first revival in endless: it costs a crystal.
         Assert.Equal("1", Field<Text>(Live<PopupDieCountDown>(), "lb_price_revive").text);
@@ -84,7 +93,7 @@ public class EndlessTests
         Assert.Empty(Endless.enemies);
         Assert.Equal(Endless.collectedGold > 0 ? 1 : 0, Field<GameObject>(over, "listViewReward").transform.childCount);
         Assert.Equal(gold + Endless.collectedGold, Keeper.Gold);
-        Assert.Equal(3, Keeper.GetHighestEndlessPassedWave());
+        Assert.Equal(wave, Keeper.GetHighestEndlessPassedWave());
         Assert.Equal(0, Keeper.NumEndlessRewardReceived);
 
         Fresh.Type("PopupGameOverEndless.MainMenu_OnClick");
