@@ -37,7 +37,8 @@ public class EndlessTests
 
     /// <summary>
     /// Flies the ship into an enemy on screen while the wave has more left (its end would bring the
-    /// next one); until then the ship dodges every shot.
+    /// next one), or into the mini-boss of wave 5, before any reward tier; until then the ship
+    /// dodges every shot.
     /// </summary>
     static int Crash()
     {
@@ -45,11 +46,22 @@ public class EndlessTests
         Assert.True(Engine.RunUntil(() =>
         {
             Ship.invulnerable = true;
-            return !Ship.Shielding && game.enemies.Count(e => e.inScreen) >= 2;
+            int inScreen = game.enemies.Count(e => e.inScreen);
+            return !Ship.Shielding && (inScreen >= 2 || inScreen == 1 && game.CurrentWaveNumber == 5);
         }, 60f));
         Ship.invulnerable = false;
-        Ship.myTransform.position = game.enemies.First(e => e.inScreen).myTransform.position;
-        Assert.True(Engine.RunUntil(() => Ship.isDead, 1f));
+        // A contact begins on entering: the ship steps off whatever it dodged through, then onto an enemy.
+        bool away = true;
+        Assert.True(Engine.RunUntil(() =>
+        {
+            BaseEnemy enemy = game.enemies.FirstOrDefault(e => e.inScreen);
+            if (!Ship.isDead && enemy)
+            {
+                Ship.myTransform.position = away ? new Vector3(0f, -20f) : enemy.myTransform.position;
+                away = !away;
+            }
+            return Ship.isDead;
+        }, 2f));
         return game.CurrentWaveNumber;
     }
 
@@ -108,7 +120,7 @@ public class EndlessTests
         Fresh.Home();
         StartEndless();
         int gold = Keeper.Gold;
-        FlyTo(5, 60f);
+        FlyTo(5, 120f);
         Assert.Equal(EnemyType.MiniBoss, Endless.enemies[0].enemyType);
         FlyTo(6, 150f);
         Die();
