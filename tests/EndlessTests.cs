@@ -13,19 +13,16 @@ public class EndlessTests
     }
 
     /// <summary>Endless unlocked and every unlock already seen; home's endless button, then Play.</summary>
-    static void StartEndless()
+    internal static void StartEndless()
     {
         Keeper.SetCurrentLevelUnlock(6);
-        foreach (UNLOCK_PROGRESS unlock in System.Enum.GetValues(typeof(UNLOCK_PROGRESS)))
-        {
-            Keeper.SetFirstTimeProgression(unlock.ToString());
-        }
+        Fresh.SeeEveryUnlock();
         Fresh.Type("UIHomeController.Endless_OnClick", "wait 1", "UIEndLessController.PlayEndless_OnClick");
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneEndless" && GameController.Instance && Endless.enemies.Count > 0, 20f));
     }
 
     /// <summary>The ship dodges every shot (a test can't steer it by touch) until that wave has come.</summary>
-    static void FlyTo(int wave, float seconds)
+    internal static void FlyTo(int wave, float seconds)
     {
         Assert.True(Engine.RunUntil(() =>
         {

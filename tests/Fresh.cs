@@ -61,6 +61,15 @@ public static class Fresh
         return folder;
     }
 
+    /// <summary>Every unlock's first notice already seen, as by a returning player.</summary>
+    public static void SeeEveryUnlock()
+    {
+        foreach (UNLOCK_PROGRESS unlock in System.Enum.GetValues(typeof(UNLOCK_PROGRESS)))
+        {
+            Keeper.SetFirstTimeProgression(unlock.ToString());
+        }
+    }
+
     public static DataKeeper Keeper
     {
         get { return GameData.Instance.dataKeeper; }

@@ -23,10 +23,7 @@ public class LateBossTests
     {
         Fresh.Home();
         Keeper.SetCurrentLevelUnlock(8);
-        foreach (UNLOCK_PROGRESS unlock in System.Enum.GetValues(typeof(UNLOCK_PROGRESS)))
-        {
-            Keeper.SetFirstTimeProgression(unlock.ToString());
-        }
+        Fresh.SeeEveryUnlock();
         Keeper.EvolveShip(0);
         Keeper.EvolveShip(0);
         while (Keeper.GetShipLevel(0) < 40)

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static Fresh;
 
@@ -43,21 +42,9 @@ public class QuestCountTests
     public void EachEndlessWavePassedCountsTheWeeklyEndlessQuest()
     {
         Fresh.Home();
-        Keeper.SetCurrentLevelUnlock(6);
-        foreach (UNLOCK_PROGRESS unlock in System.Enum.GetValues(typeof(UNLOCK_PROGRESS)))
-        {
-            Keeper.SetFirstTimeProgression(unlock.ToString());
-        }
         IQuest weekly = Quests.GetQuest("PASS_WAVE_X_ENDLESS_WEEKLY");
-        Fresh.Type("UIHomeController.Endless_OnClick", "wait 1", "UIEndLessController.PlayEndless_OnClick");
-        Assert.True(Engine.RunUntil(() =>
-        {
-            if (SceneManager.GetActiveScene().name == "SceneEndless" && GameController.Instance && Ship)
-            {
-                Ship.invulnerable = true;
-            }
-            return SceneManager.GetActiveScene().name == "SceneEndless" && ((EndlessController)GameController.Instance).CurrentWaveNumber == 3;
-        }, 90f));
+        EndlessTests.StartEndless();
+        EndlessTests.FlyTo(3, 90f);
         Assert.Equal(2, weekly.curProgress);
         Assert.Equal(0, Engine.ExceptionCount);
     }
