@@ -8,14 +8,27 @@ using UnityEngine;
 /// The player's touches as typed lines, each standing for a tap on a button that the scene would wire:
 /// "Type.Method [argument]" calls that public method on the live component, as the button's listener
 /// would ("Type#N.Method" for the Nth of several live ones); "key NAME" holds a key down for one
-/// frame; "wait SECONDS" runs the frame loop that long; "click NAME" taps the live button of that
-/// object name, as wired by code ("NAME#N" for the Nth); "show Type" prints the texts that the live
+/// frame; "wait SECONDS" runs the frame loop that long; "click NAME" taps the live object of that
+/// name, as Unity's event system does ("NAME#N" for the Nth); "show Type" prints the texts that the live
 /// component shows; "touch X Y" puts the finger down at that world point, "drag X Y" moves it there
 /// while held, "release" lifts it (each one frame).
 /// </summary>
 public static class TypedInput
 {
     public static void Run(string line)
+    {
+        try
+        {
+            Dispatch(line);
+        }
+        catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException || e is InvalidCastException)
+        {
+            // An argument that can't be read: the line is refused and the run goes on.
+            Console.WriteLine("? " + line);
+        }
+    }
+
+    static void Dispatch(string line)
     {
         string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || words[0].StartsWith("#"))
@@ -148,7 +161,11 @@ public static class TypedInput
         return System.Convert.ChangeType(argument, type, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>A tap on the live button (or toggle, which switches) of that object name ("NAME#N" for the Nth), wired by code or scene.</summary>
+    /// <summary>
+    /// A tap on the live object of that name ("NAME#N" for the Nth of those that take taps), as Unity's
+    /// event system gives it: pointer down, pointer up, then click, each to every active and enabled
+    /// component of the object that handles it (a button that is disabled or not interactable ignores it).
+    /// </summary>
     static void Click(string name)
     {
         int index = 0;
@@ -158,13 +175,34 @@ public static class TypedInput
             index = int.Parse(name.Substring(hash + 1));
             name = name.Substring(0, hash);
         }
-        UnityEngine.UI.Selectable button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Selectable>().Where(b => b.name == name && b is UnityEngine.EventSystems.IPointerClickHandler).Skip(index).FirstOrDefault();
-        if (button == null)
+        GameObject target = UnityEngine.Object.FindObjectsOfType<Component>()
+            .Where(c => c.name == name && c is UnityEngine.EventSystems.IEventSystemHandler)
+            .Select(c => c.gameObject).Distinct().Skip(index).FirstOrDefault();
+        if (target == null)
         {
-            Console.WriteLine("? no live button " + name);
+            Console.WriteLine("? nothing to tap named " + name);
             return;
         }
-        ((UnityEngine.EventSystems.IPointerClickHandler)button).OnPointerClick(null);
+        UnityEngine.EventSystems.PointerEventData data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+        Send<UnityEngine.EventSystems.IPointerDownHandler>(target, h => h.OnPointerDown(data));
+        Send<UnityEngine.EventSystems.IPointerUpHandler>(target, h => h.OnPointerUp(data));
+        Send<UnityEngine.EventSystems.IPointerClickHandler>(target, h => h.OnPointerClick(data));
+    }
+
+    /// <summary>One pointer event to each handler on the object that is active and enabled then; an exception in one is logged.</summary>
+    static void Send<T>(GameObject target, Action<T> handle)
+    {
+        foreach (T handler in target.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray())
+        {
+            try
+            {
+                handle(handler);
+            }
+            catch (Exception e)
+            {
+                Engine.LogException(e);
+            }
+        }
     }
 
     static void Show(string typeName)

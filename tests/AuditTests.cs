@@ -14,9 +14,9 @@ public class AuditTests
     [Fact]
     public void ATrainingRowShowsItsCardsAndOpensTheSkillsDetail()
     {
-        Fresh.Home();
+        Fresh.Returning(2);
         Keeper.EarnTrainingCard(1);
-        Fresh.Type("UINavigatorController.SwitchTab TAB_UPGRADE", "wait 1", "UIUpgradeController.SwitchTab_Onclick btn_tab_upgrade_pilot", "wait 1",
+        Fresh.Type("click TAB_UPGRADE", "wait 1", "UIUpgradeController.SwitchTab_Onclick btn_tab_upgrade_pilot", "wait 1",
             "ItemTraining#2.GetMore_OnClick");
         Assert.All(Object.FindObjectsOfType<ItemTraining>(), row => Assert.Equal("1/2", Label(row, "lb_progress_collect")));
         PopupDetailTraining popup = Object.FindObjectOfType<PopupDetailTraining>();

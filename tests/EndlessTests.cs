@@ -12,11 +12,15 @@ public class EndlessTests
         get { return (EndlessController)GameController.Instance; }
     }
 
-    /// <summary>Endless unlocked and every unlock already seen; home's endless button, then Play.</summary>
+    /// <summary>A returning player's home with endless unlocked; home's endless button, then Play.</summary>
     internal static void StartEndless()
     {
-        Keeper.SetCurrentLevelUnlock(6);
-        Fresh.SeeEveryUnlock();
+        Fresh.Returning(6);
+        PlayEndless();
+    }
+
+    static void PlayEndless()
+    {
         Fresh.Type("UIHomeController.Endless_OnClick", "wait 1", "UIEndLessController.PlayEndless_OnClick");
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneEndless" && GameController.Instance && Endless.enemies.Count > 0, 20f));
     }
@@ -75,9 +79,8 @@ public class EndlessTests
         Fresh.Home();
         Button button = Field<Button>(Live<UIHomeController>(), "btnEndless");
         Assert.False(button.interactable);
-        Keeper.SetCurrentLevelUnlock(6);
-        Fresh.Type("UINavigatorController.SwitchTab TAB_UPGRADE", "wait 1", "UINavigatorController.SwitchTab TAB_PLAY", "wait 1");
-        Assert.True(button.interactable);
+        Fresh.Returning(6);
+        Assert.True(Field<Button>(Live<UIHomeController>(), "btnEndless").interactable);
         Fresh.Type("UIHomeController.Endless_OnClick", "wait 1");
         UIEndLessController tab = Live<UIEndLessController>();
         Assert.Equal("1", Field<Text>(tab, "lb_level").text);
@@ -85,7 +88,7 @@ public class EndlessTests
 
         int gold = Keeper.Gold;
         IQuest quest = GameData.Instance.questKeeper.GetQuest("PASS_WAVE_X_ENDLESS");
-        StartEndless();
+        PlayEndless();
         Assert.Equal(1, Endless.CurrentWaveNumber);
         float hp = Endless.CurrentGameWave.waveDifficult.mobHP;
         FlyTo(3, 60f);
@@ -114,7 +117,6 @@ public class EndlessTests
     [Fact]
     public void PassingFiveWavesPastTheMiniBossWinsTheFirstEndlessRewardOnce()
     {
-        Fresh.Home();
         StartEndless();
         int gold = Keeper.Gold;
         FlyTo(5, 120f);
@@ -137,10 +139,10 @@ public class EndlessTests
     [Fact]
     public void TryingAnUnownedShipFliesTheTestLevelRevivedFreeWithNoGoldNorQuestsThenReturnsToTheUpgradeTab()
     {
-        Fresh.Home();
+        Fresh.Returning(2);
         int gold = Keeper.Gold;
         int crystal = Keeper.Crystal;
-        Fresh.Type("UINavigatorController.SwitchTab TAB_UPGRADE", "wait 1", "UIUpgradeController.NextChoose_OnClick",
+        Fresh.Type("click TAB_UPGRADE", "wait 1", "UIUpgradeController.NextChoose_OnClick",
             "UIUpgradeController.NextChoose_OnClick", "UIUpgradeController.ButtonTryShip");
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneTestShip" && GameController.Instance && GameController.Instance.enemies.Count > 0, 20f));
         GameController game = GameController.Instance;

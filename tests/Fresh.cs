@@ -61,6 +61,28 @@ public static class Fresh
         return folder;
     }
 
+    /// <summary>The player's next launch in the same data folder, after this one quits (and saves); the home screen is up.</summary>
+    public static void Relaunch()
+    {
+        string folder = Application.persistentDataPath;
+        Engine.Quit();
+        World();
+        Application.persistentDataPath = folder;
+        Start();
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene", 60f));
+        Engine.RunFor(2f);
+    }
+
+    /// <summary>A returning player's launch: the last one had won up to that level and seen every unlock's notice.</summary>
+    public static string Returning(int level)
+    {
+        string folder = Home();
+        Keeper.SetCurrentLevelUnlock(level);
+        SeeEveryUnlock();
+        Relaunch();
+        return folder;
+    }
+
     /// <summary>Every unlock's first notice already seen, as by a returning player.</summary>
     public static void SeeEveryUnlock()
     {

@@ -48,21 +48,39 @@ public class InputTests
     }
 
     [Fact]
+    public void ATapOnALockedTabShowsWhenItUnlocksAndAnUnreadableLineIsRefused()
+    {
+        Fresh.Home();
+        Fresh.Type("PopupDailyGift.Close_OnClick", "click TAB_UPGRADE", "wait 1");
+        Assert.Null(Live<UIUpgradeController>());
+        Assert.Equal("Upgrade unlocks at level 2", Field<GameObject>(Live<UINavigatorController>(), "toolTip").GetComponent<Tooltip>().TextContent.text);
+
+        System.IO.TextWriter console = Console.Out;
+        System.IO.StringWriter output = new System.IO.StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            Fresh.Type("wait abc", "UINavigatorController.SwitchTab NOT_A_TAB");
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Equal("? wait abc\n? UINavigatorController.SwitchTab NOT_A_TAB\n", output.ToString().Replace("\r", ""));
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
     public void AQuestsProgressMadeBeforeQuittingIsShownAfterTheNextStart()
     {
-        string folder = Fresh.Home();
-        Fresh.Type("PopupDailyGift.Claim_OnClick", "PopupOpenDailyGift.Close_OnClick", "UINavigatorController.SwitchTab TAB_UPGRADE",
+        Fresh.Returning(4);
+        Fresh.Type("PopupDailyGift.Claim_OnClick", "PopupOpenDailyGift.Close_OnClick", "click TAB_UPGRADE",
             "UIUpgradeController.UIUpgrade_LevelUp_OnClick", "wait 1");
         int sessionsSent = Firebase.Analytics.FirebaseAnalytics.Events.Count(e => e.Key == "end_session_1");
-        Engine.Quit();
-
-        Fresh.World();
-        Application.persistentDataPath = folder;
-        Fresh.Start();
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene", 60f));
+        Fresh.Relaunch();
         // The session's analytics, saved on quitting, are sent on the next start.
         Assert.Equal(sessionsSent + 1, Firebase.Analytics.FirebaseAnalytics.Events.Count(e => e.Key == "end_session_1"));
-        Fresh.Type("wait 2", "UINavigatorController.SwitchTab TAB_QUEST", "wait 1");
+        Fresh.Type("click TAB_QUEST", "wait 1");
         IQuest spend = GameData.Instance.questKeeper.GetQuest("SPEND_GOLD");
         Assert.Equal("Completed", Field<Text>(UnityEngine.Object.FindObjectsOfType<ItemQuest>().First(i => i.Quest == spend), "lb_progress").text);
         Assert.Equal(0, Engine.ExceptionCount);

@@ -20,9 +20,9 @@ public class MetaTests
     [Fact]
     public void SpendingTheDailyGiftOnAnUpgradeFinishesTheShopperQuestWhoseClaimPaysTheShownReward()
     {
-        Fresh.Home();
-        Fresh.Type("PopupDailyGift.Claim_OnClick", "PopupOpenDailyGift.Close_OnClick", "UINavigatorController.SwitchTab TAB_UPGRADE",
-            "UIUpgradeController.UIUpgrade_LevelUp_OnClick", "UINavigatorController.SwitchTab TAB_QUEST", "wait 1");
+        Fresh.Returning(4);
+        Fresh.Type("PopupDailyGift.Claim_OnClick", "PopupOpenDailyGift.Close_OnClick", "click TAB_UPGRADE",
+            "UIUpgradeController.UIUpgrade_LevelUp_OnClick", "click TAB_QUEST", "wait 1");
         IQuest spend = Quests.GetQuest("SPEND_GOLD");
         Assert.True(spend.isFinish);
         Assert.Equal(1000, spend.curProgress);
@@ -43,8 +43,8 @@ public class MetaTests
     [Fact]
     public void TheWeeklyTabShowsTheWeeklyQuestsAndBackReturnsToPlay()
     {
-        Fresh.Home();
-        Fresh.Type("PopupDailyGift.Close_OnClick", "UINavigatorController.SwitchTab TAB_QUEST", "wait 1",
+        Fresh.Returning(4);
+        Fresh.Type("PopupDailyGift.Close_OnClick", "click TAB_QUEST", "wait 1",
             "IQuestMNG.SwitchTab_OnClick btn_tab_weekly_quest", "wait 1");
         IQuestMNG screen = Live<IQuestMNG>();
         Assert.Equal(QUEST_TAB.TAB_WEEKLY, screen.curTab);
@@ -60,8 +60,8 @@ public class MetaTests
     [Fact]
     public void TheLoginQuestOpensTheDailyGiftAndIsClaimedOnTheNextVisit()
     {
-        Fresh.Home();
-        Fresh.Type("PopupDailyGift.Close_OnClick", "UINavigatorController.SwitchTab TAB_QUEST", "wait 1");
+        Fresh.Returning(4);
+        Fresh.Type("PopupDailyGift.Close_OnClick", "click TAB_QUEST", "wait 1");
         IQuest login = Quests.GetQuest("DAILY_GIFT");
         Item(login).Open_OnClick();
         Fresh.Type("wait 1", "PopupDailyGift.Claim_OnClick", "PopupOpenDailyGift.Close_OnClick", "wait 1");
@@ -70,7 +70,7 @@ public class MetaTests
         Assert.True(login.isFinish);
         Assert.Equal(8, Keeper.Crystal);
 
-        Fresh.Type("UINavigatorController.SwitchTab TAB_PLAY", "UINavigatorController.SwitchTab TAB_QUEST", "wait 1");
+        Fresh.Type("click TAB_PLAY", "click TAB_QUEST", "wait 1");
         Assert.Equal(9, Keeper.Crystal);
         Assert.Null(Quests.GetQuest("DAILY_GIFT"));
         Assert.False(Quests.isHasDailyGift);
@@ -80,7 +80,7 @@ public class MetaTests
     [Fact]
     public void TheDailyGiftIsGivenOnceAndItsGoldIsSavedOnQuit()
     {
-        string folder = Fresh.Home();
+        Fresh.Home();
         Assert.NotNull(Live<PopupDailyGift>());
         Fresh.Type("PopupDailyGift.Claim_OnClick", "wait 1");
         Assert.Equal(1100, Keeper.Gold);
@@ -89,13 +89,7 @@ public class MetaTests
         Assert.Null(Live<PopupDailyGift>());
         Assert.Equal(1, Keeper.GetCurDayDailyGift());
         Assert.Equal(0, Engine.ExceptionCount);
-        Engine.Quit();
-
-        Fresh.World();
-        Application.persistentDataPath = folder;
-        Fresh.Start();
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene", 60f));
-        Engine.RunFor(2f);
+        Fresh.Relaunch();
         Assert.Equal(1100, Keeper.Gold);
         Assert.Null(Live<PopupDailyGift>());
         Assert.Equal("1,100", Field<Text>(Live<UINavigatorController>(), "lb_gold").text);

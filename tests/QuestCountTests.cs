@@ -41,9 +41,8 @@ public class QuestCountTests
     [Fact]
     public void EachEndlessWavePassedCountsTheWeeklyEndlessQuest()
     {
-        Fresh.Home();
-        IQuest weekly = Quests.GetQuest("PASS_WAVE_X_ENDLESS_WEEKLY");
         EndlessTests.StartEndless();
+        IQuest weekly = Quests.GetQuest("PASS_WAVE_X_ENDLESS_WEEKLY");
         EndlessTests.FlyTo(3, 90f);
         Assert.Equal(2, weekly.curProgress);
         Assert.Equal(0, Engine.ExceptionCount);

@@ -10,8 +10,8 @@ public class ShipBulletTests
     [Fact]
     public void TheTempestsBulletStrikesForNothingItselfAndZapsTwoEnemiesNearItForTheMainGunDamage()
     {
-        Fresh.Home();
-        Fresh.Type("UINavigatorController.SwitchTab TAB_UPGRADE", "wait 1");
+        Fresh.Returning(2);
+        Fresh.Type("click TAB_UPGRADE", "wait 1");
         for (int i = 0; i < 5; i++)
         {
             Fresh.Type("UIUpgradeController.NextChoose_OnClick");

@@ -17,19 +17,19 @@ public class ShopTests
         return (int)rewards.Where(r => items.Contains(r.itemReward)).Sum(r => r.sumReward);
     }
 
-    /// <summary>Home past the daily gift, holding the given crystals, with the given tab open.</summary>
-    static void Tab(int crystals, string tab)
+    /// <summary>A returning player's home at that level, past the daily gift, holding the given crystals, with the given tab open.</summary>
+    static void Tab(int level, int crystals, string tab)
     {
-        Fresh.Home();
+        Fresh.Returning(level);
         Fresh.Type("PopupDailyGift.Claim_OnClick", "wait 1");
         Keeper.AddCrystal(crystals - Keeper.Crystal);
-        Fresh.Type("UINavigatorController.SwitchTab " + tab, "wait 1");
+        Fresh.Type("click " + tab, "wait 1");
     }
 
     [Fact]
     public void OneBoxOpensFreeFirstThenForFiveCrystals()
     {
-        Tab(8, "TAB_GACHA");
+        Tab(3, 8, "TAB_GACHA");
         int boxes = Keeper.GetNumberSupplyBox();
         Assert.True(boxes > 0);
         Fresh.Type("LootBoxController.Open1Box_OnClick", "wait 1");
@@ -51,7 +51,7 @@ public class ShopTests
     [Fact]
     public void TooFewCrystalsRefuseTheBoxAndLeadToTheCrystalShop()
     {
-        Tab(4, "TAB_GACHA");
+        Tab(3, 4, "TAB_GACHA");
         Keeper.AddFreeSupplyBox(-Keeper.GetNumberSupplyBox());
         Fresh.Type("LootBoxController.SelectBox_OnClick 2", "LootBoxController.Open1Box_OnClick", "wait 1");
         Assert.Null(Object.FindObjectOfType<PopupOpenBox>());
@@ -66,7 +66,7 @@ public class ShopTests
     [Fact]
     public void FiveBoxesTakeFiveFreeBoxesOrTwentyTwoCrystalsAndGiveAtMostTwoEpics()
     {
-        Tab(30, "TAB_GACHA");
+        Tab(3, 30, "TAB_GACHA");
         Keeper.AddFreeSupplyBox(5 - Keeper.GetNumberSupplyBox());
         Fresh.Type("LootBoxController.SelectBox_OnClick 0", "LootBoxController.Open5Box_OnClick", "wait 1");
         Assert.Equal(0, Keeper.GetNumberSupplyBox());
@@ -90,9 +90,8 @@ public class ShopTests
     [Fact]
     public void SupplyItemsAreBoughtWithGoldOnlyWhenItCovers()
     {
-        Fresh.Home();
-        Keeper.SetCurrentLevelUnlock(5);
-        Fresh.Type("PopupDailyGift.Claim_OnClick", "wait 1", "UINavigatorController.SwitchTab TAB_SHOP", "wait 1", "ShopCrystalSupplyController.SetActiveTab 1", "wait 1");
+        Tab(5, 8, "TAB_SHOP");
+        Fresh.Type("ShopCrystalSupplyController.SetActiveTab 1", "wait 1");
         ShopCrystalSupplyController shop = Object.FindObjectOfType<ShopCrystalSupplyController>();
         List<ItemSupplyProperties> items = SupplyKeeper.Instance.mListItemSupplyProperties;
         int i = items.FindIndex(p => p.TypeCurrency == ItemSupplyTypeCurrency.Gold && p.itemSupplyType == ItemSupplyType.ShipParts);
@@ -118,7 +117,7 @@ public class ShopTests
     [Fact]
     public void APackIsGrantedOnlyWhenTheStoreIsPaid()
     {
-        Tab(8, "TAB_SHOP");
+        Tab(5, 8, "TAB_SHOP");
         Assert.Equal("--", GameObject.Find("crystal_small_1").GetComponent<UnityEngine.UI.Text>().text);
         Fresh.Type("ShopCrystalSupplyController.ItemCrystalsPacksOnClick crystal_small_1", "ShopCrystalSupplyController.OkConfirmItemInPopup", "wait 1");
         Assert.Equal(8, Keeper.Crystal);
@@ -140,7 +139,7 @@ public class ShopTests
     [Fact]
     public void BackToMainOffersEachPackOnceAndSellItOnlyWhenPaid()
     {
-        Tab(8, "TAB_PLAY");
+        Tab(1, 8, "TAB_PLAY");
         Assert.False(PopupCustomOfferController.instance.gameObject.activeSelf);
         Keeper.SetGetStaterPack1stWinLevel(1);
         Static.canShowPopupCustomOfferBackToMain = true;

@@ -23,18 +23,18 @@ public class UpgradeTests
 
     static UIUpgradeController UpgradeTab()
     {
-        Fresh.Home();
-        Fresh.Type("UINavigatorController.SwitchTab TAB_UPGRADE", "wait 1");
+        Fresh.Returning(2);
+        Fresh.Type("click TAB_UPGRADE", "wait 1");
         return Live<UIUpgradeController>();
     }
 
     [Fact]
     public void TheDailyGiftsGoldBuysOneLevelAndTheNextAsksForGold()
     {
-        Fresh.Home();
+        Fresh.Returning(2);
         Fresh.Type("PopupDailyGift.Claim_OnClick", "wait 1");
         int errors = Engine.ExceptionCount;
-        Fresh.Type("UINavigatorController.SwitchTab TAB_UPGRADE", "wait 1", "UIUpgradeController.UIUpgrade_LevelUp_OnClick", "wait 1");
+        Fresh.Type("click TAB_UPGRADE", "wait 1", "UIUpgradeController.UIUpgrade_LevelUp_OnClick", "wait 1");
         UIUpgradeController tab = Live<UIUpgradeController>();
         Assert.Equal(2, Keeper.GetShipLevel(0));
         Assert.Equal(100, Keeper.Gold);
@@ -55,7 +55,8 @@ public class UpgradeTests
     {
         Fresh.Home();
         Keeper.SetCurrentLevelUnlock(2);
-        Fresh.Type("UINavigatorController.SwitchTab TAB_UPGRADE", "wait 1", "UIUpgradeController.UIUpgrade_LevelUp_OnClick", "wait 1");
+        Fresh.Relaunch();
+        Fresh.Type("click TAB_UPGRADE", "wait 1", "UIUpgradeController.UIUpgrade_LevelUp_OnClick", "wait 1");
         Assert.Equal(2, Keeper.GetShipLevel(0));
         Assert.Equal(100, Keeper.Gold);
         Assert.False(Keeper.IsFirstTimeProgression(UNLOCK_PROGRESS.UNLOCK_UPGRADESHIP.ToString()));
@@ -68,7 +69,7 @@ public class UpgradeTests
         {
             Keeper.UpgradeShip(0);
         }
-        Fresh.Type("UINavigatorController.SwitchTab TAB_PLAY", "UINavigatorController.SwitchTab TAB_UPGRADE", "wait 1");
+        Fresh.Type("click TAB_PLAY", "click TAB_UPGRADE", "wait 1");
         UIUpgradeController tab = Live<UIUpgradeController>();
         Button levelUp = (Button)Engine.GetField(tab, "btn_level_up_gold");
         Assert.False(levelUp.interactable);
@@ -82,7 +83,7 @@ public class UpgradeTests
         {
             Keeper.UpgradeShip(0);
         }
-        Fresh.Type("UINavigatorController.SwitchTab TAB_PLAY", "UINavigatorController.SwitchTab TAB_UPGRADE", "wait 1",
+        Fresh.Type("click TAB_PLAY", "click TAB_UPGRADE", "wait 1",
             "UIUpgradeController.UIUpgrade_LevelUp_OnClick", "wait 1");
         Assert.Equal(60, Keeper.GetShipLevel(0));
         Assert.Equal(100, Keeper.Gold);
