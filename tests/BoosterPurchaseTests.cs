@@ -8,7 +8,7 @@ public class BoosterPurchaseTests
     public void AnEmptyBoosterSlotSellsTheBoosterForGoldArmedForPlayAndTooLittleGoldIsRefused()
     {
         Fresh.Home();
-        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 1",
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "click Level1",
             "PopupLevelConfirm.Booster_OnClick booster_shield", "key Escape", "wait 1");
         Assert.Null(Live<PopupConfirmBought>());
         Assert.True(Live<PopupLevelConfirm>());

@@ -39,7 +39,7 @@ public class BossTests
         LevelWave bossWave = eight.levelWaves.Last();
         bossWave.waveName = "W_" + name;
         eight.levelWaves = new List<LevelWave> { bossWave };
-        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 8", "PopupLevelConfirm.Play_OnClick");
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "click Level8", "PopupLevelConfirm.Play_OnClick");
         Assert.True(Engine.RunUntil(() => Game && Game.enemies.Count > 0, 20f));
         BaseEnemy boss = Game.enemies[0];
         Assert.Equal(name, boss.name);

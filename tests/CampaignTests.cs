@@ -20,7 +20,7 @@ public class CampaignTests
     /// <summary>Home's play button, the level on the map, then Play, until the first wave flies in.</summary>
     static void StartLevel(int level, params string[] inPopup)
     {
-        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick " + level);
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "click Level" + level);
         Fresh.Type(inPopup);
         Fresh.Type("PopupLevelConfirm.Play_OnClick");
         Assert.True(Engine.RunUntil(() => Game && Game.enemies.Count > 0, 20f));
@@ -44,10 +44,9 @@ public class CampaignTests
     public void ClearingLevelOneWinsItsRewardsAndStarsAndUnlocksLevelTwoOnTheMap()
     {
         Fresh.Home();
-        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 11");
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "click Level2");
         Assert.False(LevelButton(2).enabled);
-        Assert.False(Field<Button>(Live<PopupLevelConfirm>(), "btnPlay").interactable);
-        Fresh.Type("PopupLevelConfirm.Close_OnClick");
+        Assert.Null(Live<PopupLevelConfirm>());
         int gold = Keeper.Gold;
         StartLevel(1);
         Assert.Equal(4, Game.WaveLists.Count);
@@ -177,7 +176,7 @@ public class CampaignTests
     public void ArmedBoostersAreSpentOnPlayAndStartTheLevelShieldedWithTwoGunUpgrades()
     {
         Fresh.Home();
-        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 1",
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "click Level1",
             "PopupLevelConfirm.Booster_OnClick booster_shield");
         // None held: the purchase opens.
         Assert.True(Live<PopupConfirmBought>());

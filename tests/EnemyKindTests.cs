@@ -28,7 +28,7 @@ public class EnemyKindTests
         bool holding = false;
         IQuest quest = GameData.Instance.questKeeper.GetQuest("ANY_ENEMY");
         float kills = quest.curProgress;
-        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 1", "PopupLevelConfirm.Play_OnClick");
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "click Level1", "PopupLevelConfirm.Play_OnClick");
         Assert.True(Engine.RunUntil(() => Game && Game.enemies.Count > 0, 20f));
         Assert.True(Engine.RunUntil(() =>
         {

@@ -25,7 +25,7 @@ public class InputTests
         // Style B, chosen in the settings: the ship flies to one unit above the finger.
         Fresh.Type("PopupDailyGift.Close_OnClick", "UINavigatorController.Setting_OnClick", "wait 1",
             "click tog_control", "UISettingController.Toogle_OnCLick tog_control", "key Escape", "wait 1",
-            "UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 1", "PopupLevelConfirm.Play_OnClick");
+            "UIHomeController.OnClickUIHome btnPlay", "wait 1", "click Level1", "PopupLevelConfirm.Play_OnClick");
         Assert.True(Engine.RunUntil(() => GameController.Instance && Ship.moveAble, 20f));
         Fresh.Type("touch 0 -4", "drag 2 -3", "wait 0.5");
         Near(new Vector2(2f, -2f), Ship.myTransform.position);

@@ -24,6 +24,10 @@ public class LateBossTests
         Fresh.Home();
         Keeper.SetCurrentLevelUnlock(8);
         Fresh.SeeEveryUnlock();
+        for (int level = 1; level <= 7; level++)
+        {
+            Keeper.UpdateLevelProgress(level, true, 3);
+        }
         Keeper.EvolveShip(0);
         Keeper.EvolveShip(0);
         while (Keeper.GetShipLevel(0) < 40)
@@ -32,7 +36,7 @@ public class LateBossTests
         }
         List<LevelWave> waves = GameData.Instance.levels["8"].levelWaves;
         waves[waves.Count - 1].waveName = "W_" + boss;
-        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 8", "PopupLevelConfirm.Play_OnClick");
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "click Level8", "PopupLevelConfirm.Play_OnClick");
         GameController game = null;
         // The ship dodges the earlier waves (a test can't steer it by touch).
         Assert.True(Engine.RunUntil(() => (game = GameController.Instance) && (Ship.invulnerable = true) && game.enemies.Any(e => e.name == boss), 200f));

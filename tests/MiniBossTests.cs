@@ -33,7 +33,7 @@ public class MiniBossTests
             Keeper.UpgradeShip(0);
         }
         GameData.Instance.levels["4"].levelWaves.Last().waveName = "W_" + kind;
-        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 4", "PopupLevelConfirm.Play_OnClick");
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "click Level4", "PopupLevelConfirm.Play_OnClick");
         GameController game = null;
         Assert.True(Engine.RunUntil(() => game = GameController.Instance, 10f));
         Assert.True(Engine.RunUntil(() =>

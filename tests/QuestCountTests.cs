@@ -18,7 +18,7 @@ public class QuestCountTests
         IQuest goldRush = new QuestItem(QUEST_ITEM.PICK_GOLD, true);
         Quests.listDailyQuest[Quests.listDailyQuest.FindIndex(q => q is QuestItem)] = goldRush;
         IQuest speedRun = Quests.GetQuest("PASS_WAVE_WITH_TIME");
-        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "UICampaignController.Level_OnClick 1", "PopupLevelConfirm.Play_OnClick");
+        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "click Level1", "PopupLevelConfirm.Play_OnClick");
         GameController game = null;
         // The ship follows the falling coins along the bottom of the screen.
         Assert.True(Engine.RunUntil(() =>
