@@ -207,7 +207,7 @@ public class CheckLiveTime : MonoBehaviour
                 int pieceShip = UIPlayerInfor.Instance.GetShipPieceQuantity(i);
                 int maxEvolve = UIConfig.Instance.GetUpgradeConfig().GetShipConfig(i).max_evolve;
 
-                if (evolveLevel < maxEvolve && pieceShip >= levelRequire) {
+                if (evolveLevel <= maxEvolve && pieceShip >= levelRequire) {
                     listIdShipCanEvolve.Add(i);
                 }
             }

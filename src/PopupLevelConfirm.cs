@@ -414,19 +414,11 @@ public class PopupLevelConfirm : SingletonLayer<PopupLevelConfirm>
 
     public void SwitchShip_OnClick()
     {
-        int sumShip = GameData.Instance.dataKeeper.GetListShips().Count;
-        int id = UIPlayerInfor.Instance.CurrentChosenShip.shipId;
-        
-        // This cycles by ship id, not list position, and wraps to 0. With 3 ships, id 2 goes to 0.
-        if (sumShip > id + 1)
-        {
-            UIPlayerInfor.Instance.SetCurrentShip(id + 1);
-        }
-        else
-        {
-            id = 0;
-            UIPlayerInfor.Instance.SetCurrentShip(id);
-        }
+        List<ShipInfo> ships = GameData.Instance.dataKeeper.GetListShips();
+        int index = ships.FindIndex(s => s.shipId == UIPlayerInfor.Instance.CurrentChosenShip.shipId);
+
+        // This cycles through the owned ships in list order and wraps to the first.
+        UIPlayerInfor.Instance.SetCurrentShip(ships[(index + 1) % ships.Count].shipId);
         ShowLevelDifficulty();
         img_cur_ship.sprite = UIConfig.Instance.GetUpgradeConfig()
             .GetSpritePreShow(UIPlayerInfor.Instance.CurrentChosenShip.shipId);

@@ -24,10 +24,6 @@ public class BoosterPurchaseTests
         Assert.True(Live<PopupNotEnought>());
         Assert.Equal(9, Keeper.Gold);
         Assert.False(UIPlayerInfor.Instance.IsOverLoadBoostActived);
-
-        Fresh.Type("PopupNotEnought.Switch_Center_OnClick", "PopupLevelConfirm.Play_OnClick");
-        Assert.True(Engine.RunUntil(() => GameController.Instance && Ship && Ship.Shielding && Ship.CurrentPowerUp == 2, 20f));
-        Assert.Equal(0, Keeper.BoosterShieldCount + Keeper.BoosterGunCount + Keeper.BoosterOverloadCount);
         Assert.Equal(0, Engine.ExceptionCount);
     }
 }

@@ -173,18 +173,18 @@ public class CampaignTests
     }
 
     [Fact]
-    public void ArmedBoostersAreSpentOnPlayAndStartTheLevelShieldedWithTwoGunUpgrades()
+    public void ArmedBoostersAreSpentOnPlayAndStartTheLevelShieldedWithTwoGunUpgradesInTheOwnedShipSwitchedTo()
     {
         Fresh.Home();
-        Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "click Level1",
-            "PopupLevelConfirm.Booster_OnClick booster_shield");
-        // None held: the purchase opens.
-        Assert.True(Live<PopupConfirmBought>());
         Keeper.AddBoosterShield(1);
         Keeper.AddBoosterGun(1);
         Keeper.AddBoosterOverload(1);
+        Keeper.UnlockShip(1, SHIP_NAME.SPITFIRE);
+        Keeper.UnlockShip(5, SHIP_NAME.TEMPEST);
         StartLevel(1, "PopupLevelConfirm.Booster_OnClick booster_shield", "PopupLevelConfirm.Booster_OnClick booster_gun",
-            "PopupLevelConfirm.Booster_OnClick booster_overload", "PopupLevelConfirm.Booster_OnClick booster_overload");
+            "PopupLevelConfirm.Booster_OnClick booster_overload", "PopupLevelConfirm.Booster_OnClick booster_overload",
+            "PopupLevelConfirm.SwitchShip_OnClick", "PopupLevelConfirm.SwitchShip_OnClick");
+        Assert.Equal("Tempest", Ship.CurrentShip.name);
         Assert.Equal(0, Keeper.BoosterShieldCount);
         Assert.Equal(0, Keeper.BoosterGunCount);
         Assert.Equal(1, Keeper.BoosterOverloadCount);

@@ -103,6 +103,7 @@ public class MetaTests
         Fresh.Type("PopupDailyGift.Close_OnClick", "UINavigatorController.Setting_OnClick", "wait 1");
         UISettingController settings = Live<UISettingController>();
         Toggle music = Field<Toggle>(settings, "tog_music");
+        Assert.Equal("On Off", music.transform.GetChild(3).GetComponent<Text>().text + " " + music.transform.GetChild(2).GetComponent<Text>().text);
         music.isOn = false;
         settings.Toogle_OnCLick(music);
         Assert.False(SoundManager.Instance.MusicOn);

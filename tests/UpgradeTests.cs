@@ -21,9 +21,10 @@ public class UpgradeTests
         return ((Component)Engine.GetField(c, field)).gameObject;
     }
 
+    /// <summary>A returning player's upgrade tab, evolving unlocked too.</summary>
     static UIUpgradeController UpgradeTab()
     {
-        Fresh.Returning(2);
+        Fresh.Returning(5);
         Fresh.Type("click TAB_UPGRADE", "wait 1");
         return Live<UIUpgradeController>();
     }
@@ -120,6 +121,11 @@ public class UpgradeTests
         Assert.Same(tab, Live<UIUpgradeController>());
         Assert.Equal(1, Keeper.GetShipEvolve(0));
         Assert.Equal("Not enough pieces", Label(Live<PopupNotEnought>(), "txt_content"));
+
+        // Holding the last stage's pieces, the ship's cell shows that it can evolve again.
+        Player.AddShipPeice(0, 40);
+        Fresh.Type("key Escape", "click TAB_PLAY", "click TAB_UPGRADE", "wait 1");
+        Assert.True(Field<Animation>(((GameObject)Engine.GetField(tab, "listItemUpgrade")).GetComponentsInChildren<ItemUpgrade>()[0], "aniCanEvolve").gameObject.activeSelf);
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
@@ -127,19 +133,22 @@ public class UpgradeTests
     public void PiecesUnlockTheShownShipWhichBecomesTheOneToFly()
     {
         UIUpgradeController tab = UpgradeTab();
-        Fresh.Type("UIUpgradeController.Previous_OnClick", "UIUpgradeController.NextChoose_OnClick");
-        Assert.Equal("SPITFIRE", Label(tab, "lb_ship_name"));
-        Player.AddShipPeice(1, 9 - Player.GetShipPieceQuantity(1));
+        for (int i = 0; i < 5; i++)
+        {
+            Fresh.Type("UIUpgradeController.NextChoose_OnClick");
+        }
+        Assert.Equal("TEMPEST", Label(tab, "lb_ship_name"));
+        Player.AddShipPeice(5, 9 - Player.GetShipPieceQuantity(5));
         Fresh.Type("wait 1", "UIUpgradeController.Evolve_OnClick", "wait 1");
-        Assert.False(Player.HasOwnShip(1));
+        Assert.False(Player.HasOwnShip(5));
         Assert.NotNull(Live<PopupNotEnought>());
 
-        Player.AddShipPeice(1, 1);
+        Player.AddShipPeice(5, 1);
         Fresh.Type("key Escape", "UIUpgradeController.Evolve_OnClick", "wait 1");
-        Assert.True(Player.HasOwnShip(1));
-        Assert.Equal(0, Player.GetShipPieceQuantity(1));
-        Assert.Equal(1, Player.CurrentChosenShip.shipId);
-        Assert.True(Keeper.IsNewShip(1));
+        Assert.True(Player.HasOwnShip(5));
+        Assert.Equal(0, Player.GetShipPieceQuantity(5));
+        Assert.Equal(5, Player.CurrentChosenShip.shipId);
+        Assert.True(Keeper.IsNewShip(5));
         Assert.Equal("UnlockScene(Clone)", Live<EvolveEffController>().name);
         Fresh.Type("wait 3", "EvolveEffController.Close");
         Assert.Null(Live<EvolveEffController>());
@@ -164,12 +173,12 @@ public class UpgradeTests
         Assert.False(((Button)Engine.GetField(training, "btnLearn")).interactable);
 
         Keeper.EarnTrainingCard(4);
-        GameObject.Find("gun3").GetComponent<Button>().onClick.Invoke();
+        Fresh.Type("click gun3");
         Assert.Equal("Learn the previous level first", Label(training, "txt_status_learned"));
         Assert.False(Part(training, "btnLearn").activeSelf);
-        GameObject.Find("gun1").GetComponent<Button>().onClick.Invoke();
+        Fresh.Type("click gun1");
         Fresh.Type("TabPilotTraining.Learn_OnClick");
-        GameObject.Find("gun2").GetComponent<Button>().onClick.Invoke();
+        Fresh.Type("click gun2");
         Assert.True(((Button)Engine.GetField(training, "btnLearn")).interactable);
         Fresh.Type("TabPilotTraining.Learn_OnClick");
         Assert.Equal(2, Keeper.GetGunUpgradeLevel());
