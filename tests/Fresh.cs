@@ -19,6 +19,8 @@ public static class Fresh
     public static string World()
     {
         Engine.Reset();
+        // Each test's run repeats: the same draws at each launch.
+        Random.InitState(1);
         if (statics == null)
         {
             statics = new System.Collections.Generic.Dictionary<System.Reflection.FieldInfo, object>();

@@ -300,7 +300,6 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             PlayerPrefs.Reload();
-            Random.InitState(1);
         }
 
         internal static void Register(GameObject go)

@@ -1,9 +1,10 @@
-// Stand-in for UnityEngine.Random: a seeded generator, so runs repeat exactly.
+// Stand-in for UnityEngine.Random: a generator that starts from a new seed at each launch, as Unity's
+// does; InitState (a test's own call) sets a seed, so that run repeats exactly.
 namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random generator = new System.Random(1);
+        static System.Random generator = new System.Random();
 
         public static void InitState(int seed)
         {
