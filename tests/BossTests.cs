@@ -6,82 +6,92 @@ using static Fresh;
 
 public class BossTests
 {
-    static GameController Game
-    {
-        get { return GameController.Instance; }
-    }
-
     /// <summary>
-    /// A returning player (levels 1 to 7 won, the ship upgraded) plays level 8, whose boss wave is
-    /// pointed at the boss and kept alone. The ship stays under the boss: open to its fire until shot
-    /// down once, then revived and dodging the rest. The boss must fire in each of its three phases,
-    /// die and end the level in a victory.
+    /// A returning player (levels 1 to 7 won, the ship evolved and upgraded) plays level 8, whose
+    /// last wave, kept alone, brings the boss. In each phase the ship waits aside until the phase's
+    /// shots have come, then flies under the boss and fires until the phase changes; shot down once,
+    /// it is revived and dodges from then on. Shots are the boss's bullets, zones and lasers as they
+    /// appear, by object name, a phase apart by '|'.
     /// </summary>
     [Theory]
-    [InlineData("DarkValiant")]
-    [InlineData("Nox")]
-    [InlineData("Roach")]
-    [InlineData("Cyclops")]
-    [InlineData("Diptera")]
-    [InlineData("Fulguros")]
-    public void TheBossOfLevelEightFiresInEachPhaseShootsTheShipDownDiesAndTheLevelIsWon(string name)
+    [InlineData("Golem", "GolemMeteor(Clone)|GolemMeteor(Clone)|GolemMeteor(Clone)")]
+    [InlineData("DarkValiant", "DarkValiantMainBullet DarkValiantTurretBullet|DarkValiantMainBullet DarkValiantTurretBullet DarkValiantMissle|DarkValiantMainBullet DarkValiantTurretBullet")]
+    [InlineData("Nox", "NoxRing|EnemyBullet(Clone)|EnemyBullet(Clone)")]
+    [InlineData("Roach", "EnemyBullet(Clone) LeftLaser RightLaser|EnemyBullet(Clone)|EnemyBullet(Clone)")]
+    [InlineData("Cyclops", "EnemyBullet(Clone) VolleyMissile|VolleyMissile LeftLaser RightLaser|EnemyBullet(Clone) VolleyMissile LeftLaser RightLaser")]
+    [InlineData("Diptera", "EnemyBullet(Clone)|EnemyBullet(Clone)|EnemyBullet(Clone)")]
+    [InlineData("Fulguros", "EnemyBullet(Clone)|leftShard EnemyBullet(Clone)|rightShard EnemyBullet(Clone)")]
+    [InlineData("Gravox", "EnemyBullet(Clone) ToxicZone|EnemyBullet(Clone)|EnemyBullet(Clone) ToxicZone")]
+    [InlineData("MegaSaw", "EnemyBullet(Clone) MegaSawBlastBullet|EnemyBullet(Clone) BouncingSaw MegaSawMissile|BouncingSaw MegaSawMissile MegaSawBlastBullet")]
+    [InlineData("Olipedra", "EnemyBullet(Clone)|EnemyBullet(Clone)|EnemyBullet(Clone) leftLazer rightLazer")]
+    [InlineData("Overlord", "EnemyBullet(Clone)|EnemyBullet(Clone) OverlordBullet OverlordBulletRing|EnemyBullet(Clone) OverlordBullet OverlordBulletRing")]
+    [InlineData("Vision", "EnemyBullet(Clone) visionBlade|EnemyBullet(Clone) VisionElectricBullet|EnemyBullet(Clone) visionBlade VisionElectricBullet")]
+    public void LevelEightsLastWaveBringsTheBossThatAttacksInEachPhaseShootsTheShipDownAndDiesToAVictory(string boss, string shots)
     {
         Fresh.Home();
+        Fresh.SeeEveryUnlock();
         for (int level = 1; level <= 7; level++)
         {
             Keeper.UpdateLevelProgress(level, true, 3);
         }
-        for (int i = 0; i < 60; i++)
+        Keeper.EvolveShip(0);
+        Keeper.EvolveShip(0);
+        while (Keeper.GetShipLevel(0) < 40)
         {
-            Keeper.UpgradeShip(Keeper.CurrentSelectedShipId);
+            Keeper.UpgradeShip(0);
         }
         Level eight = GameData.Instance.levels["8"];
         LevelWave bossWave = eight.levelWaves.Last();
-        bossWave.waveName = "W_" + name;
+        bossWave.waveName = "W_" + boss;
         eight.levelWaves = new List<LevelWave> { bossWave };
         Fresh.Type("UIHomeController.OnClickUIHome btnPlay", "wait 1", "click Level8", "PopupLevelConfirm.Play_OnClick");
-        Assert.True(Engine.RunUntil(() => Game && Game.enemies.Count > 0, 20f));
-        BaseEnemy boss = Game.enemies[0];
-        Assert.Equal(name, boss.name);
-        Assert.Equal(EnemyType.Boss, boss.enemyType);
-        MobBehavior mob = boss.GetComponent<MobBehavior>();
+        GameController game = null;
+        Assert.True(Engine.RunUntil(() => (game = GameController.Instance) && game.enemies.Any(e => e.name == boss), 20f));
+        BaseEnemy enemy = game.enemies.Single();
+        Assert.Equal(EnemyType.Boss, enemy.enemyType);
+        MobBehavior mob = enemy.GetComponent<MobBehavior>();
 
-        // Enemy bullets that come out, counted by the phase they come out in.
-        int[] fired = new int[3];
-        HashSet<int> flying = new HashSet<int>();
-        bool shotDown = false;
+        string[][] expected = shots.Split('|').Select(p => p.Split(' ')).ToArray();
+        HashSet<string>[] seen = expected.Select(p => new HashSet<string>()).ToArray();
+        HashSet<GameObject> live = new HashSet<GameObject>();
+        int deaths = 0;
+        bool dead = false;
         Assert.True(Engine.RunUntil(() =>
         {
+            // Each shot counts for the phase in which it comes out.
+            HashSet<GameObject> now = new HashSet<GameObject>(Object.FindObjectsOfType<Bullet>()
+                .Where(b => b.gameObject.layer == LayerMask.NameToLayer("EnemyBullet") && b.transform.parent == null).Select(b => b.gameObject)
+                .Concat(Object.FindObjectsOfType<LaserBeam>().Where(l => l.GetComponent<LineRenderer>().enabled).Select(l => l.gameObject)));
+            int phase = mob.CurrentPhaseIndex;
+            foreach (GameObject shot in now.Where(s => !live.Contains(s) && phase < seen.Length))
+            {
+                seen[phase].Add(shot.name);
+            }
+            live = now;
+            if (Ship.isDead && !dead)
+            {
+                deaths++;
+            }
+            dead = Ship.isDead;
             if (Live<PopupDieCountDown>())
             {
                 Fresh.Type("PopupDieCountDown.Revive_OnClick");
-                shotDown = true;
             }
-            Ship.invulnerable |= shotDown;
-            if (!Ship.isDead && boss.gameObject.activeSelf)
-            {
-                Ship.myTransform.position = new Vector3(Mathf.Clamp(boss.myTransform.position.x, -4f, 4f), -5f);
-            }
-            HashSet<int> now = new HashSet<int>();
-            foreach (Bullet bullet in Object.FindObjectsOfType<Bullet>())
-            {
-                if (bullet.gameObject.activeInHierarchy && bullet.gameObject.layer == LayerMask.NameToLayer("EnemyBullet"))
-                {
-                    now.Add(bullet.GetInstanceID());
-                    if (!flying.Contains(bullet.GetInstanceID()) && mob.CurrentPhaseIndex < 3)
-                    {
-                        fired[mob.CurrentPhaseIndex]++;
-                    }
-                }
-            }
-            flying = now;
+            // Shot down once, the ship dodges from then on.
+            Ship.invulnerable |= deaths > 0;
+            bool shown = phase >= expected.Length || expected[phase].All(seen[phase].Contains);
+            Ship.myTransform.position = new Vector3(enemy.myTransform.position.x + (shown ? 0 : 3), Ship.myTransform.position.y);
             return Live<PopupVictory>();
-        }, 200f));
-        Assert.True(shotDown);
-        Assert.All(fired, count => Assert.True(count > 0));
-        Assert.Equal(3, mob.CurrentPhaseIndex);
-        Assert.False(boss.gameObject.activeSelf);
-        Assert.Empty(Game.enemies);
+        }, 300f));
+
+        for (int i = 0; i < expected.Length; i++)
+        {
+            Assert.Subset(seen[i], new HashSet<string>(expected[i]));
+        }
+        Assert.Equal(expected.Length, mob.CurrentPhaseIndex);
+        Assert.True(deaths > 0);
+        Assert.DoesNotContain(enemy, game.enemies);
+        Assert.False(enemy.gameObject.activeSelf);
         Assert.Equal(9, Keeper.GetMaxLevel());
         Assert.Equal(0, Engine.ExceptionCount);
     }

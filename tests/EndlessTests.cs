@@ -13,7 +13,7 @@ public class EndlessTests
     }
 
     /// <summary>A returning player's home with endless unlocked; home's endless button, then Play.</summary>
-    internal static void StartEndless()
+    static void StartEndless()
     {
         Fresh.Returning(6);
         PlayEndless();
@@ -26,7 +26,7 @@ public class EndlessTests
     }
 
     /// <summary>The ship dodges every shot (a test can't steer it by touch) until that wave has come.</summary>
-    internal static void FlyTo(int wave, float seconds)
+    static void FlyTo(int wave, float seconds)
     {
         Assert.True(Engine.RunUntil(() =>
         {
@@ -74,7 +74,7 @@ public class EndlessTests
     }
 
     [Fact]
-    public void EndlessOpensAtItsUnlockAndARunOfRisingWavesEndsInAGameOverThatKeepsTheGoldTheBestWaveAndTheQuest()
+    public void EndlessOpensAtItsUnlockAndARunOfRisingWavesEndsInAGameOverThatKeepsTheGoldTheBestWaveAndTheQuests()
     {
         Fresh.Home();
         Button button = Field<Button>(Live<UIHomeController>(), "btnEndless");
@@ -94,6 +94,7 @@ public class EndlessTests
         FlyTo(3, 60f);
         Assert.True(Endless.CurrentGameWave.waveDifficult.mobHP > hp);
         Assert.Equal(2, quest.curProgress);
+        Assert.Equal(2, GameData.Instance.questKeeper.GetQuest("PASS_WAVE_X_ENDLESS_WEEKLY").curProgress);
 
         int wave = Crash();
         Assert.True(Engine.RunUntil(() => Live<PopupDieCountDown>(), 4f));

@@ -37,14 +37,4 @@ public class QuestCountTests
         Assert.Equal(1, speedRun.curProgress);
         Assert.Equal(0, Engine.ExceptionCount);
     }
-
-    [Fact]
-    public void EachEndlessWavePassedCountsTheWeeklyEndlessQuest()
-    {
-        EndlessTests.StartEndless();
-        IQuest weekly = Quests.GetQuest("PASS_WAVE_X_ENDLESS_WEEKLY");
-        EndlessTests.FlyTo(3, 90f);
-        Assert.Equal(2, weekly.curProgress);
-        Assert.Equal(0, Engine.ExceptionCount);
-    }
 }

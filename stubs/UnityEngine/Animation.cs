@@ -77,13 +77,7 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value)
         {
-            object old;
-            bool was = parameters.TryGetValue(name, out old) && old is bool b && b;
             parameters[name] = value;
-            if (value && !was)
-            {
-                ClipEvents.Enter(this, name);
-            }
         }
 
         public void SetInteger(string name, int value)
@@ -116,7 +110,6 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-        internal List<ClipEvent> clipEvents = new List<ClipEvent>();
 
         public AnimationClip clip { get; set; } = new AnimationClip { name = "" };
 
@@ -144,7 +137,6 @@ namespace UnityEngine
         {
             this[animation].normalizedTime = 0f;
             isPlaying = true;
-            ClipEvents.Enter(this, animation);
             return true;
         }
 
@@ -155,10 +147,9 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// One animation event of a clip: the state that plays the clip (an Animator's trigger or bool
-    /// parameter, with the parameter values it needs, e.g. "Attack[AttackIndex=1]"; an Animation's
-    /// clip name; "enable" for the clip that plays when the object is enabled), the time after the
-    /// clip starts, the method and its argument.
+    /// One animation event of an Animator's clip: the state that plays the clip (a trigger, with the
+    /// parameter values it needs, e.g. "Attack[AttackIndex=1]"; "enable" for the clip that plays when
+    /// the object is enabled), the time after the clip starts, the method and its argument.
     /// </summary>
     public class ClipEvent
     {
@@ -188,8 +179,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Runs the animation events of the live animators: entering a state (a trigger, a bool set to
-    /// true, a clip played, or the object enabled) starts that clip's events in place of the ones
+    /// Runs the animation events of the live animators: entering a state (a trigger, or the object
+    /// enabled) starts that clip's events in place of the ones
     /// pending; they fire on scaled time after Update, and a disabled animator drops them.
     /// </summary>
     internal static class ClipEvents
@@ -204,7 +195,7 @@ namespace UnityEngine
 
         static List<ClipEvent> EventsOf(Behaviour b)
         {
-            return b is Animator animator ? animator.clipEvents : b is Animation animation ? animation.clipEvents : null;
+            return b is Animator animator ? animator.clipEvents : null;
         }
 
         /// <summary>Follows an animator of a live object (a prefab's copy) if its clips hold events.</summary>

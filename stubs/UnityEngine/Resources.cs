@@ -100,9 +100,9 @@ namespace UnityEngine
         /// prefab, below first (or a prefab's path); for a [Serializable] class item, or an engine asset
         /// such as an AnimationClip, field=value pairs joined by commas (a list there: its items joined
         /// by '|').
-        /// "event STATE TIME METHOD [ARGUMENT]" is an animation event of the object's Animator (or
-        /// Animation): the clip entered by the trigger or bool STATE (with the parameter values it needs:
-        /// "Attack[AttackIndex=1]"), by playing the clip named STATE, or by enabling the object ("enable"),
+        /// "event STATE TIME METHOD [ARGUMENT]" is an animation event of the object's Animator: the clip
+        /// entered by the trigger STATE (with the parameter values it needs: "Attack[AttackIndex=1]") or
+        /// by enabling the object ("enable"),
         /// calls METHOD on the object's scripts TIME seconds after it starts (see ClipEvents).
         /// </summary>
         static GameObject LoadPrefab(string path, string file)
@@ -120,8 +120,7 @@ namespace UnityEngine
                     if (words[0] == "event")
                     {
                         ClipEvent e = ClipEvent.Parse(words[1]);
-                        Animator animator = set.Key.GetComponent<Animator>();
-                        (animator != null ? animator.clipEvents : set.Key.GetComponent<Animation>().clipEvents).Add(e);
+                        set.Key.GetComponent<Animator>().clipEvents.Add(e);
                     }
                     else
                     {
