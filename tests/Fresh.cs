@@ -48,18 +48,19 @@ public static class Fresh
         return folder;
     }
 
-    public static void Start()
+    /// <summary>Launches the game as the host does and runs it until the home screen is up.</summary>
+    static void Start()
     {
         Scenes.Register();
         Engine.LoadSceneNow(Scenes.First);
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene", 60f));
+        Engine.RunFor(2f);
     }
 
     public static string Home()
     {
         string folder = World();
         Start();
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene", 60f));
-        Engine.RunFor(2f);
         return folder;
     }
 
@@ -71,18 +72,15 @@ public static class Fresh
         World();
         Application.persistentDataPath = folder;
         Start();
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene", 60f));
-        Engine.RunFor(2f);
     }
 
     /// <summary>A returning player's launch: the last one had won up to that level and seen every unlock's notice.</summary>
-    public static string Returning(int level)
+    public static void Returning(int level)
     {
-        string folder = Home();
+        Home();
         Keeper.SetCurrentLevelUnlock(level);
         SeeEveryUnlock();
         Relaunch();
-        return folder;
     }
 
     /// <summary>Every unlock's first notice already seen, as by a returning player.</summary>
