@@ -36,6 +36,11 @@ public static class TypedInput
             return;
         }
         string argument = words.Length > 1 ? words[1].Trim() : null;
+        if (argument == null && (words[0] == "show" || words[0] == "click"))
+        {
+            Console.WriteLine("? " + line);
+            return;
+        }
         switch (words[0])
         {
             case "wait":

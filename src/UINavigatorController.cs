@@ -992,8 +992,6 @@ public class UINavigatorController : MonoBehaviour
         tool_tip.SetDelayHide(2);
         Vector3 pos = GetPosTab(type);
         tool_tip.Show(new Vector3(pos.x, pos.y + 2, 0));
-        // TAB_QUEST and TAB_PLAY have no case here, so the tooltip keeps whatever text it last
-        // held.
         switch (type)
         {
             case TAB_TYPE.TAB_SHOP:
@@ -1016,6 +1014,14 @@ public class UINavigatorController : MonoBehaviour
                 tool_tip.SetContent(
                     GetToolTipContentProgression(
                         UNLOCK_PROGRESS.UNLOCK_GACHA,
+                        tool_tip.TextContent
+                    )
+                );
+                break;
+            case TAB_TYPE.TAB_QUEST:
+                tool_tip.SetContent(
+                    GetToolTipContentProgression(
+                        UNLOCK_PROGRESS.UNLOCK_QUEST,
                         tool_tip.TextContent
                     )
                 );
@@ -1133,6 +1139,15 @@ public class UINavigatorController : MonoBehaviour
                     UIConfig.Instance
                         .GetUnlockConfig()
                         .GetLevelUnlockProgress(UNLOCK_PROGRESS.UNLOCK_GACHA)
+                );
+                break;
+            case UNLOCK_PROGRESS.UNLOCK_QUEST:
+                tool_tip = string.Format(
+                    UILocalization.Instance.GetLocalizedValue("txt_tut_unlock_at", text),
+                    UILocalization.Instance.GetLocalizedValue("txt_tab_quest"),
+                    UIConfig.Instance
+                        .GetUnlockConfig()
+                        .GetLevelUnlockProgress(UNLOCK_PROGRESS.UNLOCK_QUEST)
                 );
                 break;
             case UNLOCK_PROGRESS.UNLOCK_ENDLESS:
