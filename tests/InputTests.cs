@@ -53,9 +53,10 @@ public class InputTests
         Fresh.Home();
         Fresh.Type("PopupDailyGift.Close_OnClick", "click TAB_UPGRADE", "wait 1");
         Assert.Null(Live<UIUpgradeController>());
-        Assert.Equal("Upgrade unlocks at level 2", Field<GameObject>(Live<UINavigatorController>(), "toolTip").GetComponent<Tooltip>().TextContent.text);
+        Text tip = Field<GameObject>(Live<UINavigatorController>(), "toolTip").GetComponent<Tooltip>().TextContent;
+        Assert.Equal("Upgrade unlocks at level 2", tip.text);
         Fresh.Type("click TAB_QUEST", "wait 1");
-        Assert.Equal("Quests unlocks at level 4", Field<GameObject>(Live<UINavigatorController>(), "toolTip").GetComponent<Tooltip>().TextContent.text);
+        Assert.Equal("Quests unlocks at level 4", tip.text);
 
         System.IO.TextWriter console = Console.Out;
         System.IO.StringWriter output = new System.IO.StringWriter();
