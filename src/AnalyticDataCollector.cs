@@ -139,7 +139,7 @@ public class AnalyticDataCollector : MonoBehaviour {
 
         //firebase spent X gold 
         spent10KGoldCount += amount;
-        if (spent10KGoldCount >= 10000)
+        while (spent10KGoldCount >= 10000)
         {
             spent10KGoldCount -= 10000;
             AnalyticsManager.Instance.SpentXGold(10);
@@ -148,7 +148,7 @@ public class AnalyticDataCollector : MonoBehaviour {
             PlayerPrefs.SetInt("spent10kgoldcount", spent10KGoldCount);
         }
         spent30KGoldCount += amount;
-        if (spent30KGoldCount >= 30000)
+        while (spent30KGoldCount >= 30000)
         {
             spent30KGoldCount -= 30000;
             AnalyticsManager.Instance.SpentXGold(30);
@@ -168,14 +168,14 @@ public class AnalyticDataCollector : MonoBehaviour {
         // Same carry-over rule as the gold milestones. With 15 carried, spending 12 fires the 20
         // event and leaves 7.
         spent20CrystalCount += amount;
-        if (spent20CrystalCount >= 20)
+        while (spent20CrystalCount >= 20)
         {
             spent20CrystalCount -= 20;
             AnalyticsManager.Instance.SpentXCrystals(20);
             PlayerPrefs.SetInt("spent20crystalcount", spent20CrystalCount);
         }
         spent50CrystalCount += amount;
-        if (spent50CrystalCount >= 50)
+        while (spent50CrystalCount >= 50)
         {
             spent50CrystalCount -= 50;
             AnalyticsManager.Instance.SpentXCrystals(50);
