@@ -6,6 +6,8 @@ public class Attack : EnemyBehavior
 {
     [SerializeField]
     private float coolDown = 0;
+
+    private Coroutine coolDownRoutine;
     
     public bool attacking;
 
@@ -24,7 +26,7 @@ public class Attack : EnemyBehavior
     {
         base.OnEnable();
         // Coroutines stop when the object is disabled, so the countdown is restarted on enable.
-        StartCoroutine(CoolDown());
+        coolDownRoutine = StartCoroutine(CoolDown());
     }
 
     public override void Action(params object[] args)
@@ -44,7 +46,9 @@ public class Attack : EnemyBehavior
         }
         // After an attack, the cooldown is the shared value plus 0.5 s.
         coolDown = Static.enemyAttackCoolDown + 0.5f;
-        StartCoroutine(CoolDown());
+        if (coolDownRoutine != null)
+            StopCoroutine(coolDownRoutine);
+        coolDownRoutine = StartCoroutine(CoolDown());
     }
 
     public void ResetCoolDown()
