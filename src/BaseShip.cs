@@ -122,6 +122,7 @@ public class BaseShip : MonoBehaviour
         // Earlier cooldown multiples are kept and applied to the new speeds.
         SetCoolDownRate();
         shipLevels[shipEvolve].ship.SetActive(true);
+        shipSpriteRenders = shipLevels[shipEvolve].ship.GetComponentsInChildren<SpriteRenderer>();
 		animator = shipLevels[shipEvolve].ship.GetComponent<Animator>();
         animator.enabled = true;
         mainGuns = shipLevels[shipEvolve].mainGuns;
