@@ -2399,7 +2399,7 @@ public class DataKeeper
 
         string kShipName = "ship_@?@";
         string kShipLevel = "ship_@?@_level";
-        string kShipEvole = "ship_@?@_evole";
+        string kShipEvole = "ship_@?@_evolve";
 
         string[] shipName = Enum.GetNames (typeof(SHIP_NAME));
 
