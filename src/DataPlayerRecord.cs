@@ -13,7 +13,7 @@ public class DataPlayerRecord
     public static void SaveCountFinishQuest(string quest_mode, string quest)
     {
         string key = krc_time_done_quest_in_quest_mode.Replace("@1@", quest);
-        key = key.Replace("2", quest_mode);
+        key = key.Replace("@2@", "@" + quest_mode + "@");
         // A missing count reads as -1, so the first save stores 0.
         int value = GameData.Instance.GetNodeIntValue(key, -1);
         value = value + 1;
@@ -23,7 +23,7 @@ public class DataPlayerRecord
     public static int GetCountFinishQuest(string quest_mode, string quest)
     {
         string key = krc_time_done_quest_in_quest_mode.Replace("@1@", quest);
-        key = key.Replace("2", quest_mode);
+        key = key.Replace("@2@", "@" + quest_mode + "@");
         int value = 0;
         // Returns -1 when nothing has been saved.
         value = GameData.Instance.GetNodeIntValue(key, -1);
