@@ -382,6 +382,7 @@ public class DipteraBehavior : MobBehavior
             yield return new WaitUntil(() => !guns["RandomAimingShot"].IsShooting);
             chargeEffect.Play();
             yield return new WaitForSeconds(chargeEffect.main.duration);
+            yield return new WaitUntil(() => !guns["RandomAimingShot"].IsShooting);
             shot.Shot();
             InGameSound.Instance.BossBulletMedium();
             yield return new WaitUntil(() => !shot.IsShooting);
