@@ -226,6 +226,7 @@ public class EndlessController : GameController {
         int specialWave = realWave % 5;
         if (specialWave == 0)
         {
+            lastBehaviorScript = BehaviorScript.BossWave;
             // Spawn Boss / MiniBoss Wave
             if (realWave % 10 == 5)
             {
