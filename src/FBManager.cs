@@ -119,6 +119,9 @@ public class FBManager : MonoBehaviour {
     }
     public void Logout() {
         FB.LogOut();
+        myName = string.Empty;
+        myId = string.Empty;
+        myAvatar = null;
         PlayerPrefs.SetString("fbname", string.Empty);
         PlayerPrefs.SetString("fbid", string.Empty);
         File.Delete(Static.strPathSavedData + "avatar.png");
