@@ -20,10 +20,11 @@ public class FulgurosShatter : BossBullet
     bool isBobing;
     bool inBottom;
     Transform parent;
+    Coroutine bobRoutine;
 
     void Start()
     {
-        StartCoroutine(Bobing());
+        bobRoutine = StartCoroutine(Bobing());
     }
 
     protected override void FixedUpdate()
@@ -48,7 +49,9 @@ public class FulgurosShatter : BossBullet
         inBottom = false;
         parent = myTransform.parent;
         myTransform.SetParent(null);
-        StartCoroutine(Bobing());
+        if (bobRoutine != null)
+            StopCoroutine(bobRoutine);
+        bobRoutine = StartCoroutine(Bobing());
     }
 
     public void ChangeShardPosition(float moveSpeed)
@@ -174,7 +177,7 @@ public class FulgurosShatter : BossBullet
             float distance = newPos.y;
             if (movingUp)
             {
-                distance = -newPos.y + originY;
+                distance = newPos.y - originY;
                 if (distance > offset / 2)
                 {
                     bobSpeed += -accelerationSpeed * Time.deltaTime;
