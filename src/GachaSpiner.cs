@@ -65,6 +65,7 @@ public class GachaSpiner : MonoBehaviour
     private Image img_gacha_slot;
 
     private bool isEndSpining;
+    private bool isSpining;
 
     //spiner config
     #region setConfig
@@ -152,7 +153,7 @@ public class GachaSpiner : MonoBehaviour
             float item_X = radius * Mathf.Cos(angle * Mathf.PI / 180);
             float item_Y = radius * Mathf.Sin(angle * Mathf.PI / 180);
 
-            objItem.transform.position = new Vector2(item_X, item_Y);
+            item.transform.position = new Vector2(item_X, item_Y);
 
             item.transform.rotation = Quaternion.Euler(new Vector3(180, 0, 0));
 
@@ -219,6 +220,7 @@ public class GachaSpiner : MonoBehaviour
     /// <param name="index"></param>
     private void StartSpin(int index)
     {
+        this.isSpining = true;
         this.isEndSpining = false;
         this.img_gacha_slot.gameObject.SetActive(false);
         // Two full backward turns plus the slot offset from the current top item to the target.
@@ -256,6 +258,7 @@ public class GachaSpiner : MonoBehaviour
     private void SpinerFinish_CallBack()
     {
         isEndSpining = true;
+        isSpining = false;
 
         this.img_gacha_slot.gameObject.SetActive(true);
 
@@ -277,6 +280,9 @@ public class GachaSpiner : MonoBehaviour
 
     public void Spin_onClick()
     {
+        if (isSpining)
+            return;
+
         // The result is 1..Count-1; index 0 is never the target.
         int rad = Random.Range(0, listTypeItemInLoot.Count - 1) + 1; //randomType
 
