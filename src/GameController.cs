@@ -808,9 +808,11 @@ public class GameController : MonoBehaviour
         var formation = GameData.Instance.formations[waveLists[currentWaveIndex].formationName];
         if (formation.waveType.Equals(WaveType.Boss))
         {
-            BaseEnemy boss = new List<BaseEnemy>(enemies.Where(enemy => enemy.enemyType.Equals(EnemyType.Boss))
-                                                                       .Take(1)).ToArray()[0];
-            progress += 1f / waveLists.Count * boss.health.GetHealthLeftPercent();
+            BaseEnemy boss = enemies.Where(enemy => enemy.enemyType.Equals(EnemyType.Boss)).FirstOrDefault();
+            if (boss != null)
+            {
+                progress += 1f / waveLists.Count * boss.health.GetHealthLeftPercent();
+            }
         }
         else
         {
