@@ -404,7 +404,7 @@ public class GravoxBehavior : MobBehavior
         StartPhase();
         StartCoroutine(Attack1(3f, 2, true));
         // Phase 3 throws two bombs per cannon each round with the shorter cooldown.
-        StartCoroutine(Attack2(toxicCoolDownP3, phase1Cannons, 2));
+        StartCoroutine(Attack2(toxicCoolDownP3, phase2Cannons, 2));
         StartCoroutine(Attack3(cccCoolDownP3));
 
         yield return null;
