@@ -48,11 +48,12 @@ public class InventoryItem : ScriptableObject
     }
 
     /// <summary>
-    /// Starts right after the ship pieces. For example, 4 ship pieces and 3 training items give (4,
-    /// 6).
+    /// Starts right after the ship and universal pieces. For example, 4 ship pieces, no universal
+    /// pieces and 3 training items give (4, 6).
     /// </summary>
     public Vector2 GetRangeItemTypeTraining()
     {
-        return new Vector2(listItemShipPiece.Count, listItemShipPiece.Count + listItemTraining.Count - 1);
+        int start = listItemShipPiece.Count + listUniveralPeice.Count;
+        return new Vector2(start, start + listItemTraining.Count - 1);
     }
 }
