@@ -39,6 +39,8 @@ public class ItemQuest : MonoBehaviour
     private bool hasNewNextQuest;
     private bool isReceivedDailyGift;
     private bool isShowEffectClaimed;
+    private ITEM_NAME rewardClaimed;
+    private int sumRewardClaimed;
     private Coroutine coroutine;
     private IQuest quest2;
 
@@ -54,7 +56,8 @@ public class ItemQuest : MonoBehaviour
 
     /// <summary>
     /// Disabling the object stops ShowEffClaim partway through. When its effect was still playing,
-    /// the status step after the claim runs here so the quest does not stay half-claimed.
+    /// the status step after the claim and the claimed reward run here so the quest does not stay
+    /// half-claimed.
     /// </summary>
     private void OnDisable()
     {
@@ -62,6 +65,7 @@ public class ItemQuest : MonoBehaviour
         {
             SetNextStatusQuestClaimed();
             isShowEffectClaimed = false;
+            UIPlayerInfor.Instance.AddReward(rewardClaimed, sumRewardClaimed);
         }
     }
 
@@ -378,6 +382,8 @@ public class ItemQuest : MonoBehaviour
         // Tells OnDisable the status step is still pending. It is cleared before that step runs so
         // the step cannot happen twice.
         isShowEffectClaimed = true;
+        rewardClaimed = reward;
+        sumRewardClaimed = sumReward;
         // A daily gift claimed through the popup skips the effect and the wait.
         if (!isReceivedDailyGift)
         {

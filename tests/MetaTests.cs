@@ -17,8 +17,10 @@ public class MetaTests
         return Object.FindObjectsOfType<ItemQuest>().First(i => i.Quest == quest);
     }
 
-    [Fact]
-    public void SpendingTheDailyGiftOnAnUpgradeFinishesTheShopperQuestWhoseClaimPaysTheShownReward()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void SpendingTheDailyGiftOnAnUpgradeFinishesTheShopperQuestWhoseClaimPaysTheShownReward(bool leftAtOnce)
     {
         Fresh.Returning(4);
         Fresh.Type("PopupDailyGift.Claim_OnClick", "PopupOpenDailyGift.Close_OnClick", "click TAB_UPGRADE",
@@ -31,6 +33,11 @@ public class MetaTests
         Assert.Equal("2", Field<Text>(item, "lb_reward").text);
 
         item.CLaim_OnClick();
+        if (leftAtOnce)
+        {
+            // Leaving the quests while the claim's effect still plays pays the reward all the same.
+            Fresh.Type("click TAB_PLAY");
+        }
         Engine.RunFor(1f);
         Assert.Equal(10, Keeper.Crystal);
         Assert.False(spend.isFinish);
