@@ -167,14 +167,14 @@ public class LaserBeam : MonoBehaviour
             }
             else
             {
-                hit = Physics2D.Raycast(startPoint, (endPoint - startPoint).normalized, 10f, collideMask.value);
+                hit = Physics2D.Raycast((Vector2)leftEdge.position, (endPoint - startPoint).normalized, 10f, collideMask.value);
                 if (hit.collider != null)
                 {
                     LaserHitObject(hit, startPoint, ref endPoint);
                 }
                 else
                 {
-                    hit = Physics2D.Raycast(startPoint, (endPoint - startPoint).normalized, 10f, collideMask.value);
+                    hit = Physics2D.Raycast((Vector2)rightEdge.position, (endPoint - startPoint).normalized, 10f, collideMask.value);
                     if (hit.collider != null)
                     {
                         LaserHitObject(hit, startPoint, ref endPoint);
