@@ -153,6 +153,7 @@ public class LightBeam : MonoBehaviour
     private IEnumerator StrikeAhead(Transform source, Vector2 direction)
     {
         var startPoint = (Vector2)source.position;
+        var startAngle = 180 - source.eulerAngles.z;
         // The end point is fixed here, and the drawn beam does not move with the source
         // afterwards.
         var endPoint = (Vector2)Static.PointDistanceFromPoint(beamLength, direction, startPoint);
@@ -183,7 +184,7 @@ public class LightBeam : MonoBehaviour
 
         do
         {
-            DetectHit(source, direction);
+            DetectHit(startPoint, direction, startAngle);
             checkTime -= Time.fixedDeltaTime;
             yield return new WaitForFixedUpdate();
         } while (checkTime > 0);
@@ -212,11 +213,11 @@ public class LightBeam : MonoBehaviour
         ResetBeam();
     }
 
-    private void DetectHit(Transform source, Vector2 direction)
+    private void DetectHit(Vector2 start, Vector2 direction, float angle)
     {
         // The box is centered half of beamLength along direction and is 80% of beamWidth wide, so
         // beamWidth 1 gives a box 0.8 wide.
-        var collideObjects = Physics2D.OverlapBoxAll(Static.PointDistanceFromPoint(beamLength / 2, direction, source.position), new Vector2(beamWidth - (0.20f * beamWidth), beamLength), 180 - source.eulerAngles.z);
+        var collideObjects = Physics2D.OverlapBoxAll(Static.PointDistanceFromPoint(beamLength / 2, direction, start), new Vector2(beamWidth - (0.20f * beamWidth), beamLength), angle);
         for (var i = 0; i < collideObjects.Length; i++)
         {
             if (collideObjects[i].tag.Equals("Ship"))
@@ -238,7 +239,7 @@ public class LightBeam : MonoBehaviour
         var angle = Vector3.Angle(Vector3.up, direction) * (Static.AngleDir((Vector2)Vector3.up, direction) < 0 ? 1 : -1);
         // The box is centered midway between the two transforms.
         var position = new Vector3((destination.position.x + source.position.x) / 2, (destination.position.y + source.position.y) / 2);
-        var collideObjects = Physics2D.OverlapBoxAll(position, new Vector2(beamWidth - (0.20f * beamWidth), beamLength), angle);
+        var collideObjects = Physics2D.OverlapBoxAll(position, new Vector2(beamWidth - (0.20f * beamWidth), direction.magnitude), angle);
         for (var i = 0; i < collideObjects.Length; i++)
         {
             if (collideObjects[i].tag.Equals("Ship"))
