@@ -67,18 +67,25 @@ public class LootBox : MonoBehaviour
 
     private bool isFree = false;
     private List<UIReward> listRewardBox;
+    private System.Action<object> actUpdateGold;
 
     private void Start()
     {
         listRewardBox = new List<UIReward>();
 
-        System.Action<object> actUpdateGold = new System.Action<object>(UpdateUI);
+        actUpdateGold = new System.Action<object>(UpdateUI);
         EventDispatcher.Instance.RegisterListener(EventID.UpdateGoldAndRuby, actUpdateGold);
 
         g_Extent.SetActive(false);
         GenItemLootBox();
         //init UI for button
         UpdateUI(null);
+    }
+
+    private void OnDestroy()
+    {
+        if (actUpdateGold != null)
+            EventDispatcher.Instance.RemoveListener(EventID.UpdateGoldAndRuby, actUpdateGold);
     }
     public void GenItemLootBox()
     {
