@@ -126,14 +126,14 @@ public class MiniBossHitBox : BaseEnemy
                 }
 
                 isBroken = true;
-                this.healthBar.gameObject.SetActive(false);
+                if (this.healthBar) this.healthBar.gameObject.SetActive(false);
                 this.mobBehavior.HealthDrop(damage);
                 this.mobBehavior.HitBoxBroken(this.vulnerablePart, this);
             }
             else
             {
                 // The fill width is the health fraction; for example, 30 of 120 gives 0.25.
-                healthFill.localScale = new Vector3(health.CurrentHealth / maxHealth, 1, 1);
+                if (healthFill) healthFill.localScale = new Vector3(health.CurrentHealth / maxHealth, 1, 1);
             }
             // Forwarded on every accepted hit, including the one that breaks the zone.
             this.mobBehavior.TakeDamage(damage);
