@@ -88,6 +88,8 @@ public class NoxMeteor : BaseEnemy
         {
             Pooling.Instance.ReturnObject(explodeEffectName, Pooling.Instance.SpawnObject(explodeEffectName, myTransform.position, true, "Effects/"), 1.5f);
             stone.gameObject.SetActive(false); boxCollider.enabled = false; available = false;
+            chargeEffect.Stop();
+            StopAllCoroutines();
             StartCoroutine(Revive());
         }
     }
