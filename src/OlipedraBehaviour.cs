@@ -294,7 +294,7 @@ public class OlipedraBehaviour : MobBehavior
                 attackGuns[1]._BulletNum = bulletNum;
                 attackGuns[0]._BulletSpeed = straightShotBulletSpeed;
                 attackGuns[1]._BulletSpeed = straightShotBulletSpeed;
-                if (attack1CurrentTime - attack2CurrentTime > -0.5f || attack1CurrentTime - attack2CurrentTime < 0.5f)
+                if (attack1CurrentTime - attack2CurrentTime > -0.5f && attack1CurrentTime - attack2CurrentTime < 0.5f)
                 {
                     yield return new WaitForSeconds(0.5f);
                 }
