@@ -58,6 +58,7 @@ public class PopupDetailEvolve : MonoBehaviour {
             g_notEvolve.SetActive(false);
             lb_tile_Evolve.text = "NOT ENOUGHT REQUIREMENT";
             g_NotUnlock.SetActive(false);
+            btnMaxEvolve.gameObject.SetActive(false);
             canEvolve = false;
             float pieceToEvolve = UIPlayerInfor.Instance.GetNumPieceToEvolve(0);
             float numPiece = UIPlayerInfor.Instance.GetShipPieceQuantity(idShip);
@@ -93,6 +94,9 @@ public class PopupDetailEvolve : MonoBehaviour {
                 btnMaxEvolve.gameObject.SetActive(true);
                 g_NotUnlock.SetActive(false);
             }
+            else {
+                btnMaxEvolve.gameObject.SetActive(false);
+            }
 
             // Only evolve 0 and 1 have labels here. For any other value, the sprite and rank
             // labels keep whatever they showed before.
@@ -112,7 +116,7 @@ public class PopupDetailEvolve : MonoBehaviour {
                     lb_To.color = GetColorTxtRankShip(2);
                     break;
             }
-            if(numPiece < pieceToEvolve) {
+            if(numPiece < pieceToEvolve || numEvolve >= max_Evolve) {
                 canEvolve = false;
             }
             else {
