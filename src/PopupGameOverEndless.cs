@@ -45,7 +45,7 @@ public class PopupGameOverEndless : MonoBehaviour
     [SerializeField]
     private Button btnQuestProg = null;
 
-    private List<GameObject> listItemDoubleGold;
+    private List<GameObject> listItemDoubleGold = new List<GameObject>();
 
     private int curWavePass;
     private bool isHasNewRecord;
