@@ -88,7 +88,7 @@ public class PopupManager : MonoBehaviour {
         // Popup types other than Confirm and Inform leave the cancel button in its previous state.
         if (popupType.Equals(PopupType.Confirm)) {
             if (cancelText.Equals(string.Empty)) {
-                cancelT.text = UILocalization.Instance.GetLocalizedValue("btn_ok", cancelT);
+                cancelT.text = UILocalization.Instance.GetLocalizedValue("btn_no", cancelT);
             } else {
                 cancelT.text = UILocalization.Instance.GetLocalizedValue(cancelText, cancelT);
             }
