@@ -53,6 +53,10 @@ public class QuestKeeper
                         {
                                 var daily = GetQuestFromData(quest);
                                 listDailyQuest.Add(daily);
+                                if (daily.strTypeQuest.Equals(QUEST_TYPE2.ADS.ToString()))
+                                {
+                                        questAds = daily;
+                                }
                         }
                         catch (System.Exception e)
                         {
@@ -270,7 +274,7 @@ public class QuestKeeper
         var performance    = new QuestPerformance(true);
         var item           = new QuestItem(true);
         var identify       = new QuestLogin(true);
-        var questAds       = new QuestAds(true);
+        questAds           = new QuestAds(true);
         var questboss      = new QuestBoss(true);
         var questDiversity = new QuestDiversity(true);
 
