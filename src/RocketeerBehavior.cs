@@ -147,7 +147,7 @@
 
         IEnumerator ToPhase2()
         {
-            inAction = false;
+            StopAll();
             StartCoroutine(Phase2());
             yield return null;
         }
