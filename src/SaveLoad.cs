@@ -298,7 +298,7 @@ public class SaveLoad
         string filePath = Application.dataPath + "/Resources" + path + fileName;
         string resourcesPath = path.Remove(0, 1) + fileName.Replace(".txt", string.Empty);
         TextAsset reader = Resources.Load<TextAsset>(resourcesPath); //Client
-        return reader.text;
+        return reader != null ? reader.text : string.Empty;
     }
 
     public static void SaveText(string path, string fileName, string text)
