@@ -183,8 +183,8 @@ public class ShieldBearer : Elite
     public override void Action(params object[] args)
     {
         base.Action(args);
-        // Marking shooting here keeps isFree false, and the shot loops wait on it before firing.
-        shooting = true;
+        // Starting a shot here marks shooting, which keeps isFree false, and the shot loops wait on it before firing.
+        if (!shooting) StartCoroutine(BigShot());
     }
 
     public override bool isFree => base.isFree && !shooting;
