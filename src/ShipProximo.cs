@@ -44,6 +44,10 @@ public class ShipProximo : BaseShip {
 
     protected override void FixedUpdate() {
         base.FixedUpdate();
+        if(shieldCoolDownAble) {
+            shieldCoolDownTime += Time.fixedDeltaTime;
+            SetReactorStatus();
+        }
     }
 
     public override void SetupShip(ShipData shipData, int shipEvolve, int shipLevel) {
@@ -170,10 +174,10 @@ public class ShipProximo : BaseShip {
 
     void SetReactorStatus() {
         // With shieldCoolDownTime 15 and 3 s per piece, this is 15 / 3 - 1 = 4, the last of five
-        // pieces. Only one piece is lit per call, and out-of-range indices are skipped.
+        // pieces. Every piece up to that index is lit, and out-of-range indices are skipped.
         int currentIndex = (int)(shieldCoolDownTime / timePerPiece) - 1;
-        if(currentIndex >= 0 && currentIndex < reactor.Length) {
-            reactor[currentIndex].SetActive(true);
+        for(int i = 0; i <= currentIndex && i < reactor.Length; i++) {
+            reactor[i].SetActive(true);
         }
     }
 }
