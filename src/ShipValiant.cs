@@ -145,8 +145,8 @@ public class ShipValiant : BaseShip {
 
             InGameSound.Instance.ValiantTurretShot();
             for (int i = 0; i < turretGuns.Length; i++) {
-                shootEffects[i].SetActive(false);
-                shootEffects[i].SetActive(true);
+                turretShootEffects[i].SetActive(false);
+                turretShootEffects[i].SetActive(true);
                 Bullet _bullet = Pooling.Instance.SpawnBullet(bulletName);
                 _bullet.myTransform.position = turretGuns[i].position;
                 _bullet.myTransform.LookAtTarget(turretGuns[i].up + turretGuns[i].position);
