@@ -35,6 +35,8 @@ public class ShortTermBuff : MonoBehaviour {
         if (pause) {
             // Countdowns stop while the app is in the background.
             StopAllCoroutines();
+        } else if (this.isDamageBoosting) {
+            StartCoroutine(DamageBoostCountDown());
         }
     }
     /// <summary>
@@ -79,6 +81,10 @@ public class ShortTermBuff : MonoBehaviour {
         if (this.boostDamageTime <= 0) {
             this.boostDamageTime = 3600.0f;
         }
+        if (!this.isDamageBoosting) {
+            this.isDamageBoosting = true;
+            StartCoroutine(DamageBoostCountDown());
+        }
     }
 
     public void ActiveShieldBoost() {
@@ -88,7 +94,11 @@ public class ShortTermBuff : MonoBehaviour {
     }
 
     IEnumerator DamageBoostCountDown() {
-        yield return null;
+        while (this.boostDamageTime > 0) {
+            this.boostDamageTime -= Time.deltaTime;
+            yield return null;
+        }
+        this.isDamageBoosting = false;
     }
 
     IEnumerator ShieldBoostCountDown() {
