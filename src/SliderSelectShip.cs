@@ -35,9 +35,9 @@ public class SliderSelectShip : MonoBehaviour, IPointerUpHandler, IPointerDownHa
         // OnEnable runs before Start on first enable. This flag keeps it from using the list
         // before the list is built.
         isContentLoaded = true;
-        // Snaps to the nearest item and stores that ship before scrolling to the saved choice.
-        AutoSelectShip();
+        // Scrolls to the saved choice, then snaps to that item and stores the same ship.
         UpdateCurSelectShip();
+        AutoSelectShip();
     }
 
     private void OnEnable()
@@ -138,7 +138,7 @@ public class SliderSelectShip : MonoBehaviour, IPointerUpHandler, IPointerDownHa
         if (localPos.x > 0)
         {
             first.transform.DOLocalMove(new Vector3(0, 0, 0), 0.5f);
-            UIPlayerInfor.Instance.SetCurrentShip(0);
+            UIPlayerInfor.Instance.SetCurrentShip(first.GetComponent<ItemSelectShip>().idShip);
         }
         else
         {
@@ -162,6 +162,7 @@ public class SliderSelectShip : MonoBehaviour, IPointerUpHandler, IPointerDownHa
     private void MoveItemWithTouch()
     {       
         deltaX = Input.GetTouch(0).deltaPosition.x;
+        listItemSlider[0].transform.localPosition += new Vector3(deltaX, 0, 0);
     }
 
     /// <summary>
