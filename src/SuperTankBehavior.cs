@@ -367,7 +367,7 @@ public class SuperTankBehavior : MinibossBehavior
 
             if (canAttackAoe)
             {
-                StartCoroutine(AttackAoe());
+                StartCoroutine(AttackAoe(coolDown: coolDownAttackAoe));
             }
             yield return new WaitForSeconds(delayAttackBetween);
         }
@@ -391,7 +391,7 @@ public class SuperTankBehavior : MinibossBehavior
             }
             if (canAttackAoe)
             {
-                StartCoroutine(AttackAoe());
+                StartCoroutine(AttackAoe(coolDown: coolDownAttackAoe));
             }
             yield return new WaitForSeconds(delayAttackBetween);
         }while (attackPhase2Seeking);
