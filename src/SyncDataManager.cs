@@ -333,6 +333,7 @@ public class SyncDataManager : MonoBehaviour
                         JSONArray fbIds = fullData["syncedfbid"].AsArray;
                         syncedFBIDs.Clear();
                         syncedFBIds.Clear();
+                        syncedFBIdTimes.Clear();
                         for (int i = 0; i < fbIds.Count; ++i)
                         {
                             SyncedFBID sfbid = JsonConvert.DeserializeObject<SyncedFBID>(fbIds[i].Value);
