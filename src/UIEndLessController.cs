@@ -135,6 +135,7 @@ public class UIEndLessController : MonoBehaviour {
 	IEnumerator CowndownTimeResetReward()
     {
 		int curReward = GameData.Instance.dataKeeper.NumEndlessRewardReceived;
+		bool counting = false;
 		while (curReward >= 0)
 		{
 			// This is 24 hours minus the time elapsed since the last reward. A reward received
@@ -144,13 +145,14 @@ public class UIEndLessController : MonoBehaviour {
 			{
 				txt_time_cowndown.text = Static.FormatTimeLong(seconds);
 			}
-			// Content reloads only on the tick where seconds is exactly 0. LoadContent replaces
-			// this coroutine with a fresh one.
-			if(seconds == 0)
+			// Content reloads on the first tick at or past 0 after a counting tick. LoadContent
+			// replaces this coroutine with a fresh one, which starts not counting.
+			if(seconds <= 0 && counting)
             {
 				curReward = GameData.Instance.dataKeeper.NumEndlessRewardReceived;
 				LoadContent();
 			}
+			counting = seconds > 0;
 			yield return new WaitForSeconds(1);
 		}
 	}
