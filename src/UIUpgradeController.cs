@@ -519,7 +519,7 @@ public class UIUpgradeController : SingletonLayer<UIUpgradeController>
         {
             if (lastShipId != -1 && lastShipId != shipId)
             {
-                AnalyticsManager.Instance.ViewShip(shipConfig.nameShip.ToString(), AnalyticDataCollector.Instance.GetViewShipDuration());
+                AnalyticsManager.Instance.ViewShip(UIConfig.Instance.GetUpgradeConfig().GetShipConfig(lastShipId).nameShip.ToString(), AnalyticDataCollector.Instance.GetViewShipDuration());
             }
             lastShipId = shipId;
             AnalyticDataCollector.Instance.StartViewShip();
