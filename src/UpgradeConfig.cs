@@ -61,6 +61,7 @@ public class UpgradeConfig
             traning.base_percent_damage_inc_after_upgrade = temp.base_percent_damage_inc_after_upgrade;
             traning.description = temp.description;
             traning.itemNameForUpgrade = temp.itemNameForUpgrade;
+            traning.base_gold_to_up_level = temp.base_gold_to_up_level;
             traning.id = i;
             _listTraining.Add(i, traning);
         }
