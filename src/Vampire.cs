@@ -96,13 +96,13 @@ public class Vampire : Elite
             bullet.transform.position = this.transform.position;
 
             float radius = 3f;
-            float distance = Mathf.Abs(Static.MinY) + this.transform.position.x;
+            float distance = Mathf.Abs(Static.MinY) + this.transform.position.y;
             Vector3 p0 = this.transform.position;
             Vector3 p1L = new Vector3(p0.x, p0.y - distance + 0.2f * distance, p0.z);
             Vector3 p1R = new Vector3(Static.MaxX + 1, p0.y - distance * 1.5f, p0.z);
             Vector3 p2L = new Vector3(Static.MinX - 1, p0.y - distance * 1.5f, p0.z);
             // Quadratic curve from the Vampire down past p1L to p2L, just off the left edge.
-            // Example: MinY -5 and x 0 give distance 5. p1L is then 4 below the start and p2L is
+            // Example: MinY -5 and y 0 give distance 5. p1L is then 4 below the start and p2L is
             // 7.5 below it.
             Vector3[] path = Curve.GetQuadraticBezierCurve(1f, p0, p1L, p2L);
 
