@@ -161,6 +161,10 @@ public class WaveController : MonoBehaviour
             if (waveBehaviors.ContainsKey(behaT))
             {
                 waveBehaviors[behaT].enabled = true;
+                if (behaT == BehaviorType.Dive)
+                {
+                    ((WaveDive) waveBehaviors[BehaviorType.Dive]).diveTypes.Add(BehaviorType.Dive);
+                }
             }
             else
             {
