@@ -53,7 +53,7 @@ public class WaveDive : WaveBehavior
         SetModifier(behaviorScript);
         // Same rounding as in WaveAttack: 1.5 gives 1, or 2 with 50% chance.
         float raw = diffScaling.maxDiveNumber * difficult.diveMaxNumber * diveAmountMod;
-        float dec = raw % (int)raw;
+        float dec = raw - (int)raw;
         divingLimit = (int)raw + (UnityEngine.Random.value < dec ? 1 : 0);
         defaultCoolDown = diffScaling.diveCoolDown / difficult.diveCoolDown;
         coolDown = 0;
@@ -123,12 +123,12 @@ public class WaveDive : WaveBehavior
         // Enemies whose dive is still running use up part of divingLimit.
         BaseEnemy[] diving = GameController.Instance.enemies.Where(enemy => enemy.behaviors.ContainsKey(BehaviorType.Dive))
                 .Where(enemy => !enemy.behaviors[BehaviorType.Dive].isFree()).ToArray();
-        BaseEnemy[] limit = GameController.Instance.enemies.Where(enemy => enemy.behaviors.ContainsKey(BehaviorType.Dive))
+        BaseEnemy[] candidates = GameController.Instance.enemies.Where(enemy => enemy.behaviors.ContainsKey(BehaviorType.Dive))
             .Where(enemy => enemy.isFree)
             .Where(enemy => enemy.isInFormation)
-            .Where(enemy => enemy.enemyType.Equals(EnemyType.Creep))
-            .Take(divingLimit - diving.Length).ToArray();
-        Static.Shuffle(limit);
+            .Where(enemy => enemy.enemyType.Equals(EnemyType.Creep)).ToArray();
+        Static.Shuffle(candidates);
+        BaseEnemy[] limit = candidates.Take(divingLimit - diving.Length).ToArray();
         coolDown = defaultCoolDown;
         StartCoroutine(StartDive(limit));
     }
