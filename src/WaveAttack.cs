@@ -58,7 +58,7 @@ public class WaveAttack : WaveBehavior
         // Fractional part of raw becomes a chance of one extra bullet: raw 2.4 gives a limit of 2,
         // or 3 with 40% probability.
         float raw = diffScaling.maxBulletNumber * difficult.bulletMaxNumber * bulletAmountMod;
-        float dec = raw % (int)raw;
+        float dec = raw - (int)raw;
         bulletLimit = (int)raw + (UnityEngine.Random.value < dec ? 1 : 0);
         // A larger difficulty value shortens the interval. For example, scaling 2, difficulty 1
         // and modifier 0.5 give 1 s between volleys.

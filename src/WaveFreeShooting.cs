@@ -24,7 +24,7 @@ public class WaveFreeShooting : WaveBehavior
         // The bullet limit is scaled by the dive count setting and doubled; rounding is the same
         // as in WaveAttack.
         float raw = diffScaling.maxBulletNumber * difficult.diveMaxNumber * behaviourModifier;
-        float dec = raw % (int)raw;
+        float dec = raw - (int)raw;
         bulletLimit = (int)raw + (UnityEngine.Random.value < dec ? 1 : 0);
         // Halves the cooldown. For example, scaling 2 and difficulty 1 give 1 s.
         defaultCoolDown = diffScaling.bulletCoolDown / difficult.bulletCoolDown / behaviourModifier;
