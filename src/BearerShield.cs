@@ -105,14 +105,14 @@ public class BearerShield : BaseEnemy
         while (true)
         {
             Vector3 position = myTransform.position;
-            float time = swingSpeed * Time.deltaTime;
+            float step = swingSpeed * Time.deltaTime;
             if (movingRight)
             {
-                position.x += time;
+                position.x += step;
             }
             else
             {
-                position.x -= time;
+                position.x -= step;
             }
 
             float positionX = position.x;

@@ -169,7 +169,7 @@ public class CheckLiveTime : MonoBehaviour
                 // Only a negative percentage resets the buff; exactly 0 does not. UPDATE_BUFF is
                 // posted on every pass, whether or not anything was reset.
                 if (percentRemain < 0) {
-                    GameData.Instance.dataKeeper.ResetBuff(nameBuff.ToString());
+                    GameData.Instance.dataKeeper.ResetBuff(nameBuff);
                 }
 
             }
@@ -203,11 +203,11 @@ public class CheckLiveTime : MonoBehaviour
                     evolveLevel = shipInfo.evolve + 1;
                 }
 
-                int levelRequire = UIPlayerInfor.Instance.GetNumPieceToEvolve(evolveLevel);
+                int piecesRequired = UIPlayerInfor.Instance.GetNumPieceToEvolve(evolveLevel);
                 int pieceShip = UIPlayerInfor.Instance.GetShipPieceQuantity(i);
                 int maxEvolve = UIConfig.Instance.GetUpgradeConfig().GetShipConfig(i).max_evolve;
 
-                if (evolveLevel <= maxEvolve && pieceShip >= levelRequire) {
+                if (evolveLevel <= maxEvolve && pieceShip >= piecesRequired) {
                     listIdShipCanEvolve.Add(i);
                 }
             }
@@ -251,11 +251,11 @@ public class CheckLiveTime : MonoBehaviour
         for (int i = 0; i < dicShipCfg.Count; i++) {
             ShipInfo shipInfo = GameData.Instance.dataKeeper.GetShipInfo(i);
             if (shipInfo != null) {
-                int levelRequire = UIPlayerInfor.Instance.GetNumPieceToEvolve(shipInfo.evolve + 1);
+                int piecesRequired = UIPlayerInfor.Instance.GetNumPieceToEvolve(shipInfo.evolve + 1);
                 int pieceShip = UIPlayerInfor.Instance.GetShipPieceQuantity(i);
                 int maxEvolve = UIConfig.Instance.GetUpgradeConfig().GetShipConfig(i).max_evolve;
 
-                if (shipInfo.evolve < maxEvolve && pieceShip >= levelRequire) {
+                if (shipInfo.evolve < maxEvolve && pieceShip >= piecesRequired) {
                     idShipCanEvolve = i;
                     return true;
                 }
@@ -464,9 +464,9 @@ public class CheckLiveTime : MonoBehaviour
         }
         ShipInfo shipInfo = GameData.Instance.dataKeeper.GetShipInfo(idShip);
         if (shipInfo == null) {
-            int levelRequire = UIPlayerInfor.Instance.GetNumPieceToEvolve(0);
+            int piecesRequired = UIPlayerInfor.Instance.GetNumPieceToEvolve(0);
             int pieceShip = UIPlayerInfor.Instance.GetShipPieceQuantity(idShip);
-            if (pieceShip >= levelRequire) {
+            if (pieceShip >= piecesRequired) {
                 return true;
             }
         }

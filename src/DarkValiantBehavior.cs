@@ -507,8 +507,8 @@ public class DarkValiantBehavior : MobBehavior
         float maxRandomY = maxY + 2f;
         float maxRandomX = maxX + 2F;
 
-        float maxMaxY = maxY + 3f;
-        float maxMaxX = maxX + 3f;
+        float exitMaxY = maxY + 3f;
+        float exitMaxX = maxX + 3f;
         int diveCount = 3;
         Vector3 shipPosition = GameController.Instance.ShipTransform.position;
         Vector3 moveDirection = (shipPosition - myTransform.position).normalized;
@@ -567,7 +567,7 @@ public class DarkValiantBehavior : MobBehavior
 
             // The exit bounds are maxX/maxY + 3, which with Start's +2 is 5 units past the screen
             // edge.
-            if (pos.x < -maxMaxX || pos.x > maxMaxX || pos.y > maxMaxY || pos.y < -maxMaxY)
+            if (pos.x < -exitMaxX || pos.x > exitMaxX || pos.y > exitMaxY || pos.y < -exitMaxY)
             {
                 // Decrements before testing: counts 2, 1 and 0 re-enter and -1 ends, giving three
                 // re-entries after the first pass.

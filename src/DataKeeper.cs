@@ -108,8 +108,7 @@ public class DataKeeper
 
 	private string LoadForTest (string fileName)
 	{
-		string Prodata = Static.Decrypt (SaveLoad.LoadJSON ("/SaveData/", fileName + ".txt"));
-		return Prodata;
+		return Static.Decrypt (SaveLoad.LoadJSON ("/SaveData/", fileName + ".txt"));
 	}
 
 	#region PlayerData
@@ -273,7 +272,7 @@ public class DataKeeper
 
 		case ITEM_NAME.TRAINING_CARD:
 		    // Reads through GameData.Instance.dataKeeper rather than this object's pilotTraining.
-		    sum = (int) GameData.Instance.dataKeeper.TrainingCardAmount;
+		    sum = GameData.Instance.dataKeeper.TrainingCardAmount;
 		    break;
 
 		default:
@@ -1298,7 +1297,7 @@ public class DataKeeper
             {
                 if (inappData.expireTime < 0)
                 {
-                    int result = (int)((Static.CurrentTimeInSecond - dailyGiftPack.recieveCrystalTime) / 60 / 60 / 24);
+                    int result = (Static.CurrentTimeInSecond - dailyGiftPack.recieveCrystalTime) / 60 / 60 / 24;
                     if (result < 0)
                     {
                         result = 0;
@@ -1308,7 +1307,7 @@ public class DataKeeper
                 else
                 if (inappData.expireTime > 0 && dailyGiftPack.remainDays > 0)
                 {
-                    int result = (int)((Static.CurrentTimeInSecond - dailyGiftPack.recieveCrystalTime) / 60 / 60 / 24);
+                    int result = (Static.CurrentTimeInSecond - dailyGiftPack.recieveCrystalTime) / 60 / 60 / 24;
                     if (result < 0)
                     {
                         result = 0;
@@ -1758,7 +1757,7 @@ public class DataKeeper
 	public void CreateSubscriptionPackPurchaseTime ()
 	{
 		trackingData.subscriptionStartTime = Static.CurrentTimeInSecond;
-		trackingData.subscriptionEndTime = Static.CurrentTimeInSecond + (int)(30 * 24 * 3600);	// 30 day
+		trackingData.subscriptionEndTime = Static.CurrentTimeInSecond + 30 * 24 * 3600;	// 30 day
 		SaveTrackingData ();
 	}
 

@@ -24,11 +24,8 @@ public class DataPlayerRecord
     {
         string key = krc_time_done_quest_in_quest_mode.Replace("@1@", quest);
         key = key.Replace("@2@", "@" + quest_mode + "@");
-        int value = 0;
         // Returns -1 when nothing has been saved.
-        value = GameData.Instance.GetNodeIntValue(key, -1);
-
-        return value;
+        return GameData.Instance.GetNodeIntValue(key, -1);
     }
 
     public static void SetDayDailyGift(int day)
@@ -39,8 +36,7 @@ public class DataPlayerRecord
     public static int GetCurDayDailyGift()
     {
         // -1 means no day has been recorded.
-        int value = GameData.Instance.GetNodeIntValue(krc_cur_day_daily_gift, -1);
-        return value;
+        return GameData.Instance.GetNodeIntValue(krc_cur_day_daily_gift, -1);
     }
 
 

@@ -492,17 +492,16 @@ public class Dive : EnemyBehavior
         List<Vector3> cloneData = new List<Vector3>();
 
         int size = clonePath.Count - 1;
-        Vector3 destination = leader.myTransform.position;
+        Vector3 leaderPosition = leader.myTransform.position;
         // Every point is shifted by the leader's offset from the path start, and the first point
         // is the leader's exact position. The path needs at least one point. A one-point path
         // yields the leader position twice.
-        Vector3 direction = leader.myTransform.position - clonePath[0];
-        Vector3 lastP = clonePath[clonePath.Count - 1] + direction;
-        cloneData.Add(destination);
+        Vector3 offset = leader.myTransform.position - clonePath[0];
+        Vector3 lastP = clonePath[clonePath.Count - 1] + offset;
+        cloneData.Add(leaderPosition);
         for (int i = 1; i < size; i++)
         {
-            Vector3 v = clonePath[i] + direction;
-            cloneData.Add(v);
+            cloneData.Add(clonePath[i] + offset);
         }
         cloneData.Add(lastP);
 

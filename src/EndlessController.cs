@@ -97,24 +97,24 @@ public class EndlessController : GameController {
         currentWave = 1;
         realWave = 1;
 
-        List<Formation> fl = new List<Formation>(GameData.Instance.formations.Values);
+        List<Formation> allFormations = new List<Formation>(GameData.Instance.formations.Values);
 	    // Each pool is shuffled once here. After that, each pool is used in order and reshuffled
 	    // when exhausted, so every formation plays once before any repeats. A pool must hold at
 	    // least one formation by the time its type is picked.
-	    normalFormations = fl.Where(f => f.waveType.Equals(WaveType.Formation) && !f.inTesting)
+	    normalFormations = allFormations.Where(f => f.waveType.Equals(WaveType.Formation) && !f.inTesting)
 	        .OrderBy(t => System.Guid.NewGuid()).ToArray();
-        stalkFormations = fl.Where(f => f.waveType.Equals(WaveType.Stalk) && !f.inTesting)
+        stalkFormations = allFormations.Where(f => f.waveType.Equals(WaveType.Stalk) && !f.inTesting)
 	        .OrderBy(t => System.Guid.NewGuid()).ToArray();
-	    freeFormations = fl.Where(f => f.waveType.Equals(WaveType.Free) && !f.inTesting)
+	    freeFormations = allFormations.Where(f => f.waveType.Equals(WaveType.Free) && !f.inTesting)
 	        .OrderBy(t => System.Guid.NewGuid()).ToArray();
-	    meteorFormations = fl.Where(f => f.waveType.Equals(WaveType.Meteor) && !f.inTesting)
+	    meteorFormations = allFormations.Where(f => f.waveType.Equals(WaveType.Meteor) && !f.inTesting)
 	        .OrderBy(t => System.Guid.NewGuid()).ToArray();
-	    eliteFormations = fl.Where(f => f.waveType.Equals(WaveType.Elite) && !f.inTesting)
+	    eliteFormations = allFormations.Where(f => f.waveType.Equals(WaveType.Elite) && !f.inTesting)
 	        .OrderBy(t => System.Guid.NewGuid()).ToArray();
-	    miniBossFormations = fl.Where(f => f.waveType.Equals(WaveType.MiniBoss) && !f.inTesting)
+	    miniBossFormations = allFormations.Where(f => f.waveType.Equals(WaveType.MiniBoss) && !f.inTesting)
 	        .OrderBy(t => System.Guid.NewGuid()).ToArray();
 	    // Boss formations are not shuffled, since only the first is ever used.
-	    bossFormations = fl.Where(f => f.waveType.Equals(WaveType.Boss) && !f.inTesting).ToArray();
+	    bossFormations = allFormations.Where(f => f.waveType.Equals(WaveType.Boss) && !f.inTesting).ToArray();
 
         normalIndex = 0;
         freeIndex = 0;

@@ -24,8 +24,7 @@ public class EventAniCatcher : MonoBehaviour
 
 	// Use this for initialization
 	void Start () {
-        var pr = transform.parent.gameObject;
-        golemBh = pr.GetComponent<GolemBehavior>();
+        golemBh = transform.parent.gameObject.GetComponent<GolemBehavior>();
 	}
 
     private void StartLeftAttack()

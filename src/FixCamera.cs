@@ -23,8 +23,8 @@ public class FixCamera : MonoBehaviour
 
         //Cách 2 fix bằng cam
         float height = Camera.main.orthographicSize;
-        float width = 9f / 16f;
-        Camera.main.orthographicSize = height * width / Camera.main.aspect;
+        float referenceAspect = 9f / 16f;
+        Camera.main.orthographicSize = height * referenceAspect / Camera.main.aspect;
         ////Cách 2 fix bằng cam
     }
 }

@@ -320,11 +320,11 @@ public class FulgurosBehavior : MobBehavior
         bossMovement.StopMovement();
         baseEnemy.PlayAnimationState(AnimatorState.Dead);
         CameraShake.Instance.Shake(4.4f, 0.1f);
-        ParticleSystem firstExplode1 = Pooling.Instance
+        ParticleSystem explode1 = Pooling.Instance
             .SpawnObject(bossExplodeDie1, myTransform.position, true, "Effects/")
             .GetComponent<ParticleSystem>();
-        firstExplode1.Play();
-        Pooling.Instance.ReturnObject(bossExplodeDie1, firstExplode1.gameObject, firstExplode1.main.duration);
+        explode1.Play();
+        Pooling.Instance.ReturnObject(bossExplodeDie1, explode1.gameObject, explode1.main.duration);
         
         yield return new WaitForSeconds(0.55f);
         
@@ -332,17 +332,17 @@ public class FulgurosBehavior : MobBehavior
         yield return new WaitForSeconds(3.85f);
         
         CameraShake.Instance.Shake(1f, 0.2f);
-        ParticleSystem firstExplode2 = Pooling.Instance
+        ParticleSystem explode2 = Pooling.Instance
             .SpawnObject(bossExplodeDie2, myTransform.position, true, "Effects/")
             .GetComponent<ParticleSystem>();
-        firstExplode2.Play();
+        explode2.Play();
         GameController.Instance.DropGold(baseEnemy, baseEnemy.myTransform.position);
         myTransform.position = new Vector3(0, 15, 0);
-        Pooling.Instance.ReturnObject(bossExplodeDie2, firstExplode2.gameObject, firstExplode2.main.duration);
+        Pooling.Instance.ReturnObject(bossExplodeDie2, explode2.gameObject, explode2.main.duration);
         // The shields are handed back to their parent before the boss is removed.
         leftShard.BackToParent();
         rightShard.BackToParent();
-        yield return new WaitForSeconds(firstExplode2.main.duration);
+        yield return new WaitForSeconds(explode2.main.duration);
         GameController.Instance.RemoveEnemy(baseEnemy, true);
     }
 

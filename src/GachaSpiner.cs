@@ -284,10 +284,10 @@ public class GachaSpiner : MonoBehaviour
             return;
 
         // The result is 1..Count-1; index 0 is never the target.
-        int rad = Random.Range(0, listTypeItemInLoot.Count - 1) + 1; //randomType
+        int targetIndex = Random.Range(0, listTypeItemInLoot.Count - 1) + 1; //randomType
 
 
-        Debug.Log("rad value: " + (listTypeItemInLoot[rad].id + 1));
+        Debug.Log("rad value: " + (listTypeItemInLoot[targetIndex].id + 1));
 
         // Spins only when gold covers the price of 5; otherwise the click does nothing.
         if (GameData.Instance.dataKeeper.Gold >= priceSpin)
@@ -298,7 +298,7 @@ public class GachaSpiner : MonoBehaviour
             // topItem is refreshed first so the spin offset is measured from the wheel's current
             // position.
             updateTopItem();
-            StartSpin(rad);
+            StartSpin(targetIndex);
         }
     }
 

@@ -354,32 +354,32 @@ public class GameController : MonoBehaviour
             waveData.waveDifficult = waveDifficult;
 
             waveData.formationName = wave.formationName;
-            List<EnemySlot> eses = new List<EnemySlot>();
-            List<Enemy> enms = new List<Enemy>();
+            List<EnemySlot> enemySlots = new List<EnemySlot>();
+            List<Enemy> waveEnemies = new List<Enemy>();
             for (int k = 0; k < formation.enemyList.Count; k++)
             {
-                EnemySlot ses;
-                ses = new EnemySlot();
-                ses.Copy(formation.enemyList[k]);
-                eses.Add(ses);
+                EnemySlot slot;
+                slot = new EnemySlot();
+                slot.Copy(formation.enemyList[k]);
+                enemySlots.Add(slot);
                 try
                 {
-                    enms.Add(new Enemy(GameData.Instance.enemies[wave.enemySets[levelWave.enemySetIndex].enemies[ses.placeHolder]]));
+                    waveEnemies.Add(new Enemy(GameData.Instance.enemies[wave.enemySets[levelWave.enemySetIndex].enemies[slot.placeHolder]]));
                 }
                 catch (Exception e)
                 {
                     Debug.Log(wave.waveName);
-                    Debug.Log(ses.placeHolder);
-                    Debug.Log(wave.enemySets[levelWave.enemySetIndex].enemies[ses.placeHolder]);
-                    Debug.Log(GameData.Instance.enemies[wave.enemySets[levelWave.enemySetIndex].enemies[ses.placeHolder]]);
+                    Debug.Log(slot.placeHolder);
+                    Debug.Log(wave.enemySets[levelWave.enemySetIndex].enemies[slot.placeHolder]);
+                    Debug.Log(GameData.Instance.enemies[wave.enemySets[levelWave.enemySetIndex].enemies[slot.placeHolder]]);
                     Debug.Log(e.Message);
                 }
             }
             if (wave.enemySets[levelWave.enemySetIndex].useDifficultScaling && levelWave.evolveEnemy)
             {
-                SetEnemyByWaveDiffcult(ref eses, ref enms, formation, waveDifficult);
+                SetEnemyByWaveDiffcult(ref enemySlots, ref waveEnemies, formation, waveDifficult);
             }
-            waveData.enemySlots = new List<EnemySlot>(eses);
+            waveData.enemySlots = new List<EnemySlot>(enemySlots);
             if (wave.waveType.Equals(WaveType.Formation) || wave.waveType.Equals(WaveType.Elite))
             {
                 if (hoarderCount > 0)
@@ -387,12 +387,12 @@ public class GameController : MonoBehaviour
                     int rand = UnityEngine.Random.Range(0, 100);
                     if (rand < (hoarderCount < creepFormationCount ? currentLevel.hoarderAppearRatePerWave : 100))
                     {
-                        ReplaceCreepWithHoarder(ref enms, ref waveData, hoarderGold);
+                        ReplaceCreepWithHoarder(ref waveEnemies, ref waveData, hoarderGold);
                     }
                 }
                 creepFormationCount--;
             }
-            waveData.enemies = new List<Enemy>(enms);
+            waveData.enemies = new List<Enemy>(waveEnemies);
             for (int k = 0; k < waveData.enemies.Count; k++)
             {
                 Enemy enemy = waveData.enemies[k];
@@ -417,19 +417,19 @@ public class GameController : MonoBehaviour
                     waveEnemyCount.Add(enemy.enemyName, 1);
                 }
             }
-            var waveNames = new List<string>(waveEnemyCount.Keys).ToArray();
-            foreach (var waveName in waveNames)
+            var enemyNames = new List<string>(waveEnemyCount.Keys).ToArray();
+            foreach (var enemyName in enemyNames)
             {
-                if (maxEnemyPerWave.ContainsKey(waveName))
+                if (maxEnemyPerWave.ContainsKey(enemyName))
                 {
-                    if (maxEnemyPerWave[waveName] < waveEnemyCount[waveName])
+                    if (maxEnemyPerWave[enemyName] < waveEnemyCount[enemyName])
                     {
-                        maxEnemyPerWave[waveName] = waveEnemyCount[waveName];
+                        maxEnemyPerWave[enemyName] = waveEnemyCount[enemyName];
                     }
                 }
                 else
                 {
-                    maxEnemyPerWave.Add(waveName, waveEnemyCount[waveName]);
+                    maxEnemyPerWave.Add(enemyName, waveEnemyCount[enemyName]);
                 }
             }
             baseMod += modChange;
@@ -485,38 +485,38 @@ public class GameController : MonoBehaviour
 
     }
 
-    protected void SetEnemyByWaveDiffcult(ref List<EnemySlot> eses, ref List<Enemy> enms, Formation formation, Difficult waveDifficult)
+    protected void SetEnemyByWaveDiffcult(ref List<EnemySlot> enemySlots, ref List<Enemy> waveEnemies, Formation formation, Difficult waveDifficult)
     {
-        int enemyDifficult = GetEnemyPoint(enms);
+        int enemyDifficult = GetEnemyPoint(waveEnemies);
         float totalEnemyPoint = enemyDifficult * waveDifficult.mobType;
         int noEvolveCount = 0;
         while (enemyDifficult < totalEnemyPoint)
         {
-            int randomId = UnityEngine.Random.Range(0, enms.Count);
+            int randomId = UnityEngine.Random.Range(0, waveEnemies.Count);
 
-            if (enms[randomId].EvolveAble())
+            if (waveEnemies[randomId].EvolveAble())
             {
-                string evolveTo = enms[randomId].evolveTo;
-                enms[randomId] = new Enemy(GameData.Instance.enemies[evolveTo]);
+                string evolveTo = waveEnemies[randomId].evolveTo;
+                waveEnemies[randomId] = new Enemy(GameData.Instance.enemies[evolveTo]);
 
-                var ses = eses[randomId];
-                var enmOffset = 1 + int.Parse(ses.slotId.Substring(ses.slotId.IndexOf(".") + 1, ses.slotId.Length - (ses.slotId.IndexOf(".") + 1)));
+                var slot = enemySlots[randomId];
+                var enmOffset = 1 + int.Parse(slot.slotId.Substring(slot.slotId.IndexOf(".") + 1, slot.slotId.Length - (slot.slotId.IndexOf(".") + 1)));
                 var symEnmOffset = formation.columnCount - enmOffset;
-                var symEnmId = ses.slotId.Substring(0, ses.slotId.IndexOf(".") + 1) + symEnmOffset;
-                for (int i = 0; i < eses.Count; i++)
+                var symEnmId = slot.slotId.Substring(0, slot.slotId.IndexOf(".") + 1) + symEnmOffset;
+                for (int i = 0; i < enemySlots.Count; i++)
                 {
-                    if (eses[i].slotId == symEnmId)
+                    if (enemySlots[i].slotId == symEnmId)
                     {
-                        enms[i] = new Enemy(GameData.Instance.enemies[evolveTo]);
+                        waveEnemies[i] = new Enemy(GameData.Instance.enemies[evolveTo]);
                         break;
                     }
                 }
-                enemyDifficult = GetEnemyPoint(enms);
+                enemyDifficult = GetEnemyPoint(waveEnemies);
             }
             else
             {
                 noEvolveCount++;
-                if (noEvolveCount >= enms.Count)
+                if (noEvolveCount >= waveEnemies.Count)
                 {
                     break;
                 }
@@ -524,17 +524,17 @@ public class GameController : MonoBehaviour
         }
     }
 
-    protected void ReplaceCreepWithHoarder(ref List<Enemy> enms, ref GameWave gameWave, float hoarderGold)
+    protected void ReplaceCreepWithHoarder(ref List<Enemy> waveEnemies, ref GameWave gameWave, float hoarderGold)
     {
-        var oEnms = enms.Where(e => e.enemyType.Equals(EnemyType.Creep))
+        var shuffledCreeps = waveEnemies.Where(e => e.enemyType.Equals(EnemyType.Creep))
                                  .OrderBy(t => Guid.NewGuid()).ToList();
 
-        var enm = oEnms.FirstOrDefault();
-        if (enm != null)
+        var creep = shuffledCreeps.FirstOrDefault();
+        if (creep != null)
         {
             var hoarder = new Enemy(GameData.Instance.enemies["Hoarder"]);
             gameWave.hoarderGold = hoarderGold;
-            enms[enms.IndexOf(enm)] = hoarder;
+            waveEnemies[waveEnemies.IndexOf(creep)] = hoarder;
             hoarderCount--;
         }
     }
@@ -544,22 +544,22 @@ public class GameController : MonoBehaviour
         List<string> keys = new List<string>(enemyList.Keys);
         for (int i = 0; i < keys.Count; i++)
         {
-            Enemy token = GameData.Instance.enemies[keys[i]];
+            Enemy enemyData = GameData.Instance.enemies[keys[i]];
 
-            GameObject enemyPrefab = Instantiate(AssetLoader.Load<GameObject>("Prefabs/Enemies/" + token.enemyName));
+            GameObject enemyPrefab = Instantiate(AssetLoader.Load<GameObject>("Prefabs/Enemies/" + enemyData.enemyName));
             BaseEnemy enm = enemyPrefab.GetComponent<BaseEnemy>();
             enm.SetPreference();
-            enm.enemyName = token.enemyName;
-            ((List<int>)Enumerable.Range(0, enemyList[keys[i]] - 1).ToList()).ForEach(
+            enm.enemyName = enemyData.enemyName;
+            Enumerable.Range(0, enemyList[keys[i]] - 1).ToList().ForEach(
                 delegate (int arg)
                 {
-                    GameObject obj = Instantiate(enemyPrefab) as GameObject;
-                    Pooling.Instance.ReturnObject(token.enemyName, obj);
+                    GameObject obj = Instantiate(enemyPrefab);
+                    Pooling.Instance.ReturnObject(enemyData.enemyName, obj);
                 }
             );
-            Pooling.Instance.ReturnObject(token.enemyName, enemyPrefab);
+            Pooling.Instance.ReturnObject(enemyData.enemyName, enemyPrefab);
         }
-        var hoarderPrefab = Instantiate(AssetLoader.Load<GameObject>("Prefabs/Enemies/Hoarder")) as GameObject;
+        var hoarderPrefab = Instantiate(AssetLoader.Load<GameObject>("Prefabs/Enemies/Hoarder"));
         var hoarder = hoarderPrefab.GetComponent<BaseEnemy>();
         hoarder.SetPreference();
         hoarder.enemyName = "Hoarder";
@@ -1113,12 +1113,12 @@ public class GameController : MonoBehaviour
                 }
             }
 
-            var thing = Pooling.Instance.SpawnObject("Coin" + (4 - coinType), "Items/").GetComponent<Coin>();
-            thing.myTransform.position = position;
-            thing.InititalScatter();
-            thing.itemName = "Coin";
-            thing.coinValue = goldValue;
-            AddDropItem(thing);
+            var coin = Pooling.Instance.SpawnObject("Coin" + (4 - coinType), "Items/").GetComponent<Coin>();
+            coin.myTransform.position = position;
+            coin.InititalScatter();
+            coin.itemName = "Coin";
+            coin.coinValue = goldValue;
+            AddDropItem(coin);
             goldCarry -= goldValue;
         }
         enemy.goldCarry = goldCarry;
@@ -1126,12 +1126,12 @@ public class GameController : MonoBehaviour
         {
             for (int i = 0; i < 7; i++)
             {
-                var thing = Pooling.Instance.SpawnObject("Coin" + 1, "Items/").GetComponent<Coin>();
-                thing.myTransform.position = position;
-                thing.InititalScatter();
-                thing.itemName = "Coin";
-                thing.coinValue = 1;
-                AddDropItem(thing);
+                var coin = Pooling.Instance.SpawnObject("Coin" + 1, "Items/").GetComponent<Coin>();
+                coin.myTransform.position = position;
+                coin.InititalScatter();
+                coin.itemName = "Coin";
+                coin.coinValue = 1;
+                AddDropItem(coin);
             }
         }
     }

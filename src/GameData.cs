@@ -97,15 +97,15 @@ public class GameData : MonoBehaviour {
             // 5 and 6 are kept.
             if (!cachedData.Contains("{")) {
                 cachedData = "[" + cachedData + "]";
-                JSONArray ja = JSON.Parse(cachedData).AsArray;
-                int id1 = (int)ja[0];
-                int id2 = 1;
+                JSONArray numbers = JSON.Parse(cachedData).AsArray;
+                int stride = (int)numbers[0];
+                int nextSkippedIndex = 1;
                 List<byte> data = new List<byte>();
-                for (int i = 1; i < ja.Count; i++) {
-                    if (i == id2) {
-                        id2 += id1 + 1;
+                for (int i = 1; i < numbers.Count; i++) {
+                    if (i == nextSkippedIndex) {
+                        nextSkippedIndex += stride + 1;
                     } else {
-                        data.Add((byte)(int)ja[i]);
+                        data.Add((byte)(int)numbers[i]);
                     }
                 }
                 string rawData = Encoding.UTF8.GetString(data.ToArray());
@@ -216,8 +216,7 @@ public class GameData : MonoBehaviour {
 
     public List<string> GetLevels() {
         // Returns a copy, so callers can change the list without touching levels.
-        List<string> lvs = new List<string>(levels.Keys);
-        return lvs;
+        return new List<string>(levels.Keys);
     }
     // --------------User Data----------------
     public void AddValue(string key, JSONNode value) {

@@ -67,14 +67,14 @@ public class GolemBehavior : MobBehavior
         }
         var accel = Static.DifficultStatCalculate(myDifficult, difficultScaling.minBossDifficult, difficultScaling.maxBossDifficult, curBossData["throwrock_bulletaccel_min"].AsFloat, curBossData["throwrock_bulletaccel_max"].AsFloat);
         // The cast truncates, so 4.9 bullets become 4.
-        var bullet = (int)Static.DifficultStatCalculate(myDifficult, difficultScaling.minBossDifficult, difficultScaling.maxBossDifficult, curBossData["throwrock_bulletamount_min"].AsFloat, curBossData["throwrock_bulletamount_max"].AsFloat);
+        var bulletCount = (int)Static.DifficultStatCalculate(myDifficult, difficultScaling.minBossDifficult, difficultScaling.maxBossDifficult, curBossData["throwrock_bulletamount_min"].AsFloat, curBossData["throwrock_bulletamount_max"].AsFloat);
         // These guns must be UbhRandomLockOnShot, or the cast throws.
         var ranSpreadShotLeft = (UbhRandomLockOnShot)guns["LRandomSpreadShot"];
         ranSpreadShotLeft._AccelerationSpeed = accel;
-        ranSpreadShotLeft._BulletNum = bullet;
+        ranSpreadShotLeft._BulletNum = bulletCount;
         var ranSpreadShotRight = (UbhRandomLockOnShot)guns["RRandomSpreadShot"];
         ranSpreadShotRight._AccelerationSpeed = accel;
-        ranSpreadShotRight._BulletNum = bullet;
+        ranSpreadShotRight._BulletNum = bulletCount;
 
         //Update stat for phase 4
         var minBulletSpeed = Static.DifficultStatCalculate(myDifficult, difficultScaling.minBossDifficult, difficultScaling.maxBossDifficult, curBossData["meteor_speedmin_min"].AsFloat, curBossData["meteor_speedmin_max"].AsFloat);
