@@ -876,12 +876,12 @@ public class BouncingSaw : Bullet
             bounced = true;
             var newDir = new Vector2(-direction.x, direction.y);
             // When the turn angle is below minBounceRad (degrees, since Vector2.Angle returns
-            // degrees), y is rebuilt from |x| so the new path sits (minBounceRad - rad / 2)
+            // degrees), y is rebuilt from |x| so the new path sits (minBounceRad - turnAngle / 2)
             // degrees off the x axis.
-            var rad = Mathf.Abs((Vector2.Angle(direction, newDir)));
-            if (rad < minBounceRad)
+            var turnAngle = Mathf.Abs((Vector2.Angle(direction, newDir)));
+            if (turnAngle < minBounceRad)
             {
-                var ny = Mathf.Abs(newDir.x) * Mathf.Tan((minBounceRad - rad / 2f) * Mathf.Deg2Rad);
+                var ny = Mathf.Abs(newDir.x) * Mathf.Tan((minBounceRad - turnAngle / 2f) * Mathf.Deg2Rad);
                 if (newDir.y < 0)
                     newDir.y = -ny;
                 else
@@ -900,12 +900,12 @@ public class BouncingSaw : Bullet
             bounced = true;
             var newDir = new Vector2(direction.x, -direction.y);
             // This triggers when the saw meets the top or bottom nearly head-on. For example,
-            // moving (0, -1) gives an angle of 180 and rad 0, so with minBounceRad 20, x becomes
+            // moving (0, -1) gives an angle of 180 and turnAngle 0, so with minBounceRad 20, x becomes
             // about 0.364 before normalizing, and the saw leaves at a slant.
-            var rad = Mathf.Abs(180 - Vector2.Angle(direction, newDir));
-            if (rad < minBounceRad)
+            var turnAngle = Mathf.Abs(180 - Vector2.Angle(direction, newDir));
+            if (turnAngle < minBounceRad)
             {
-                var nx = Mathf.Abs(newDir.y) * Mathf.Tan((minBounceRad - rad / 2f) * Mathf.Deg2Rad);
+                var nx = Mathf.Abs(newDir.y) * Mathf.Tan((minBounceRad - turnAngle / 2f) * Mathf.Deg2Rad);
                 if (newDir.x < 0)
                     newDir.x = -nx;
                 else

@@ -114,9 +114,9 @@ public class GroupShooter : UbhBaseShot
         int sumShooter = 0;
         do
         {
-            foreach (var ho in childsShooter)
+            foreach (var shooter in childsShooter)
             {
-                if (ho.IsShooting)
+                if (shooter.IsShooting)
                 {
                     sumShooter++;
                 }

@@ -114,12 +114,12 @@ public class IQuest
             return 0;
         }
         int curLevelPass = GameData.Instance.dataKeeper.GetCurrentLevelUnlockProgression();
-        float temp = (float)curLevelPass / 8;
-        float flo = temp - Mathf.Floor(temp);
-        if (flo > 0)
+        float levelBlocks = (float)curLevelPass / 8;
+        float fraction = levelBlocks - Mathf.Floor(levelBlocks);
+        if (fraction > 0)
         {
-            return Mathf.Floor(temp) * 125;
+            return Mathf.Floor(levelBlocks) * 125;
         }
-        return (temp - 1) * 125;
+        return (levelBlocks - 1) * 125;
     }
 }

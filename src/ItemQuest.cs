@@ -42,7 +42,7 @@ public class ItemQuest : MonoBehaviour
     private ITEM_NAME rewardClaimed;
     private int sumRewardClaimed;
     private Coroutine coroutine;
-    private IQuest quest2;
+    private IQuest currentQuest;
 
     /// <summary>
     /// isReceivedDailyGift is set by the daily-gift popup callback. The automatic claim waits until
@@ -75,33 +75,33 @@ public class ItemQuest : MonoBehaviour
     /// </summary>
     public void SetContentView(IQuest quest)
     {
-        quest2 = quest;
-        lb_quest_name.text = UILocalization.Instance.GetLocalizedValue(quest2.name);
+        currentQuest = quest;
+        lb_quest_name.text = UILocalization.Instance.GetLocalizedValue(currentQuest.name);
         // RANDOM_SHIP descriptions take the count and the ship name (valTarget read as SHIP_NAME).
         // PASS_WAVE_WITH_TIME gets a fixed argument. All others get sumValQuest only.
-        if (quest2.strCondition.Equals(QUEST_KILLER.RANDOM_SHIP.ToString()))
-                lb_decs.text = string.Format(UILocalization.Instance.GetLocalizedValue(quest2.description, lb_decs),
-                                             quest2.sumValQuest,
-                                             ((SHIP_NAME)quest2.valTarget).ToString());
-        else if (quest2.strCondition.Equals(QUEST_PERFORMANCE.PASS_WAVE_WITH_TIME.ToString()))
-                lb_decs.text = string.Format(UILocalization.Instance.GetLocalizedValue(quest2.description, lb_decs),
+        if (currentQuest.strCondition.Equals(QUEST_KILLER.RANDOM_SHIP.ToString()))
+                lb_decs.text = string.Format(UILocalization.Instance.GetLocalizedValue(currentQuest.description, lb_decs),
+                                             currentQuest.sumValQuest,
+                                             ((SHIP_NAME)currentQuest.valTarget).ToString());
+        else if (currentQuest.strCondition.Equals(QUEST_PERFORMANCE.PASS_WAVE_WITH_TIME.ToString()))
+                lb_decs.text = string.Format(UILocalization.Instance.GetLocalizedValue(currentQuest.description, lb_decs),
                                              26);
         else
-                lb_decs.text = string.Format(UILocalization.Instance.GetLocalizedValue(quest2.description, lb_decs),
-                                             quest2.sumValQuest);
+                lb_decs.text = string.Format(UILocalization.Instance.GetLocalizedValue(currentQuest.description, lb_decs),
+                                             currentQuest.sumValQuest);
         lb_progress.text =
-                quest2.curProgress + "/" + quest2.sumValQuest;
-        lb_reward.text = Static.FormatNumberAddChar((int)quest2.sumReward, ",");
+                currentQuest.curProgress + "/" + currentQuest.sumValQuest;
+        lb_reward.text = Static.FormatNumberAddChar((int)currentQuest.sumReward, ",");
         // A zero reward hides the amount label instead of showing 0.
         if (quest.sumReward == 0)
                 lb_reward.gameObject.SetActive(false);
         else
                 lb_reward.gameObject.SetActive(true);
-        img_reward.sprite = UIConfig.Instance.GetItemConfig().GetSpriteItemWithName(quest2.reward);
-        img_bg_reward.sprite = UIConfig.Instance.GetItemConfig().GetSpriteBgItem(quest2.reward);
+        img_reward.sprite = UIConfig.Instance.GetItemConfig().GetSpriteItemWithName(currentQuest.reward);
+        img_bg_reward.sprite = UIConfig.Instance.GetItemConfig().GetSpriteBgItem(currentQuest.reward);
         _act = quest.act;
         // For the video-ads quest, the button plays a rewarded ad instead of running quest.act.
-        if (quest2.strCondition.Equals(QUEST_ADS.VIDEO_ADS.ToString()))
+        if (currentQuest.strCondition.Equals(QUEST_ADS.VIDEO_ADS.ToString()))
         {
             _act = () =>
             {
@@ -112,8 +112,8 @@ public class ItemQuest : MonoBehaviour
                     // starts the cooldown that StartCountTimeAds counts down.
                     if (result)
                     {
-                        quest2.curProgress++;
-                        quest2.questFinishViewed = false;
+                        currentQuest.curProgress++;
+                        currentQuest.questFinishViewed = false;
                         GameData.Instance.dataKeeper.SetTimeWatchAdsQuest();
                         SingletonLayer<IQuestMNG>.instance.UpdateUI();
                         AnalyticsManager.Instance.ShowAdsQuestClickComplete();
@@ -130,7 +130,7 @@ public class ItemQuest : MonoBehaviour
         SetViewStatus();
         // Only ads quests run the cooldown coroutine. Any earlier one is stopped first, so
         // repeated calls never leave two timers writing the same button.
-        if (quest2.strTypeQuest.Equals(QUEST_TYPE2.ADS.ToString()))
+        if (currentQuest.strTypeQuest.Equals(QUEST_TYPE2.ADS.ToString()))
         {
             if (coroutine != null)
             {
@@ -141,15 +141,15 @@ public class ItemQuest : MonoBehaviour
             if (SingletonLayer<IQuestMNG>.instance.gameObject.activeSelf &&
                 gameObject.activeSelf)
             {
-                var t = transform.parent;
-                if (t != null)
+                var parent = transform.parent;
+                if (parent != null)
                 {
-                    if (t.gameObject.activeSelf)
+                    if (parent.gameObject.activeSelf)
                     {
-                        var tt = t.parent;
-                        if (tt.gameObject != null)
+                        var grandParent = parent.parent;
+                        if (grandParent.gameObject != null)
                         {
-                            if (tt.gameObject.activeSelf)
+                            if (grandParent.gameObject.activeSelf)
                             {
                                 coroutine = StartCoroutine(StartCountTimeAds());
                             }
@@ -164,7 +164,7 @@ public class ItemQuest : MonoBehaviour
         }
     }
 
-    public IQuest Quest => quest2;
+    public IQuest Quest => currentQuest;
 
     /// <summary>
     /// Locks the act button while the feature the quest needs (endless, gacha or ship upgrade) is
@@ -174,7 +174,7 @@ public class ItemQuest : MonoBehaviour
     {
         var isBtbLock  = false;
         var contentTip = string.Empty;
-        if (quest2.strCondition.Equals(QUEST_DIVERSITY.PASS_WAVE_X_ENDLESS.ToString()) &&
+        if (currentQuest.strCondition.Equals(QUEST_DIVERSITY.PASS_WAVE_X_ENDLESS.ToString()) &&
             !CheckLiveTime.Instance.IsUnlockProgression(UNLOCK_PROGRESS.UNLOCK_ENDLESS))
         {
                 contentTip = UINavigatorController
@@ -182,7 +182,7 @@ public class ItemQuest : MonoBehaviour
                                                          , SingletonLayer<IQuestMNG>.instance.TextToolTip);
                 isBtbLock = true;
         }
-        else if (quest2.strCondition.Equals(QUEST_SPEND.SPEND_CRYSTAL.ToString()) &&
+        else if (currentQuest.strCondition.Equals(QUEST_SPEND.SPEND_CRYSTAL.ToString()) &&
                  !CheckLiveTime.Instance.IsUnlockProgression(UNLOCK_PROGRESS.UNLOCK_GACHA))
         {
                 contentTip = UINavigatorController
@@ -190,8 +190,8 @@ public class ItemQuest : MonoBehaviour
                                                          , SingletonLayer<IQuestMNG>.instance.TextToolTip);
                 isBtbLock = true;
         }
-        else if ((quest2.strCondition.Equals(QUEST_SPEND.SPEND_GOLD.ToString()) ||
-                  quest2.strCondition.Equals(QUEST_SPEND.UPGRADE.ToString())) &&
+        else if ((currentQuest.strCondition.Equals(QUEST_SPEND.SPEND_GOLD.ToString()) ||
+                  currentQuest.strCondition.Equals(QUEST_SPEND.UPGRADE.ToString())) &&
                  !CheckLiveTime.Instance.IsUnlockProgression(UNLOCK_PROGRESS.UNLOCK_UPGRADESHIP))
         {
                 contentTip = UINavigatorController
@@ -251,7 +251,7 @@ public class ItemQuest : MonoBehaviour
                 btnWatchAds.GetComponent<Button>().interactable = true;
                 // Cooldown over: the button is re-enabled and the quest is flagged for viewing
                 // again.
-                quest2.questFinishViewed = true;
+                currentQuest.questFinishViewed = true;
                 isFinish = true;
             }
 
@@ -265,7 +265,7 @@ public class ItemQuest : MonoBehaviour
     /// </summary>
     private void SetViewStatus()
     {
-        if (quest2.strTypeQuest.Equals(QUEST_TYPE2.LOGIN.ToString()))
+        if (currentQuest.strTypeQuest.Equals(QUEST_TYPE2.LOGIN.ToString()))
         {
                 btnDoing.gameObject.SetActive(false);
                 btnWatchAds.gameObject.SetActive(false);
@@ -280,7 +280,7 @@ public class ItemQuest : MonoBehaviour
                 lb_progress.text = "1/1";
                 progressQuest.value = 1;
         }
-        else if (quest2
+        else if (currentQuest
                  .isFinishAll)
         {
                 img_hover_done.gameObject.SetActive(true);
@@ -294,7 +294,7 @@ public class ItemQuest : MonoBehaviour
                 progressQuest.transform.GetChild(1).GetChild(0).GetComponent<Image>().sprite = spSliderInComplete;
                 progressQuest.value = 1;
         }
-        else if (quest2
+        else if (currentQuest
                  .isFinish)
         {
                 btnDoing.gameObject.SetActive(false);
@@ -318,7 +318,7 @@ public class ItemQuest : MonoBehaviour
                 progressQuest.transform.GetChild(1).GetChild(0).GetComponent<Image>().sprite = spSliderInComplete;
                 txt_completed.gameObject.SetActive(false);
                 img_stick_finish.gameObject.SetActive(false);
-                if (quest2.strCondition.Equals(QUEST_ADS.VIDEO_ADS.ToString()))
+                if (currentQuest.strCondition.Equals(QUEST_ADS.VIDEO_ADS.ToString()))
                 {
                         btnWatchAds.gameObject.SetActive(true);
                         btnDoing.gameObject.SetActive(false);
@@ -331,8 +331,7 @@ public class ItemQuest : MonoBehaviour
 
                 btn_claim.gameObject.SetActive(false);
                 btn_open.gameObject.SetActive(false);
-                var f = quest2.curProgress / quest2.sumValQuest;
-                progressQuest.value = f;
+                progressQuest.value = currentQuest.curProgress / currentQuest.sumValQuest;
         }
     }
 
@@ -345,27 +344,27 @@ public class ItemQuest : MonoBehaviour
         if (!isClaimed)
         {
             isClaimed = true;
-            if (quest2.reward == ITEM_NAME.CRYSTAL_MEDIUM_AMOUNT || quest2.reward == ITEM_NAME.CRYSTAL_SMALL_AMOUNT)
+            if (currentQuest.reward == ITEM_NAME.CRYSTAL_MEDIUM_AMOUNT || currentQuest.reward == ITEM_NAME.CRYSTAL_SMALL_AMOUNT)
             {
                 OutGameSound.Instance.PlaySoundClaimGem();
                 AnalyticDataCollector.Instance.ClaimGemQuest(
                         LayerManager.CreateLayer<IQuestMNG>().curTab.Equals(QUEST_TAB.TAB_DAILY),
-                        (int) quest2.sumReward);
+                        (int) currentQuest.sumReward);
             }
 
-            if (quest2.reward.Equals(ITEM_NAME.GOLD_SMALL_AMOUNT))
+            if (currentQuest.reward.Equals(ITEM_NAME.GOLD_SMALL_AMOUNT))
             {
                 OutGameSound.Instance.PlaySoundClaimGem();
                 AnalyticDataCollector.Instance.ClaimGoldQuest(
                     LayerManager.CreateLayer<IQuestMNG>().curTab.Equals(QUEST_TAB.TAB_DAILY),
-                    (int) quest2.sumReward);
+                    (int) currentQuest.sumReward);
             }
 
             // The result decides in SetNextStatusQuestClaimed whether this item is reused or, for
             // LOGIN quests, removed.
-            var reward = quest2.reward;
-            var sumReward = (int) quest2.sumReward;
-            hasNewNextQuest = quest2.UpdateNewLevelContent();
+            var reward = currentQuest.reward;
+            var sumReward = (int) currentQuest.sumReward;
+            hasNewNextQuest = currentQuest.UpdateNewLevelContent();
             StartCoroutine(ShowEffClaim(reward, sumReward));
             OutGameSound.Instance.PlaySoundClickButton();
         }
@@ -388,7 +387,7 @@ public class ItemQuest : MonoBehaviour
         if (!isReceivedDailyGift)
         {
             // Gold rewards get the gold effect. Every other reward gets the crystal effect.
-            if (quest2.reward == ITEM_NAME.GOLD_SMALL_AMOUNT)
+            if (currentQuest.reward == ITEM_NAME.GOLD_SMALL_AMOUNT)
             {
                 fx = Instantiate(prefabFxGold, ui.transform);
             }
@@ -414,7 +413,7 @@ public class ItemQuest : MonoBehaviour
     {
         if (!hasNewNextQuest)
         {
-            if (quest2
+            if (currentQuest
                 .strTypeQuest.Equals(QUEST_TYPE2.LOGIN.ToString()))
             {
                 // Shrinks the first child to 0.2 scale over 0.2 s, then removes the entry at
@@ -454,15 +453,15 @@ public class ItemQuest : MonoBehaviour
     /// </summary>
     public void Open_OnClick()
     {
-        if (quest2.strTypeQuest.Equals(QUEST_TYPE2.LOGIN.ToString()))
+        if (currentQuest.strTypeQuest.Equals(QUEST_TYPE2.LOGIN.ToString()))
         {
             LayerManager.CreateLayer<PopupDailyGift>().Show();
             LayerManager.CreateLayer<PopupDailyGift>().actCallBackClaimed = () =>
             {
                 isReceivedDailyGift = true;
                 btn_open.interactable = false;
-                quest2.curProgress++;
-                quest2.CheckStatus();
+                currentQuest.curProgress++;
+                currentQuest.CheckStatus();
             };
             OutGameSound.Instance.PlaySoundClickButton();
         }
@@ -474,7 +473,7 @@ public class ItemQuest : MonoBehaviour
     private IEnumerator DelayRemoveQuestDailyGift()
     {
         yield return new WaitForSeconds(0.1f);
-        if (quest2
+        if (currentQuest
             .isFinish)
         {
                 CLaim_OnClick();

@@ -92,11 +92,11 @@ public class LightBeam : MonoBehaviour
             // Width grows from 0.1 to warningWidth over warningTime. For example, warningWidth 0.5
             // and warningTime 1 give 0.4 per second. If warningWidth is 0.1 or less, the loop
             // still runs once.
-            var wwss = (warningWidth - warningW) / warningTime;
+            var warningGrowthPerSecond = (warningWidth - warningW) / warningTime;
             do
             {
                 warning.widthMultiplier = warningW;
-                warningW += wwss * Time.deltaTime;
+                warningW += warningGrowthPerSecond * Time.deltaTime;
                 yield return null;
             } while (warningW < warningWidth);
             warning.enabled = false;
@@ -124,8 +124,8 @@ public class LightBeam : MonoBehaviour
         var lightningColor = lightning.startColor;
         // Alpha falls at 1/fadeTime per second, so a fade time of 0.5 takes alpha from 1 to 0 in
         // 0.5 s.
-        var bcfs = 1f / beamFadeTime;
-        var lcfs = 1f / lightFadeTime;
+        var beamFadePerSecond = 1f / beamFadeTime;
+        var lightningFadePerSecond = 1f / lightFadeTime;
         // Fading ends as soon as either alpha reaches zero. ResetBeam then hides both renderers
         // and restores white.
         do
@@ -134,13 +134,13 @@ public class LightBeam : MonoBehaviour
             lightning.SetPositions(new Vector3[2] { source.position, destination.position });
             if (beamColor.a > 0)
             {
-                beamColor.a -= bcfs * Time.deltaTime;
+                beamColor.a -= beamFadePerSecond * Time.deltaTime;
                 beam.startColor = beamColor;
                 beam.endColor = beamColor;
             }
             if (lightningColor.a > 0)
             {
-                lightningColor.a -= lcfs * Time.deltaTime;
+                lightningColor.a -= lightningFadePerSecond * Time.deltaTime;
                 lightning.startColor = lightningColor;
                 lightning.endColor = lightningColor;
             }
@@ -167,11 +167,11 @@ public class LightBeam : MonoBehaviour
         warning.SetPositions(new Vector3[2] { startPoint, endPoint});
 
         var warningW = 0.1f;
-        var wwss = (warningWidth - warningW) / warningTime;
+        var warningGrowthPerSecond = (warningWidth - warningW) / warningTime;
         do
         {
             warning.widthMultiplier = warningW;
-            warningW += wwss * Time.deltaTime;
+            warningW += warningGrowthPerSecond * Time.deltaTime;
             yield return null;
         } while (warningW < warningWidth);
         warning.enabled = false;
@@ -191,19 +191,19 @@ public class LightBeam : MonoBehaviour
 
         var beamColor = beam.startColor;
         var lightningColor = lightning.startColor;
-        var bcfs = 1f / beamFadeTime;
-        var lcfs = 1f / lightFadeTime;
+        var beamFadePerSecond = 1f / beamFadeTime;
+        var lightningFadePerSecond = 1f / lightFadeTime;
         do
         {
             if (beamColor.a > 0)
             {
-                beamColor.a -= bcfs * Time.deltaTime;
+                beamColor.a -= beamFadePerSecond * Time.deltaTime;
                 beam.startColor = beamColor;
                 beam.endColor = beamColor;
             }
             if (lightningColor.a > 0)
             {
-                lightningColor.a -= lcfs * Time.deltaTime;
+                lightningColor.a -= lightningFadePerSecond * Time.deltaTime;
                 lightning.startColor = lightningColor;
                 lightning.endColor = lightningColor;
             }

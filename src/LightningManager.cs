@@ -48,14 +48,14 @@ public class LightningManager : MonoBehaviour
   {
     // Damage is read once here, so SetDamage calls made during a running chain do not change it.
     var damage = lightningDamage;
-    var flightning = GetLightning();
-    flightning.SetDamage(damage);
-    flightning.StrikeOne(source, target);
+    var firstLightning = GetLightning();
+    firstLightning.SetDamage(damage);
+    firstLightning.StrikeOne(source, target);
     // hitEnemies is shared by every chain on this manager, so an enemy already struck is never
     // picked again as a hop.
     hitEnemies.Add(target);
     var lastStrikePosition = target.position;
-    ReturnLightning(flightning);
+    ReturnLightning(firstLightning);
 
     yield return new WaitForSeconds(strikeDelay);
 

@@ -151,15 +151,15 @@ public class LootBox : MonoBehaviour
     }
     private void UpdateUI(object obj)
     {
-        // The threshold of 5 matches crystalCost. Both branches show the open button and hide the
+        // Both branches show the open button and hide the
         // watch button; only whether the button is clickable differs.
-        if (GameData.Instance.dataKeeper.Crystal >= 5)
+        if (GameData.Instance.dataKeeper.Crystal >= crystalCost)
         {
             isFree = false;
             btnOpen.gameObject.SetActive(true);
             btn_watch.gameObject.SetActive(false);
             btnOpen.interactable = true;
-            btnOpen.transform.GetChild(2).GetComponent<Text>().text = 5.ToString();
+            btnOpen.transform.GetChild(2).GetComponent<Text>().text = crystalCost.ToString();
         }
         else
         {
@@ -167,7 +167,7 @@ public class LootBox : MonoBehaviour
             btnOpen.gameObject.SetActive(true);
             btn_watch.gameObject.SetActive(false);
             btnOpen.interactable = false;
-            btnOpen.transform.GetChild(2).GetComponent<Text>().text = 5.ToString();
+            btnOpen.transform.GetChild(2).GetComponent<Text>().text = crystalCost.ToString();
         }
     }
 

@@ -207,8 +207,8 @@ public class LootBoxController : SingletonLayer<LootBoxController>
             SetNotFree();
             // timeResetFreeBox is in hours. If the stored value is 4.5, then 1.5 hours remain and
             // the countdown shows 5400 seconds.
-            float a = timeResetFreeBox - GameData.Instance.dataKeeper.GetLastTimeWatchAdsGacha();
-            if (a > 0)
+            float hoursLeft = timeResetFreeBox - GameData.Instance.dataKeeper.GetLastTimeWatchAdsGacha();
+            if (hoursLeft > 0)
             {
                 txt_title_free_time.gameObject.SetActive(true);
                 txt_remain_free_time.gameObject.SetActive(true);
@@ -338,24 +338,24 @@ public class LootBoxController : SingletonLayer<LootBoxController>
                 else
                 {
                     UIReward uIReward = lootBoxItemList[UnityEngine.Random.Range(0, lootBoxItemList.Count)];
-                    UIReward itemCommon = new UIReward(uIReward.itemReward, uIReward.sumReward);
-                    itemCommon.itemType = ITEM_TYPE.EPIC;
-                    listRewardBox.Add(itemCommon);
+                    UIReward epicItem = new UIReward(uIReward.itemReward, uIReward.sumReward);
+                    epicItem.itemType = ITEM_TYPE.EPIC;
+                    listRewardBox.Add(epicItem);
                 }
             }
             else
             {
                 UIReward uIReward = lootBoxItemList[UnityEngine.Random.Range(0, lootBoxItemList.Count)];
-                UIReward itemCommon = new UIReward(uIReward.itemReward, uIReward.sumReward);
+                UIReward rolledItem = new UIReward(uIReward.itemReward, uIReward.sumReward);
                 if (isRare)
                 {
-                    itemCommon.itemType = ITEM_TYPE.RARE;
+                    rolledItem.itemType = ITEM_TYPE.RARE;
                 }
                 else
                 {
-                    itemCommon.itemType = ITEM_TYPE.COMMON;
+                    rolledItem.itemType = ITEM_TYPE.COMMON;
                 }
-                listRewardBox.Add(itemCommon);
+                listRewardBox.Add(rolledItem);
             }
         }
 

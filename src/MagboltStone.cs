@@ -49,9 +49,9 @@ public class MagboltStone : Bullet
     public void StoneDispart()
     {
         animator.SetTrigger("Disappear");
-        StartCoroutine(StnDispart());
+        StartCoroutine(DisableAfterDispart());
     }
-    private System.Collections.IEnumerator StnDispart()
+    private System.Collections.IEnumerator DisableAfterDispart()
     {
         // Deactivation is what marks the stone as free again for SpawnStone.
         yield return new WaitForSeconds(this.dispartClip.length);
@@ -61,9 +61,9 @@ public class MagboltStone : Bullet
     public void Attack1(float accel)
     {
         this.lockOnShot._AccelerationSpeed = accel;
-        StartCoroutine(LockOnS());
+        StartCoroutine(ChargeAndLockOnShot());
     }
-    private System.Collections.IEnumerator LockOnS()
+    private System.Collections.IEnumerator ChargeAndLockOnShot()
     {
         // Switching the effect off before on restarts it even if it is still active.
         this.chargeEffect.gameObject.SetActive(false);
@@ -79,9 +79,9 @@ public class MagboltStone : Bullet
     public void Attack2(float accel)
     {
         this.spreadShot._AccelerationSpeed = accel;
-        StartCoroutine(SpreadS());
+        StartCoroutine(ChargeAndSpreadShot());
     }
-    private System.Collections.IEnumerator SpreadS ()
+    private System.Collections.IEnumerator ChargeAndSpreadShot ()
     {
         this.chargeEffect.gameObject.SetActive(false);
         this.chargeEffect.gameObject.SetActive(true);
@@ -95,10 +95,10 @@ public class MagboltStone : Bullet
     public void UltimateAttack(float accel)
     {
         this.circleShot._AccelerationSpeed = accel;
-        StartCoroutine(CircleS());
+        StartCoroutine(ChargeAndCircleShot());
     }
 
-    private System.Collections.IEnumerator CircleS()
+    private System.Collections.IEnumerator ChargeAndCircleShot()
     {
         this.chargeEffect.gameObject.SetActive(false);
         this.chargeEffect.gameObject.SetActive(true);

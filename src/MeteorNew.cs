@@ -70,20 +70,20 @@ public class MeteorNew : MonoBehaviour
             canAttack = false;
             countTurnFight++;
             // Reseeding with the same static seed every turn and then drawing countTurnFight
-            // values makes rs the n-th value of a fixed sequence, so turn n always picks the same
+            // values makes sideRoll the n-th value of a fixed sequence, so turn n always picks the same
             // side. The shared UnityEngine.Random is reseeded, so the turn's later index, speed
             // and jitter draws also follow from that seed.
             UnityEngine.Random.seed = Static.seedRandomWaveMeteorNew;
-            float rs = 0.5f;
+            float sideRoll = 0.5f;
             for (int i = 0; i < countTurnFight; i++)
             {
-                rs = UnityEngine.Random.value;
+                sideRoll = UnityEngine.Random.value;
             }
 
             // dx spans -borderBigx..borderBigx. Below -0.1 gives type 1 (top plus left edge),
             // above 0.1 gives type 2 (top plus right edge), and anything else gives type 0 (top
             // only).
-            float dx = -borderBigx + borderBigx * 2 * rs;
+            float dx = -borderBigx + borderBigx * 2 * sideRoll;
             float dy = borderBigx;
             int type = 0;
             if (dx < -0.1f)
@@ -114,7 +114,7 @@ public class MeteorNew : MonoBehaviour
             }
 
             int numberMeteorTop = (int)(scaleFactor * numberMeteorPerVolley);
-            int numberMeteorLeft = numberMeteorPerVolley - numberMeteorTop;
+            int numberMeteorSide = numberMeteorPerVolley - numberMeteorTop;
             if (type == 1)
             {
                 for (int i = 0; i < numberMeteorTop; i++)
@@ -156,16 +156,16 @@ public class MeteorNew : MonoBehaviour
                     }
                 }
 
-                // The offset divides by numberMeteorLeft only inside this loop, which never runs
+                // The offset divides by numberMeteorSide only inside this loop, which never runs
                 // when the count is 0.
-                for (int i = 0; i < numberMeteorLeft; i++)
+                for (int i = 0; i < numberMeteorSide; i++)
                 {
                     if (isUseMeteorGolem == true)
                     {
                         int indexMeteor = UnityEngine.Random.Range(0, 5);
                         MeteorEnemyNew meteorEnemyNew = Pooling.Instance.SpawnObject("MeteorNewBig", "Enemies/").GetComponent<MeteorEnemyNew>();
                         // Type 1 spreads these along the left edge.
-                        meteorEnemyNew.transform.position = GetPositionMeteorRandomByType(1, 2f * borderBigy / numberMeteorLeft, i);
+                        meteorEnemyNew.transform.position = GetPositionMeteorRandomByType(1, 2f * borderBigy / numberMeteorSide, i);
                             
                         float scale = (1 - indexMeteor / 10f);
                         meteorEnemyNew.transform.localScale = new Vector3(scale, scale, scale);
@@ -180,7 +180,7 @@ public class MeteorNew : MonoBehaviour
                     {
                         int indexMeteor = UnityEngine.Random.Range(0, 5);
                         MeteorEnemyNew meteorEnemyNew = Pooling.Instance.SpawnObject(listMeteorName[indexMeteor], "Enemies/").GetComponent<MeteorEnemyNew>();
-                        meteorEnemyNew.transform.position = GetPositionMeteorRandomByType(1, 2f * borderBigy / numberMeteorLeft, i);
+                        meteorEnemyNew.transform.position = GetPositionMeteorRandomByType(1, 2f * borderBigy / numberMeteorSide, i);
                         meteorEnemyNew.CreateMeteor(direction, UnityEngine.Random.Range(15, 20), 1f);
                         meteorEnemyNew.ShowAoeWarning();
                         meteorEnemyNew.SetProp(GetHealthMeteor(indexMeteor));
@@ -223,14 +223,14 @@ public class MeteorNew : MonoBehaviour
                     }
                 }
 
-                for (int i = 0; i < numberMeteorLeft; i++)
+                for (int i = 0; i < numberMeteorSide; i++)
                 {
                     if (isUseMeteorGolem == true)
                     {
                         int indexMeteor = UnityEngine.Random.Range(0, 5);
                         MeteorEnemyNew meteorEnemyNew = Pooling.Instance.SpawnObject("MeteorNewBig", "Enemies/").GetComponent<MeteorEnemyNew>();
                         // Type 2 spreads these along the right edge.
-                        meteorEnemyNew.transform.position = GetPositionMeteorRandomByType(2, 2f * borderBigy / numberMeteorLeft, i);
+                        meteorEnemyNew.transform.position = GetPositionMeteorRandomByType(2, 2f * borderBigy / numberMeteorSide, i);
                             
                         float scale = (1 - indexMeteor / 10f);
                         meteorEnemyNew.transform.localScale = new Vector3(scale, scale, scale);
@@ -245,7 +245,7 @@ public class MeteorNew : MonoBehaviour
                     {
                         int indexMeteor = UnityEngine.Random.Range(0, 5);
                         MeteorEnemyNew meteorEnemyNew = Pooling.Instance.SpawnObject(listMeteorName[indexMeteor], "Enemies/").GetComponent<MeteorEnemyNew>();
-                        meteorEnemyNew.transform.position = GetPositionMeteorRandomByType(2, 2f * borderBigy / numberMeteorLeft, i);
+                        meteorEnemyNew.transform.position = GetPositionMeteorRandomByType(2, 2f * borderBigy / numberMeteorSide, i);
                         meteorEnemyNew.CreateMeteor(direction, UnityEngine.Random.Range(15, 20), 1f);
                         meteorEnemyNew.ShowAoeWarning();
                         meteorEnemyNew.SetProp(GetHealthMeteor(indexMeteor));

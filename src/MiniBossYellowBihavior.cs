@@ -51,7 +51,7 @@ public class MiniBossYellowBihavior : MinibossBehavior
     /* begin with phase 1 */
     public override void StartNewPhase()
     {
-        // Must exist before Phase1, which calls StopAllCoroutine and stores its loop handles here.
+        // Must exist before Phase1, which calls StopStoredCoroutines and stores its loop handles here.
         m_ListCoroutine = new List<Coroutine>();
         attack1Shooting = false;
         attack2Shooting = false;
@@ -128,7 +128,7 @@ public class MiniBossYellowBihavior : MinibossBehavior
         yield return new WaitUntil(() => { return !(attack1Shooting || attack2Shooting || MiniBossCheckInAttack3.inAttack3); });
         // Stops only the handles stored in m_ListCoroutine. The phase 2 loops started below are
         // not stored.
-        StopAllCoroutine();
+        StopStoredCoroutines();
         loopAttack = true;
         // Shards start at once, the middle gun after 2 s, and the side guns 3 s after that.
         StartCoroutine(Attack3(15f, 3));
@@ -141,7 +141,7 @@ public class MiniBossYellowBihavior : MinibossBehavior
     /* phase 1 */
     private IEnumerator Phase1()
     {
-        StopAllCoroutine();
+        StopStoredCoroutines();
         inPhase1 = true;
         loopAttack = true;
         StartPhase();
@@ -149,16 +149,14 @@ public class MiniBossYellowBihavior : MinibossBehavior
         yield return new WaitForSeconds(1f);
 
         // Handles are kept so that Phase2 can stop these loops.
-        var C1 = StartCoroutine(Attack1(2f, 2, 0.2f, 7, 7));
-        m_ListCoroutine.Add(C1);
+        m_ListCoroutine.Add(StartCoroutine(Attack1(2f, 2, 0.2f, 7, 7)));
         yield return new WaitForSeconds(0.5f);
-        var C2 = StartCoroutine(Attack2(5f, 5, 8));
-        m_ListCoroutine.Add(C2);
+        m_ListCoroutine.Add(StartCoroutine(Attack2(5f, 5, 8)));
     }
     #endregion
 
     #region COROUTINE
-    private void StopAllCoroutine()
+    private void StopStoredCoroutines()
     {
         // Iterates over a copy, then clears the list, so stopping the loops cannot disturb the
         // iteration.

@@ -125,14 +125,14 @@ public class MinibossBehavior : MonoBehaviour
     /// </summary>
     protected Vector3[] PathFromOriginalPath(string pathName, Transform objTransform){
         Vector3[] path = GameData.Instance.paths[pathName].path;
-        Vector3[] path2 = new Vector3[path.Length];
-        path2[0] = objTransform.position;
-        Vector3 direction = objTransform.position - path[0];
-        for (int i = 1; i < path2.Length; i++)
+        Vector3[] shiftedPath = new Vector3[path.Length];
+        shiftedPath[0] = objTransform.position;
+        Vector3 offset = objTransform.position - path[0];
+        for (int i = 1; i < shiftedPath.Length; i++)
         {
-            path2[i] = path[i] + direction;
+            shiftedPath[i] = path[i] + offset;
         }
-        return path2;
+        return shiftedPath;
 		
     }
 

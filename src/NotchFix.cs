@@ -8,9 +8,9 @@ public class NotchFix : MonoBehaviour {
 		// Example: 1080x2340 with a safe height of 2220 gives 120/2 = 60 pixels, and 60/1.5 gives
 		// offsetMax.y = -40.
 		float ratio = Screen.width / 720.0f;
-		Vector2 offset0 = rect.offsetMax;
-		offset0.y = -(Screen.height - Screen.safeArea.height) / 2;
-		offset0.y = offset0.y / ratio;
-		rect.offsetMax = offset0;
+		Vector2 offsetMax = rect.offsetMax;
+		offsetMax.y = -(Screen.height - Screen.safeArea.height) / 2;
+		offsetMax.y = offsetMax.y / ratio;
+		rect.offsetMax = offsetMax;
 	}
 }
