@@ -285,9 +285,9 @@ public class OlipedraBehaviour : MobBehavior
             {
                 yield return new WaitForSeconds(0.1f);
             }
-            // b counts volleys. The do-while fires at least one volley even when bulletCount is 0
+            // volleysLeft counts volleys. The do-while fires at least one volley even when bulletCount is 0
             // or less.
-            var b = bulletCount;
+            var volleysLeft = bulletCount;
             do
             {
                 attackGuns[0]._BulletNum = bulletNum;
@@ -310,8 +310,8 @@ public class OlipedraBehaviour : MobBehavior
 
                 // 0.05 s between volleys within one burst.
                 yield return new WaitForSeconds(0.05f);
-                b--;
-            } while (b > 0);
+                volleysLeft--;
+            } while (volleysLeft > 0);
             yield return new WaitForSeconds(coolDown);
         }
     }

@@ -14,11 +14,11 @@ public class OverlordBullet : Bullet
     BoxCollider2D boxCollider2D;
     float xEdge, yEdge;
     bool canMove;
-    Vector3 direction5;
+    Vector3 moveDirection;
     int SUM_BULLET;
     public void SetMoveBullet(Vector3 dir, int sumbullet)
     {
-        direction5 = dir;
+        moveDirection = dir;
         // Overrides any speed set before this call. Speed falls from 10 by 3 per second and is
         // clamped to 2 after about 2.7 s.
         accelSpeed = -3;
@@ -42,7 +42,7 @@ public class OverlordBullet : Bullet
 
     protected override void FixedUpdate()
     {
-        Bounce(myTransform.position);
+        BurstAtEdge(myTransform.position);
         if (canMove)
         {
             speed += accelSpeed * Time.deltaTime;
@@ -54,11 +54,11 @@ public class OverlordBullet : Bullet
             {
                 speed = MAX_SPEED;
             }
-            myTransform.position += direction5 * speed * Time.deltaTime;
+            myTransform.position += moveDirection * speed * Time.deltaTime;
         }
     }
 
-    private void Bounce(Vector2 position)
+    private void BurstAtEdge(Vector2 position)
     {
         bool shouldBoom = false;
         if (position.x < -xEdge || position.x > xEdge)

@@ -39,7 +39,7 @@ public class PilotTrainingController : MonoBehaviour {
 
     public void ShowDetailTraining(int idItem) {
         popupDetail.gameObject.SetActive(true);
-        popupDetail.GetComponent<PopupDetailTraining>().SetContentView(idItem);
+        popupDetail.SetContentView(idItem);
     }
 
     public void RefreshUI(object obj) {
@@ -48,7 +48,7 @@ public class PilotTrainingController : MonoBehaviour {
         }
         // The popup is only redrawn while it is visible.
         if (popupDetail.gameObject.activeSelf) {
-            popupDetail.GetComponent<PopupDetailTraining>().RefreshUI();   
+            popupDetail.RefreshUI();   
         }
     }
 }

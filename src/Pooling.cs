@@ -94,7 +94,7 @@ public class Pooling : MonoBehaviour
         }
         if (temp.childCount == 0)
         {
-            GameObject tempObj = Instantiate(Resources.Load("Prefabs/" + path + name) as GameObject) as GameObject;
+            GameObject tempObj = Instantiate(Resources.Load("Prefabs/" + path + name) as GameObject);
             // Renamed to drop the clone suffix, since name is the pool key.
             tempObj.name = name;
             tempObj.SetActive(isEnable);
@@ -128,7 +128,7 @@ public class Pooling : MonoBehaviour
         }
         if (temp.childCount == 0)
         {
-            GameObject tempObj = Instantiate(Resources.Load("Prefabs/" + path + name) as GameObject, position, rotation) as GameObject;
+            GameObject tempObj = Instantiate(Resources.Load("Prefabs/" + path + name) as GameObject, position, rotation);
             tempObj.name = name;
             tempObj.transform.position = position;
             tempObj.SetActive(isEnable);

@@ -558,29 +558,29 @@ public class PopupCustomOfferController : SingletonLayer<PopupCustomOfferControl
 
 	private int GetTimeCreatePack(TypeCrystalsPacks type)
 	{
-		int p = 0;
+		int createTime = 0;
 		switch(type)
 		{
 		case TypeCrystalsPacks.StarterPack:
-			p = GameData.Instance.dataKeeper.GetStarterPackTime(true);
+			createTime = GameData.Instance.dataKeeper.GetStarterPackTime(true);
 			break;
 		case TypeCrystalsPacks.SurvivalKit:
-			p = GameData.Instance.dataKeeper.GetSurvivalKitPackTime(true);
+			createTime = GameData.Instance.dataKeeper.GetSurvivalKitPackTime(true);
 			break;
 		case TypeCrystalsPacks.EnhancementPack:
-			p = GameData.Instance.dataKeeper.GetEnhancementPackTime(true);
+			createTime = GameData.Instance.dataKeeper.GetEnhancementPackTime(true);
 			break;
 		case TypeCrystalsPacks.BravePack:
-			p = GameData.Instance.dataKeeper.GetBravePackTime(true);
+			createTime = GameData.Instance.dataKeeper.GetBravePackTime(true);
 			break;
 		case TypeCrystalsPacks.EvolvePackRareShip:
-			p = GameData.Instance.dataKeeper.GetEvolveRareShipPackTime(true);
+			createTime = GameData.Instance.dataKeeper.GetEvolveRareShipPackTime(true);
 			break;
 		case TypeCrystalsPacks.EvolvePackEpicShip:
-			p = GameData.Instance.dataKeeper.GetEvolveEpicShipPackTime(true);
+			createTime = GameData.Instance.dataKeeper.GetEvolveEpicShipPackTime(true);
 			break;
 		}
-		return p;
+		return createTime;
 	}
 	#endregion
 }

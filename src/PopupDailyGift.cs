@@ -33,10 +33,10 @@ public class PopupDailyGift : SingletonLayer<PopupDailyGift>
         listDailyGift = new List<ItemGift>();
         for (int i = 0; i < gColunmGift.transform.childCount; i++)
         {
-            var gift = gColunmGift.transform.GetChild(i);
-            for (int j = 0; j < gift.childCount; j++)
+            var row = gColunmGift.transform.GetChild(i);
+            for (int j = 0; j < row.childCount; j++)
             {
-                ItemGift newGift = gift.transform.GetChild(j).GetComponent<ItemGift>();
+                ItemGift newGift = row.GetChild(j).GetComponent<ItemGift>();
                 listDailyGift.Add(newGift);
             }
         }
@@ -174,8 +174,8 @@ public class PopupDailyGift : SingletonLayer<PopupDailyGift>
         }
         else if (listRare.Count > 0)
         {
-            var r = listRare[UnityEngine.Random.Range(1, listRare.Count)];
-            return r.itemReward;
+            var rarePiece = listRare[UnityEngine.Random.Range(1, listRare.Count)];
+            return rarePiece.itemReward;
         }
 
         return ITEM_NAME.VALIANT_PIECES;

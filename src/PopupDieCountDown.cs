@@ -110,12 +110,12 @@ public class PopupDieCountDown : MonoBehaviour
         // button and turns its price text red.
         if (GameData.Instance.dataKeeper.Crystal < priceRevive)
         {
-            btn_Revive.GetComponent<Button>().interactable = false;
+            btn_Revive.interactable = false;
             btn_Revive.transform.GetChild(0).GetChild(1).GetComponent<Text>().color = Color.red;
         }
         else
         {
-            btn_Revive.GetComponent<Button>().interactable = true;
+            btn_Revive.interactable = true;
             btn_Revive.transform.GetChild(0).GetChild(1).GetComponent<Text>().color = Color.white;
         }
         // Child 0 holds the price display and child 1 the free label.

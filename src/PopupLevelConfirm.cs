@@ -26,7 +26,7 @@ public class PopupLevelConfirm : SingletonLayer<PopupLevelConfirm>
     [SerializeField] private Button btnSwitchShip;
     [SerializeField] private Sprite spEnStar, spDisStar;
     [SerializeField] private Image img_cur_ship;
-    private Tooltip tt;
+    private Tooltip tooltip;
 
     private Action<object> updateGold;
 
@@ -444,34 +444,34 @@ public class PopupLevelConfirm : SingletonLayer<PopupLevelConfirm>
     {
         // One tooltip instance is created lazily and shared by both tooltip handlers, so each call
         // resets its position, content and timers.
-        if (tt == null)
+        if (tooltip == null)
         {
-            tt = Instantiate(prefabToolTip, transform).GetComponent<Tooltip>();
+            tooltip = Instantiate(prefabToolTip, transform).GetComponent<Tooltip>();
         }
-        tt.gameObject.SetActive(true);
+        tooltip.gameObject.SetActive(true);
         var positionBtnOption = btnUpgrade.transform.position;
         // x is forced to 0, so the tooltip is centred horizontally two world units above the
         // button.
-        tt.transform.position = new Vector3(0, positionBtnOption.y + 2, positionBtnOption.z);
-        tt.SetContent(UINavigatorController.GetToolTipContentProgression(UNLOCK_PROGRESS.UNLOCK_UPGRADESHIP, tt.TextContent));
-        tt.SetDelayHide(2);
-        tt.SetHideSelf();
-        tt.SetHideTouchOut();
+        tooltip.transform.position = new Vector3(0, positionBtnOption.y + 2, positionBtnOption.z);
+        tooltip.SetContent(UINavigatorController.GetToolTipContentProgression(UNLOCK_PROGRESS.UNLOCK_UPGRADESHIP, tooltip.TextContent));
+        tooltip.SetDelayHide(2);
+        tooltip.SetHideSelf();
+        tooltip.SetHideTouchOut();
     }
 
     public void ShowToolTipNotEnoughtStar()
     {
-        if (tt == null)
+        if (tooltip == null)
         {
-            tt = Instantiate(prefabToolTip, transform).GetComponent<Tooltip>();
+            tooltip = Instantiate(prefabToolTip, transform).GetComponent<Tooltip>();
         }
 
-        tt.gameObject.SetActive(true);
+        tooltip.gameObject.SetActive(true);
         var positionBtnOption = btnPlay.transform.position;
-        tt.transform.position = new Vector3(0, positionBtnOption.y + 2, positionBtnOption.z);
-        tt.SetContentSize(new UnityEngine.Vector2(350, 150));
-        tt.SetContent(UILocalization.Instance.GetLocalizedValue("txt_tooltip_not_enought_star", tt.TextContent));
-        tt.SetDelayHide(0.5f); 
+        tooltip.transform.position = new Vector3(0, positionBtnOption.y + 2, positionBtnOption.z);
+        tooltip.SetContentSize(new UnityEngine.Vector2(350, 150));
+        tooltip.SetContent(UILocalization.Instance.GetLocalizedValue("txt_tooltip_not_enought_star", tooltip.TextContent));
+        tooltip.SetDelayHide(0.5f); 
     }
 
     public void SetCallBackNextLevel(UnityEngine.Events.UnityAction act)

@@ -56,17 +56,17 @@ public class PopupManager : MonoBehaviour {
     public void Show(string title, string content, PopupType popupType = PopupType.Inform, string okText = "", string cancelText = "", Action<bool> action = null) {
         titleT.text = UILocalization.Instance.GetLocalizedValue(title, titleT);
         contentT.text = UILocalization.Instance.GetLocalizedValue(content, contentT);
-        float cth = contentT.preferredHeight;
-        float ph = 186f + cth;
-        if (ph < this.minHeight) {
-            ph = this.minHeight;
+        float contentHeight = contentT.preferredHeight;
+        float popupHeight = 186f + contentHeight;
+        if (popupHeight < this.minHeight) {
+            popupHeight = this.minHeight;
         }
-        if (ph > this.maxHeight) {
-            ph = this.maxHeight;
-            cth = ph - 186f;
+        if (popupHeight > this.maxHeight) {
+            popupHeight = this.maxHeight;
+            contentHeight = popupHeight - 186f;
         }
-        popup.sizeDelta = new Vector2(popup.sizeDelta.x, ph);
-        contentT.rectTransform.sizeDelta = new Vector2(contentT.rectTransform.sizeDelta.x, cth);
+        popup.sizeDelta = new Vector2(popup.sizeDelta.x, popupHeight);
+        contentT.rectTransform.sizeDelta = new Vector2(contentT.rectTransform.sizeDelta.x, contentHeight);
         popup.anchoredPosition = Vector2.zero;
         if (okText.Equals(string.Empty)) {
             okT.text = UILocalization.Instance.GetLocalizedValue("btn_ok", okT);

@@ -112,16 +112,16 @@ public class PopupMenuInGame : MonoBehaviour
         SetToggleText(toggle, toggle != tog_control);
     }
 
-    private void SetToggleText(Toggle toggle, bool sound)
+    private void SetToggleText(Toggle toggle, bool useOnOffText)
     {
         Text txt = toggle.transform.GetChild(2).GetComponent<Text>();
         if (toggle.isOn)
         {
-            txt.text = sound ? UILocalization.Instance.GetLocalizedValue(LocalizationKey.lbl_on.ToString(), txt) : "A";
+            txt.text = useOnOffText ? UILocalization.Instance.GetLocalizedValue(LocalizationKey.lbl_on.ToString(), txt) : "A";
         }
         else
         {
-            txt.text = sound ? UILocalization.Instance.GetLocalizedValue(LocalizationKey.lbl_off.ToString(), txt) : "B";
+            txt.text = useOnOffText ? UILocalization.Instance.GetLocalizedValue(LocalizationKey.lbl_off.ToString(), txt) : "B";
         }
     }
     public void Resume_OnClick()

@@ -40,9 +40,9 @@ public class PopupNotEnought : SingletonLayer<PopupNotEnought>
     {
         txt_title.text = txt_header;
     }
-    public void SetTextContent(string textHeader)
+    public void SetTextContent(string textContent)
     {
-        txt_content.text = UILocalization.Instance.GetLocalizedValue(textHeader, this.txt_content);
+        txt_content.text = UILocalization.Instance.GetLocalizedValue(textContent, this.txt_content);
     }
     /// <summary>
     /// Setting an action also shows its button. Nothing here hides a button again, so buttons shown

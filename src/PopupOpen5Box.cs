@@ -90,7 +90,7 @@ public class PopupOpen5Box : SingletonLayer<PopupOpen5Box>
         {
             CancelInvoke("SetEnableClosePopup");
             CancelInvoke("ShowDelayReward");
-            AnimationClip c = ani.GetComponent<Animation>().clip;
+            AnimationClip c = ani.clip;
             // Jumps the clip to its last frame.
             ani[c.name].normalizedTime = 1.0f;
             // Parks the effect far away instead of disabling it.

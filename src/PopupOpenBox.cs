@@ -77,7 +77,7 @@ public class PopupOpenBox : SingletonLayer<PopupOpenBox>
     {
         if (endAni)
         {
-            AnimationClip c = ani.GetComponent<Animation>().clip;
+            AnimationClip c = ani.clip;
             // Jumps the clip to its last frame. The effect is parked far away rather than
             // disabled.
             ani[c.name].normalizedTime = 1.0f;

@@ -138,7 +138,7 @@ public class PopupSelectShip : SingletonLayer<PopupSelectShip>
                 listItemShip[i].GetComponent<ItemSelectShipInMap>().SetSelected();  
                 img_pre_ship.sprite = UIConfig.Instance.GetUpgradeConfig().GetSpritePreShow(id);
                 img_pre_ship.SetNativeSize();
-                float power = Mathf.Round((float)GameData.Instance.dataKeeper.GetShipInfo(idShip).power);
+                float power = GameData.Instance.dataKeeper.GetShipInfo(idShip).power;
                 lb_power.text = string.Format(UILocalization.Instance.GetLocalizedValue("lb_title_power", lb_power), power.ToString());
             }
             else

@@ -590,8 +590,8 @@ public class PopupVictory : MonoBehaviour
 
         for (int i = 0; i < campaignRewards.Count; i++)
         {
-            UIReward campaign = campaignRewards[i];
-            this.SetAReward(campaign.itemReward, campaign.sumReward);
+            UIReward reward = campaignRewards[i];
+            this.SetAReward(reward.itemReward, reward.sumReward);
         }
     }
 

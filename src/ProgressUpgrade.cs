@@ -29,7 +29,7 @@ public class ProgressUpgrade : MonoBehaviour {
     public void SetContentBar(int curLevel) {
         // For non-negative levels, integer division already floors. Level 37 gives stage 3 and mod
         // 7.
-        int curStage = (int)Mathf.Floor(curLevel / 10);
+        int curStage = curLevel / 10;
         int modLevel = curLevel % 10;
 
         // At level 0 only the base stage sprite stays visible.

@@ -67,11 +67,11 @@ public class Purchaser : MonoBehaviour, IStoreListener
 	/// </summary>
 	private void Start()
 	{
-		List<ProductConfig> ltPc = UIConfig.Instance.GetIAPConfig().GetListProduct();
-		for (int i = 0; i < ltPc.Count; i++)
+		List<ProductConfig> productConfigs = UIConfig.Instance.GetIAPConfig().GetListProduct();
+		for (int i = 0; i < productConfigs.Count; i++)
 		{
-			ProductConfig pcf = ltPc[i];
-			pcf.priceString = string.Empty;
+			ProductConfig productConfig = productConfigs[i];
+			productConfig.priceString = string.Empty;
 		}
 
 		// If we haven't set up the Unity Purchasing reference
@@ -191,14 +191,14 @@ public class Purchaser : MonoBehaviour, IStoreListener
 			List<ProductConfig> list = UIConfig.Instance.GetIAPConfig().GetListProduct();
 			for (int j = 0; j < list.Count; j++)
 			{
-				ProductConfig pcf = list[j];
-				if (pcf.nameProduct.Equals(product.definition.id))
+				ProductConfig productConfig = list[j];
+				if (productConfig.nameProduct.Equals(product.definition.id))
 				{
 					string localizedPrice = product.metadata.localizedPriceString;
 
-					pcf.priceString = product.metadata.localizedPriceString;
+					productConfig.priceString = product.metadata.localizedPriceString;
 
-					pcf.availableToPurchase = product.availableToPurchase;
+					productConfig.availableToPurchase = product.availableToPurchase;
 
 					break;
 				}

@@ -42,13 +42,13 @@ public class QuestEventDispatcher : EventDispatcher
 
     protected void RegisterEvent()
     {
-        foreach (IQuest listDailyQuest in GameData.Instance.questKeeper.listDailyQuest)
+        foreach (IQuest dailyQuest in GameData.Instance.questKeeper.listDailyQuest)
         {
-            listDailyQuest.LoadAct();
+            dailyQuest.LoadAct();
         }
-        foreach (IQuest listWeekQuest in GameData.Instance.questKeeper.listWeekQuest)
+        foreach (IQuest weeklyQuest in GameData.Instance.questKeeper.listWeekQuest)
         {
-            listWeekQuest.LoadAct();
+            weeklyQuest.LoadAct();
         }
     }
 

@@ -47,16 +47,16 @@ public class QuestInGame : MonoBehaviour
         }
         else if (finishWeeklyQuestInGame.Count > 0)
         {
-            IQuest quest2 = finishWeeklyQuestInGame[UnityEngine.Random.Range(0, finishWeeklyQuestInGame.Count)];
+            IQuest quest = finishWeeklyQuestInGame[UnityEngine.Random.Range(0, finishWeeklyQuestInGame.Count)];
             try
             {
-                questRequire.text = string.Format(UILocalization.Instance.GetLocalizedValue(quest2.description, questRequire), quest2.sumValQuest);
+                questRequire.text = string.Format(UILocalization.Instance.GetLocalizedValue(quest.description, questRequire), quest.sumValQuest);
                 GameData.Instance.questKeeper.SaveQuest();
                 result = true;
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                UnityEngine.Debug.Log(ex2.Message);
+                UnityEngine.Debug.Log(ex.Message);
             }
         }
         return result;

@@ -181,9 +181,9 @@ public class QuestKeeper
     private IQuest GetQuestFromData(IQuest questData)
     {
         // A saved type missing from this switch leaves quest null, so the field copy below throws.
-        var    wherequest = (QUEST_TYPE2)System.Enum.Parse(typeof(QUEST_TYPE2), questData.strTypeQuest);
+        var    questType  = (QUEST_TYPE2)System.Enum.Parse(typeof(QUEST_TYPE2), questData.strTypeQuest);
         IQuest quest      = null;
-        switch (wherequest)
+        switch (questType)
         {
             case QUEST_TYPE2.KILLER:
                 quest = new QuestKiller(false)
@@ -273,13 +273,13 @@ public class QuestKeeper
         var spend          = new QuestSpend(true);
         var performance    = new QuestPerformance(true);
         var item           = new QuestItem(true);
-        var identify       = new QuestLogin(true);
+        var login          = new QuestLogin(true);
         questAds           = new QuestAds(true);
         var questboss      = new QuestBoss(true);
         var questDiversity = new QuestDiversity(true);
 
         listDailyQuest.Add(questAds);
-        listDailyQuest.Add(identify);
+        listDailyQuest.Add(login);
         listDailyQuest.Add(killer);
         listDailyQuest.Add(spend);
         listDailyQuest.Add(performance);
@@ -308,8 +308,8 @@ public class QuestKeeper
         listWeekQuest.Clear();
         // Random.Range with ints excludes the upper bound, so this picks QUEST_BOSS value 0 or 1
         // with equal odds.
-        var sbossquest = (QUEST_BOSS)(Random.Range(0, 2) > 0 ? 0 : 1);
-        var bossquest  = new QuestBoss(sbossquest, true);
+        var bossCondition = (QUEST_BOSS)(Random.Range(0, 2) > 0 ? 0 : 1);
+        var bossquest  = new QuestBoss(bossCondition, true);
         var spend          = new QuestSpend(QUEST_SPEND.SPEND_CRYSTAL, true);
         var killship       = new QuestKiller(QUEST_KILLER.RANDOM_SHIP, true);
         var questDiversity = new QuestDiversity(QUEST_DIVERSITY.PASS_WAVE_X_ENDLESS_WEEKLY, true);

@@ -54,7 +54,7 @@
         {
             base.SetMiniBossScaling(difficultScaling, myDifficult);
             JSONNode scaling = null;
-            JSONNode bossScalings = (JSONNode)GameData.Instance.bossScalings;
+            JSONNode bossScalings = GameData.Instance.bossScalings;
             // A bossScalings entry whose boss_name is RazorBall must exist, or scaling is still
             // null when it is read below.
             for (int i = 0; i < bossScalings.Count; i++)
@@ -78,10 +78,9 @@
 
         public override void StartNewPhase()
         {
-            int curPhase = currentPhaseIndex;
             // Only phase index 0 starts anything; phase 2 is entered from the health poll, not
             // from here.
-            switch (curPhase)
+            switch (currentPhaseIndex)
             {
                 case 0:
                     StartCoroutine(Phase1());
@@ -183,8 +182,8 @@
 
             if (canRote)
             {
-                var multipleChar = -1f;
-                objBody.transform.rotation = Quaternion.Euler(objBody.transform.eulerAngles.x, objBody.transform.eulerAngles.y, objBody.transform.eulerAngles.z + speedRotation * Time.fixedDeltaTime * multipleChar);
+                var rotationSign = -1f;
+                objBody.transform.rotation = Quaternion.Euler(objBody.transform.eulerAngles.x, objBody.transform.eulerAngles.y, objBody.transform.eulerAngles.z + speedRotation * Time.fixedDeltaTime * rotationSign);
             }
 
         }

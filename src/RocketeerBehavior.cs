@@ -50,7 +50,7 @@
         {
             base.SetMiniBossScaling(difficultScaling, myDifficult);
             JSONNode scaling = null;
-            JSONNode bossScalings = (JSONNode)GameData.Instance.bossScalings;
+            JSONNode bossScalings = GameData.Instance.bossScalings;
             for (int i = 0; i < bossScalings.Count; i++)
             {
                 JSONNode node = bossScalings[i];
@@ -249,7 +249,7 @@
                 // Integer Random.Range excludes its max, giving 1.0 to 2.9 units from the ship.
                 float distance = Random.Range(10, 30) / 10f;
                 // 0 to 360 degrees in 10-degree steps, with a random sign.
-                float rotateAngle = (float)(Random.Range(0, 37) * 10 * (Random.value < 0.5 ? -1 : 1));
+                float rotateAngle = Random.Range(0, 37) * 10 * (Random.value < 0.5 ? -1 : 1);
                 Vector2 vector = Static.VectorByRotateAngle(rotateAngle, Vector2.up);
                 position = Static.PointDistanceFromPoint(distance, vector, targetPos);
                 // Clamping keeps targets 1 unit inside the play area and happens before the
@@ -275,9 +275,9 @@
             while (safeLoop > 0);
             // Kept until Attack2Finish clears the list.
             attack2AoePositions.Add(position);
-            CurveMissile playerBullet = Pooling.Instance.SpawnObject("RocketeerMissile", "Bullets/").GetComponent<CurveMissile>();
+            CurveMissile missile = Pooling.Instance.SpawnObject("RocketeerMissile", "Bullets/").GetComponent<CurveMissile>();
             var missleSpawner = missileSpawnPoints[launcherIndex];
-            playerBullet.Launch(
+            missile.Launch(
                 missleSpawner.up
                 , missleSpawner.position
                 , position
@@ -324,11 +324,11 @@
 
         public void ShootHomingMissile(int launcherIndex)
         {
-            RocketeerHomingMissile playerBullet = Pooling.Instance.SpawnObject("RocketeerHomingMissle", "Bullets/").GetComponent<RocketeerHomingMissile>();
+            RocketeerHomingMissile missile = Pooling.Instance.SpawnObject("RocketeerHomingMissle", "Bullets/").GetComponent<RocketeerHomingMissile>();
             var missleSpawner = missileSpawnPoints[launcherIndex];
-            playerBullet.myTransform.position = missleSpawner.position;
-            playerBullet.SetNormalRotateSpeed(homingmissileNormalRotateSpeed);
-            playerBullet.Shoot(GameController.Instance.ShipTransform
+            missile.myTransform.position = missleSpawner.position;
+            missile.SetNormalRotateSpeed(homingmissileNormalRotateSpeed);
+            missile.Shoot(GameController.Instance.ShipTransform
                 , missleSpawner.up
                 , 0f
                 , false);

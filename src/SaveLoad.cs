@@ -263,9 +263,7 @@ public class SaveLoad
     {
         string json = LoadJSON("/Data/", "bossscaling.txt");
 
-        JSONArray array;
-        array = JSONNode.Parse(json).AsArray;
-        return array;
+        return JSONNode.Parse(json).AsArray;
     }
     #endregion
 

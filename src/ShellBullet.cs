@@ -18,7 +18,7 @@ public class ShellBullet : Bullet
 
   protected override void FixedUpdate()
   {
-    Bounce(transform.position);
+    ExplodeAtEdge(transform.position);
   }
 
   protected virtual void OnBecameInvisible()
@@ -55,7 +55,7 @@ public class ShellBullet : Bullet
 
   #region Helper
 
-  private void Bounce(Vector2 position)
+  private void ExplodeAtEdge(Vector2 position)
   {
     if (position.x < -xEdge || position.x > xEdge)
     {

@@ -390,8 +390,8 @@ public class ShipController : MonoBehaviour
         {
             // When slowed, the normal capped step is computed first and then scaled. At speed 35
             // and deltaTime 0.02 the cap is 0.7; with slowModifier 0.5 the ship moves 0.35.
-            Vector3 temderTargetPosition = Vector2.MoveTowards(myTransform.position, targetPosition, MovingSpeed * Time.deltaTime);
-            myTransform.position += (temderTargetPosition - myTransform.position) * slowModifier;
+            Vector3 cappedTargetPosition = Vector2.MoveTowards(myTransform.position, targetPosition, MovingSpeed * Time.deltaTime);
+            myTransform.position += (cappedTargetPosition - myTransform.position) * slowModifier;
         }
         else
         {
@@ -537,9 +537,9 @@ public class ShipController : MonoBehaviour
         {
             magnetUpgrading = true;
             shipMagnetEffect.SetActive(true);
-            Transform magnet = shipMagnetEffect.transform;
-            magnet.localScale = Vector3.zero;
-            magnet.DOScale(Vector3.one, 0.5f).OnComplete(() =>
+            Transform magnetEffect = shipMagnetEffect.transform;
+            magnetEffect.localScale = Vector3.zero;
+            magnetEffect.DOScale(Vector3.one, 0.5f).OnComplete(() =>
             {
                 ItemUI.Instance.MagnetCoolDown(10, false);
                 // The grow tween can finish after the ship has died. Coroutines cannot start on an
