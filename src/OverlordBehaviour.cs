@@ -39,8 +39,7 @@ public class OverlordBehaviour : MobBehavior
         for (int i = 0; i < SUM_BULLET_ON_HEAD; i++)
         {
             GameObject warning = Instantiate(LineRendererWarningGO);
-            Transform warnningTransform = warning.transform;
-            warnningTransform.SetParent(gunHead, false);
+            warning.transform.SetParent(gunHead, false);
         }
     }
     public override void SetBossScaling(DifficultScaling difficultScaling, float myDifficult)
@@ -479,12 +478,12 @@ public class OverlordBehaviour : MobBehavior
         lineRenderer.SetPosition(0, lineRenderer.transform.position);
         lineRenderer.SetPosition(1, endPoint);
         lineRenderer.widthMultiplier = 0.15f;
-        float timeShowWarning = 0.3f;
+        float widthShrinkPerSecond = 0.3f;
         do
         {
             // Width starts at 0.15 and shrinks by 0.3 per second, so the line disappears after
             // about 0.5 s.
-            lineRenderer.widthMultiplier -= Time.deltaTime * timeShowWarning;
+            lineRenderer.widthMultiplier -= Time.deltaTime * widthShrinkPerSecond;
             yield return null;
         } while (lineRenderer.widthMultiplier > 0);
         lineRenderer.gameObject.SetActive(false);

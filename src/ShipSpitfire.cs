@@ -45,18 +45,18 @@ public class ShipSpitfire : BaseShip {
         // An evolve outside 0 to 2 leaves them unset.
         switch(shipEvolve) {
             case 0:
-                SpitfireLevel1();
+                SetupEvolve0();
                 break;
             case 1:
-                SpitfireLevel2();
+                SetupEvolve1();
                 break;
             case 2:
-                SpitfireLevel3();
+                SetupEvolve2();
                 break;
         }
     }
 
-    private void SpitfireLevel1() {
+    private void SetupEvolve0() {
         // Evolves 0 and 1 rotate gun 3, so they need at least four main guns.
         mainGuns[0].localEulerAngles = new Vector3(0, 0, 5);
         mainGuns[3].localEulerAngles = new Vector3(0, 0, -5);
@@ -67,7 +67,7 @@ public class ShipSpitfire : BaseShip {
         damageMultipliers = new float[] { .5f, 1, 1, .5f };
     }
 
-    private void SpitfireLevel2() {
+    private void SetupEvolve1() {
         mainGuns[0].localEulerAngles = new Vector3(0, 0, 5);
         mainGuns[3].localEulerAngles = new Vector3(0, 0, -5);
 
@@ -80,7 +80,7 @@ public class ShipSpitfire : BaseShip {
         damageMultipliers = new float[] { .5f, 1, 1, .5f };
     }
 
-    private void SpitfireLevel3() {
+    private void SetupEvolve2() {
         // Evolve 2 rotates gun 5, so it needs at least six main guns.
         mainGuns[0].localEulerAngles = new Vector3(0, 0, 10);
         mainGuns[1].localEulerAngles = new Vector3(0, 0, 5);
@@ -125,7 +125,7 @@ public class ShipSpitfire : BaseShip {
             Bullet _bullet = Pooling.Instance.SpawnBullet(bulletNames[i]);
             _bullet.myTransform.position = mainGuns[i].position;
             _bullet.myTransform.localEulerAngles = mainGuns[i].localEulerAngles;
-            _bullet.Setup((Vector2)mainGuns[i].up, bulletSpeed, mainGunDamage * damageMultipliers[i]);
+            _bullet.Setup(mainGuns[i].up, bulletSpeed, mainGunDamage * damageMultipliers[i]);
         }
     }
 
@@ -135,6 +135,6 @@ public class ShipSpitfire : BaseShip {
         SpitfireMissile missile = Pooling.Instance.SpawnBullet(missileName).GetComponent<SpitfireMissile>();
         // The missile starts half a unit above the launcher.
         missile.myTransform.position = launcher.position + new Vector3(0, .5f);
-        missile.Setup((Vector2)launcher.up, turretBulletSpeed, turretDamage);
+        missile.Setup(launcher.up, turretBulletSpeed, turretDamage);
     }
 }

@@ -102,7 +102,7 @@ public class ShipTempest : BaseShip
             Bullet _bullet = Pooling.Instance.SpawnBullet(bulletNames[i]);
             _bullet.myTransform.position = mainGuns[i].position;
             _bullet.myTransform.localEulerAngles = mainGuns[i].localEulerAngles;
-            _bullet.Setup((Vector2)mainGuns[i].up, bulletSpeed, mainGunDamage);
+            _bullet.Setup(mainGuns[i].up, bulletSpeed, mainGunDamage);
         }
     }
     

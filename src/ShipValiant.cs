@@ -116,7 +116,7 @@ public class ShipValiant : BaseShip {
             Bullet _bullet = Pooling.Instance.SpawnBullet(bulletNames[i]);
             _bullet.myTransform.position = mainGuns[i].position;
             _bullet.myTransform.localEulerAngles = mainGuns[i].localEulerAngles;
-            _bullet.Setup((Vector2)mainGuns[i].up, bulletSpeed, mainGunDamage);
+            _bullet.Setup(mainGuns[i].up, bulletSpeed, mainGunDamage);
         }
     }
 
@@ -150,7 +150,7 @@ public class ShipValiant : BaseShip {
                 Bullet _bullet = Pooling.Instance.SpawnBullet(bulletName);
                 _bullet.myTransform.position = turretGuns[i].position;
                 _bullet.myTransform.LookAtTarget(turretGuns[i].up + turretGuns[i].position);
-                _bullet.Setup((Vector2)turretGuns[i].up, bulletSpeed, turretDamage);
+                _bullet.Setup(turretGuns[i].up, bulletSpeed, turretDamage);
 
                 bulletCount--;
             }

@@ -118,13 +118,13 @@ public class ShopCrystalSupplyController : SingletonLayer<ShopCrystalSupplyContr
         }
         for (int i = 0; i < mListSmallPack.Count; i++)
         {
-            string bigPackId = mListSmallPack[i].mProductId;
+            string packId = mListSmallPack[i].mProductId;
             List<ProductConfig> productConfigs = UIConfig.Instance.GetIAPConfig().GetListProduct();
             for (int j = 0; j < productConfigs.Count; j++)
             {
                 string productName = productConfigs[j].nameProduct;
                 string productPriceString = productConfigs[j].priceString;
-                if (bigPackId.Equals(productName) && !productPriceString.Equals(string.Empty))
+                if (packId.Equals(productName) && !productPriceString.Equals(string.Empty))
                 {
                     mListSmallPack[i].Price = productPriceString;
                     break;
@@ -134,13 +134,13 @@ public class ShopCrystalSupplyController : SingletonLayer<ShopCrystalSupplyContr
 
         for (int i = 0; i < mListCrylstalPack.Count; i++)
         {
-            string bigPackId = mListCrylstalPack[i].mProductId;
+            string packId = mListCrylstalPack[i].mProductId;
             List<ProductConfig> productConfigs = UIConfig.Instance.GetIAPConfig().GetListProduct();
             for (int j = 0; j < productConfigs.Count; j++)
             {
                 string productName = productConfigs[j].nameProduct;
                 string productPriceString = productConfigs[j].priceString;
-                if (bigPackId.Equals(productName) && !productPriceString.Equals(string.Empty))
+                if (packId.Equals(productName) && !productPriceString.Equals(string.Empty))
                 {
                     mListCrylstalPack[i].Price = productPriceString;
                     break;
@@ -918,13 +918,13 @@ public class ShopCrystalSupplyController : SingletonLayer<ShopCrystalSupplyContr
             mPopupConfirmSupplyItem.GetChild(0).GetChild(1).GetComponent<Image>().sprite = UIConfig.Instance.GetItemConfig().GetSpriteBgItem(itemSupplyPropertiesData.itemName);
             mPopupConfirmSupplyItem.GetChild(0).GetChild(1).GetChild(0).GetComponent<Image>().sprite = UIConfig.Instance.GetItemConfig().GetSpriteItemWithName(itemSupplyPropertiesData.itemName);
             mPopupConfirmSupplyItem.GetChild(0).GetChild(1).GetComponent<ItemNameClickTooltip>().itemName = itemSupplyPropertiesData.itemName;
-            bool canBuyThisItem = false;
+            bool notEnoughMoney = false;
             int costItemSupplyPackCheckCondition = itemSupplyPropertiesData.Cost - itemSupplyPropertiesData.CostDiscount;
             if (itemSupplyPropertiesData.TypeCurrency == ItemSupplyTypeCurrency.Gold)
             {
                 if (GameData.Instance.dataKeeper.Gold < costItemSupplyPackCheckCondition)
                 {
-                    canBuyThisItem = true;
+                    notEnoughMoney = true;
                     mPopupConfirmSupplyItemDontEnoughMoney.GetChild(0).GetChild(0).GetChild(2).GetComponent<Text>().text = UILocalization.Instance.GetLocalizedValue("txt_tooltip_not_enought_gold", mPopupConfirmSupplyItemDontEnoughMoney.GetChild(0).GetChild(0).GetChild(2).GetComponent<Text>());
                 }
             }
@@ -932,11 +932,11 @@ public class ShopCrystalSupplyController : SingletonLayer<ShopCrystalSupplyContr
             {
                 if (GameData.Instance.dataKeeper.Crystal < costItemSupplyPackCheckCondition)
                 {
-                    canBuyThisItem = true;
+                    notEnoughMoney = true;
                     mPopupConfirmSupplyItemDontEnoughMoney.GetChild(0).GetChild(0).GetChild(2).GetComponent<Text>().text = UILocalization.Instance.GetLocalizedValue("txt_tooltip_not_enought_crystal", mPopupConfirmSupplyItemDontEnoughMoney.GetChild(0).GetChild(0).GetChild(2).GetComponent<Text>());
                 }
             }
-            if (canBuyThisItem)
+            if (notEnoughMoney)
             {
                 mPopupConfirmSupplyItemDontEnoughMoney.GetComponent<UIFader>().FadeIn();
             }

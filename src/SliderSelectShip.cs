@@ -69,10 +69,10 @@ public class SliderSelectShip : MonoBehaviour, IPointerUpHandler, IPointerDownHa
             if (!isFound)
             {
                 GameObject itemSlider = GameObject.Instantiate(prefabItemSlider, transform);
-                float xxx = listItemSlider[0].transform.localPosition.x;
+                float firstItemX = listItemSlider[0].transform.localPosition.x;
                 // Placed relative to the first item so it lines up with the scrolled row.
                 // UpdateQueueItem re-spaces it every frame anyway.
-                itemSlider.transform.localPosition = new Vector3(xxx + i * widthItem, 0, 0);
+                itemSlider.transform.localPosition = new Vector3(firstItemX + i * widthItem, 0, 0);
                 itemSlider.GetComponent<ItemSelectShip>().SetContent(sf.shipId);
                 listItemSlider.Add(itemSlider);
             }
@@ -84,8 +84,8 @@ public class SliderSelectShip : MonoBehaviour, IPointerUpHandler, IPointerDownHa
         int curShipId = UIPlayerInfor.Instance.CurrentChosenShip.shipId;
         for (int j = 0; j < listItemSlider.Count; j++)
         {
-            ItemSelectShip ik = listItemSlider[j].GetComponent<ItemSelectShip>();
-            if (ik.idShip == curShipId)
+            ItemSelectShip item = listItemSlider[j].GetComponent<ItemSelectShip>();
+            if (item.idShip == curShipId)
             {
                 // Shifts the first item left by j widths so the chosen ship sits at x = 0. For
                 // example, j = 2 with width 300 puts the first item at -600.
@@ -142,9 +142,9 @@ public class SliderSelectShip : MonoBehaviour, IPointerUpHandler, IPointerDownHa
         }
         else
         {
-            float temp = Mathf.Round(localPos.x / widthItem);
-            first.transform.DOLocalMove(new Vector3(temp * widthItem, 0, 0), 0.5f);
-            int shipId = listItemSlider[(int)Mathf.Abs(temp)].GetComponent<ItemSelectShip>().idShip;
+            float snapIndex = Mathf.Round(localPos.x / widthItem);
+            first.transform.DOLocalMove(new Vector3(snapIndex * widthItem, 0, 0), 0.5f);
+            int shipId = listItemSlider[(int)Mathf.Abs(snapIndex)].GetComponent<ItemSelectShip>().idShip;
             UIPlayerInfor.Instance.SetCurrentShip(shipId);
         }
     }

@@ -25,11 +25,11 @@ public class Soldier : Creep
         var type = (ActionType) args[0];
         if (type.Equals(ActionType.AimShoot))
         {
-            StartCoroutine(Shoot2());
+            StartCoroutine(AimShoot());
         }
         else if (type.Equals(ActionType.ShootFree) || type.Equals(ActionType.Shoot))
         {
-            StartCoroutine(Shoot1());
+            StartCoroutine(ShootDown());
         }else if (type.Equals(ActionType.Dive))
         {
             // Dive holds the Action animation until ActionEnd returns it to Idle.
@@ -47,7 +47,7 @@ public class Soldier : Creep
         }
     }
 
-    IEnumerator Shoot1()
+    IEnumerator ShootDown()
     {
         var attack = GetComponent<Attack>();
         // attacking stays true from charge start until the bullet is spawned.
@@ -69,7 +69,7 @@ public class Soldier : Creep
         attack.attacking = false;
     }
 
-    IEnumerator Shoot2()
+    IEnumerator AimShoot()
     {
         var attack = GetComponent<Attack>();
         attack.attacking = true;

@@ -187,17 +187,17 @@ public class SoundManager : MonoBehaviour
 	{
 		// If the clip is already looping, only its volume is updated and null is returned, so a
 		// clip never gets two loop sources.
-		bool inList = true;
+		bool notLooping = true;
 		foreach (AudioSource source in loopAudioSources)
 		{
 			if (source.clip.Equals(sound))
 			{
-				inList = false;
+				notLooping = false;
 				source.volume = volume;
 				break;
 			}
 		}
-		if (!inList) return null;
+		if (!notLooping) return null;
 
 		return PlaySound(sound, true, volume);
 	}
@@ -286,8 +286,7 @@ public class SoundManager : MonoBehaviour
 		{
 			if (musicSources[i].clip == sound)
 			{
-				AudioSource auSrc = musicSources[i];
-				auSrc.Stop();
+				musicSources[i].Stop();
 				break;
 			}
 		}

@@ -305,33 +305,33 @@ public class SuperDiverBehavior : MinibossBehavior
         aoeWarning.SetPosition(0, aoeWarning.transform.position);
         aoeWarning.SetPosition(1, endPoint);
         aoeWarning.widthMultiplier = 0.15f;
-        float timeShowWarning = 0.3f;
+        float widthShrinkPerSecond = 0.3f;
         do
         {
             aoeWarning.SetPosition(0, aoeWarning.transform.position);
             aoeWarning.SetPosition(1, endPoint);
             // Width starts at 0.15 and shrinks 0.3 per second, so the warning line shows for 0.5
             // s.
-            aoeWarning.widthMultiplier -= Time.deltaTime * timeShowWarning;
+            aoeWarning.widthMultiplier -= Time.deltaTime * widthShrinkPerSecond;
             yield return null;
         }
         while (aoeWarning.widthMultiplier > 0);
         aoeWarning.gameObject.SetActive(false);
     }
 
-    List<Vector3> GetTargetAoeInUURaiusPLayer()
+    List<Vector3> GetTargetAoeAroundPlayer()
     {
         List<Vector3> result = new List<Vector3>();
         float radius = 1.25f;
-        float distanceToUURadius = 3f;
+        float ringDistance = 3f;
         float betweenDistance = 2 * radius + radius;
         float deltaAngle = Mathf.Atan(betweenDistance / radius) * 180 / Mathf.PI;
-        float sump = Mathf.Floor(360 / deltaAngle);
-        for (int i = 0; i < sump; i++)
+        float pointCount = Mathf.Floor(360 / deltaAngle);
+        for (int i = 0; i < pointCount; i++)
         {
             float angle = deltaAngle * i;
-            float x = GameController.Instance.ShipTransform.position.x + distanceToUURadius * Mathf.Cos(angle);
-            float y = GameController.Instance.ShipTransform.position.y + distanceToUURadius * Mathf.Sin(angle);
+            float x = GameController.Instance.ShipTransform.position.x + ringDistance * Mathf.Cos(angle);
+            float y = GameController.Instance.ShipTransform.position.y + ringDistance * Mathf.Sin(angle);
             result.Add(new Vector3(x, y, GameController.Instance.ShipTransform.position.z));
         }
         return result;
@@ -341,24 +341,24 @@ public class SuperDiverBehavior : MinibossBehavior
     {
         List<Vector3> result = new List<Vector3>();
         float radius = 1.25f;
-        float distanceToUURadius = 2f;
+        float ringDistance = 2f;
         float betweenDistance = 2 * radius + radius;
         // atan(3.75 / 1.25) ≈ 71.57 degrees, and floor(360 / 71.57) = 5 positions, 2 units from
         // the boss.
         float deltaAngle = Mathf.Atan(betweenDistance / radius) * 180 / Mathf.PI;
-        float sump = Mathf.Floor(360 / deltaAngle);
-        for (int i = 0; i < sump; i++)
+        float pointCount = Mathf.Floor(360 / deltaAngle);
+        for (int i = 0; i < pointCount; i++)
         {
             float angle = deltaAngle * i;
-            float x = baseEnemy.myTransform.position.x + distanceToUURadius * Mathf.Cos(angle);
-            float y = baseEnemy.myTransform.position.y + distanceToUURadius * Mathf.Sin(angle);
+            float x = baseEnemy.myTransform.position.x + ringDistance * Mathf.Cos(angle);
+            float y = baseEnemy.myTransform.position.y + ringDistance * Mathf.Sin(angle);
             // Depth comes from the ship, so the zones sit on its plane.
             result.Add(new Vector3(x, y, GameController.Instance.ShipTransform.position.z));
         }
         return result;
     }
 
-    List<Vector3> GetTargetAoeRandom()
+    List<Vector3> GetTargetAoeOnShip()
     {
         List<Vector3> result = new List<Vector3>();
         result.Add(GameController.Instance.ShipTransform.position);

@@ -241,8 +241,7 @@ public class SuperShooterBehavior : MinibossBehavior
             else if (canAttackBundle && canAttackLockBullet)
             {
                 // random lua chon 1 bullet
-                bool random = UnityEngine.Random.Range(0, 2) > 0 ? true : false;
-                if (random == true)
+                if (UnityEngine.Random.Range(0, 2) > 0)
                 {
                     StartCoroutine(AttackBundleBullet(coolDownAttackBundleBullet));
                 }
@@ -289,23 +288,23 @@ public class SuperShooterBehavior : MinibossBehavior
         do
         {
             List<Vector3> arrAoe = new List<Vector3>();
-            List<Vector3> arrPosUUPlayer = GetTargetAoeInUUPLayer();
-            List<Vector3> arrPosRandom = GetTargetAoeRandom();
+            List<Vector3> ringPoints = GetTargetAoeAroundPlayer();
+            List<Vector3> shipPoints = GetTargetAoeOnShip();
             // Up to 4 bombs go on the ring around the ship and the rest on the ship itself. Ring
             // points are removed once picked, so they never repeat.
-            int afterShipPointCount = arrPosUUPlayer.Count < 4 ? arrPosUUPlayer.Count : 4;
-            int randomPointCount = bulletPerTurn - afterShipPointCount;
-            for (int i = 0; i < afterShipPointCount; i++)
+            int ringPointCount = ringPoints.Count < 4 ? ringPoints.Count : 4;
+            int shipPointCount = bulletPerTurn - ringPointCount;
+            for (int i = 0; i < ringPointCount; i++)
             {
-                int rd = UnityEngine.Random.Range(0, arrPosUUPlayer.Count);
-                arrAoe.Add(arrPosUUPlayer[rd]);
-                arrPosUUPlayer.RemoveAt(rd);
+                int rd = UnityEngine.Random.Range(0, ringPoints.Count);
+                arrAoe.Add(ringPoints[rd]);
+                ringPoints.RemoveAt(rd);
             }
 
-            for (int i = 0; i < randomPointCount; i++)
+            for (int i = 0; i < shipPointCount; i++)
             {
-                int rd = UnityEngine.Random.Range(0, arrPosRandom.Count);
-                arrAoe.Add(arrPosRandom[rd]);
+                int rd = UnityEngine.Random.Range(0, shipPoints.Count);
+                arrAoe.Add(shipPoints[rd]);
             }
 
             // The bulletCount bound trims the last wave. A count of zero or less spawns no bombs
@@ -325,7 +324,7 @@ public class SuperShooterBehavior : MinibossBehavior
         canAttackAoe = true;
     }
 
-    private List<Vector3> GetTargetAoeInUUPLayer()
+    private List<Vector3> GetTargetAoeAroundPlayer()
     {
         List<Vector3> arrPoints = new List<Vector3>();
 
@@ -350,7 +349,7 @@ public class SuperShooterBehavior : MinibossBehavior
         return arrPoints;
     }
 
-    private List<Vector3> GetTargetAoeRandom()
+    private List<Vector3> GetTargetAoeOnShip()
     {
         List<Vector3> arrPoints = new List<Vector3>();
 
@@ -375,12 +374,12 @@ public class SuperShooterBehavior : MinibossBehavior
         aoeWarning.SetPosition(0, aoeWarning.transform.position);
         aoeWarning.SetPosition(1, endPoint);
         aoeWarning.widthMultiplier = 0.15f;
-        float timeShowWarning = 0.3f;
+        float widthShrinkPerSecond = 0.3f;
         do
         {
             // The width drops from 0.15 by 0.3 per second, which is about 0.5 s for a single
             // warning.
-            aoeWarning.widthMultiplier -= Time.deltaTime * timeShowWarning;
+            aoeWarning.widthMultiplier -= Time.deltaTime * widthShrinkPerSecond;
 
             yield return null;
         } while (aoeWarning.widthMultiplier > 0);

@@ -181,7 +181,7 @@ public class SuperTankBehavior : MinibossBehavior
         float speedRota = 35;
         float sumDeltaAngle = 0;
         float deltaAngle = 0;
-        float angleToToration = 45;
+        float sweepAngle = 45;
 
         float directRote = 1;
 
@@ -223,7 +223,7 @@ public class SuperTankBehavior : MinibossBehavior
                 spGun.transform.eulerAngles.y,
                 angle);
             yield return null;
-        } while (sumDeltaAngle < angleToToration);
+        } while (sumDeltaAngle < sweepAngle);
         // After the sweep, the laser is cancelled and the gun returns to 0 degrees over 0.3 s,
         // starting 0.2 s later.
         lazerGun.CancelLaser();
@@ -242,36 +242,36 @@ public class SuperTankBehavior : MinibossBehavior
         do
         {
             List<Vector3> arrAoe = new List<Vector3>();
-            List<Vector3> arrPosUUPlayer = GetTargetAoeInUUPLayer();
-            List<Vector3> arrPosRandom = GetTargetAoeRandom();
+            List<Vector3> ringPoints = GetTargetAoeAroundPlayer();
+            List<Vector3> shipPoints = GetTargetAoeOnShip();
 
             // At most 4 ring points are used. The ring list holds 5, so the cap applies.
-            float sumAoeInUUPlayer = 4;
-            if (sumAoeInUUPlayer > arrPosUUPlayer.Count)
+            float ringPointCount = 4;
+            if (ringPointCount > ringPoints.Count)
             {
-                sumAoeInUUPlayer = arrPosUUPlayer.Count;
+                ringPointCount = ringPoints.Count;
             }
             // Per round: ring points are taken without repeats, and 5 minus that count random
             // points are added. With 4 ring points that makes 4 + 1 = 5 targets. An empty ring
             // list gives no targets.
-            float pointRad = baseTurnBullet - sumAoeInUUPlayer;
-            while (pointRad >= 0 && sumAoeInUUPlayer > 0)
+            float shipPointCount = baseTurnBullet - ringPointCount;
+            while (shipPointCount >= 0 && ringPointCount > 0)
             {
-                if (sumAoeInUUPlayer > 0)
+                if (ringPointCount > 0)
                 {
-                    int index = Random.Range(0, arrPosUUPlayer.Count);
-                    arrAoe.Add(arrPosUUPlayer[index]);
-                    arrPosUUPlayer.RemoveAt(index);
-                    sumAoeInUUPlayer--;
+                    int index = Random.Range(0, ringPoints.Count);
+                    arrAoe.Add(ringPoints[index]);
+                    ringPoints.RemoveAt(index);
+                    ringPointCount--;
                 }
                 
-                if (pointRad > 0)
+                if (shipPointCount > 0)
                 {
                     // The random list holds only the ship position, so every random pick lands on
                     // the ship. It is never removed, so repeats are allowed.
-                    int index = Random.Range(0, arrPosRandom.Count);
-                    arrAoe.Add(arrPosRandom[index]);
-                    pointRad--;
+                    int index = Random.Range(0, shipPoints.Count);
+                    arrAoe.Add(shipPoints[index]);
+                    shipPointCount--;
                 }
                 
             }
@@ -309,28 +309,28 @@ public class SuperTankBehavior : MinibossBehavior
         // warning resets the width, and every running warning keeps writing its own end point each
         // frame.
         aoeWarning.widthMultiplier = 0.15f;
-        float timeShowWarning = 0.3f;
+        float widthShrinkPerSecond = 0.3f;
         do
         {
             aoeWarning.SetPosition(0, aoeWarning.transform.position);
             aoeWarning.SetPosition(1, endPoint);
-            aoeWarning.widthMultiplier -= Time.deltaTime * timeShowWarning;
+            aoeWarning.widthMultiplier -= Time.deltaTime * widthShrinkPerSecond;
             yield return null;
         } while (aoeWarning.widthMultiplier > 0);
         aoeWarning.gameObject.SetActive(false);
 
     }
 
-    private List<Vector3> GetTargetAoeInUUPLayer()
+    private List<Vector3> GetTargetAoeAroundPlayer()
     {
         List<Vector3> retArr = new List<Vector3>();
 
         // distanceNBullet = 3.75 and atan(3.75 / 1.25) is about 71.57 degrees. floor(360 / 71.57)
         // = 5, so 5 points are returned, each 3 units from the ship.
-        float baseRadUUShip = 1.25f;
+        float bombRadius = 1.25f;
         float distanceFromShip = 3;
-        float distanceNBullet = 2 * baseRadUUShip + baseRadUUShip; // khoang cach bullet cach bullet
-        float angle = Mathf.Atan(distanceNBullet / baseRadUUShip) * 180 / Mathf.PI;
+        float distanceNBullet = 2 * bombRadius + bombRadius; // khoang cach bullet cach bullet
+        float angle = Mathf.Atan(distanceNBullet / bombRadius) * 180 / Mathf.PI;
         float numP = Mathf.Floor(360 / angle);
         for (int i = 0; i < numP; i++)
         {
@@ -343,7 +343,7 @@ public class SuperTankBehavior : MinibossBehavior
         return retArr;
     }
 
-    private List<Vector3> GetTargetAoeRandom()
+    private List<Vector3> GetTargetAoeOnShip()
     {
         List<Vector3> retArr = new List<Vector3>();
         retArr.Add(GameController.Instance.ShipTransform.position);

@@ -275,39 +275,39 @@ public class SupplyKeeper
                     {
                         // The first two ShipParts slots take names from the rare loot box list,
                         // and the third from the epic list.
-                        List<UIReward> commonS = UIConfig.Instance.GetLootBoxConfig().GetLootBoxRare();
-                        List<UIReward> commonR = UIConfig.Instance.GetLootBoxConfig().GetLootBoxEpic();
+                        List<UIReward> rareRewards = UIConfig.Instance.GetLootBoxConfig().GetLootBoxRare();
+                        List<UIReward> epicRewards = UIConfig.Instance.GetLootBoxConfig().GetLootBoxEpic();
 
-                        if (commonS.Count >= 2)
+                        if (rareRewards.Count >= 2)
                         {
                             // Two neighbouring rare entries are taken, and index 0 is bumped to 1.
                             // E.g. with count 4, index1 3 gives index2 0, then 1, so entries 3 and
                             // 1. With count 2 both become 1.
-                            int index1 = UnityEngine.Random.Range(0, commonS.Count);
-                            index1 %= commonS.Count;
+                            int index1 = UnityEngine.Random.Range(0, rareRewards.Count);
+                            index1 %= rareRewards.Count;
                             int index2 = index1 + 1;
-                            index2 %= commonS.Count;
+                            index2 %= rareRewards.Count;
 
                             if(index1 == 0)
                             {
                                 index1++;
-                                index1 %= commonS.Count;
+                                index1 %= rareRewards.Count;
                             }
 
                             if(index2 == 0)
                             {
                                 index2++;
-                                index2 %= commonS.Count;
+                                index2 %= rareRewards.Count;
                             }
 
-                            item.listItemSupplyProperties[0].itemName = commonS[index1].itemReward;
-                            item.listItemSupplyProperties[1].itemName = commonS[index2].itemReward;
+                            item.listItemSupplyProperties[0].itemName = rareRewards[index1].itemReward;
+                            item.listItemSupplyProperties[1].itemName = rareRewards[index2].itemReward;
                         }
 
                         // Starts at 1, so epic entry 0 is never chosen; the list needs at least 2
                         // entries.
-                        int index = UnityEngine.Random.Range(1, commonR.Count);
-                        item.listItemSupplyProperties[2].itemName = commonR[index].itemReward;
+                        int index = UnityEngine.Random.Range(1, epicRewards.Count);
+                        item.listItemSupplyProperties[2].itemName = epicRewards[index].itemReward;
 
                         // Half the time one random ShipParts entry moves to the random pool and
                         // the rest are guaranteed; otherwise all are guaranteed.
@@ -375,8 +375,8 @@ public class SupplyKeeper
 
         // Fills up to 9 slots, so listRandom needs at least 9 minus listMust.Count entries. If
         // listMust already has 9 or more, nothing is added.
-        int indexRandom = (9 - listMust.Count);
-        for (int i = 0; i < indexRandom; i++)
+        int randomSlotCount = (9 - listMust.Count);
+        for (int i = 0; i < randomSlotCount; i++)
         {
             listMust.Add(listRandom[i]);
         }

@@ -58,7 +58,7 @@ public class SyncDataManager : MonoBehaviour
     List<string> syncedFBIds = new List<string>();
     List<int> syncedFBIdTimes = new List<int>();
 
-    List<SyncedFBID> syncedFBIDs = new List<SyncedFBID>();
+    List<SyncedFBID> deviceFBRecords = new List<SyncedFBID>();
 
     int fbCheckTime = 2;
     int deviceCheckTime = 2;
@@ -100,7 +100,7 @@ public class SyncDataManager : MonoBehaviour
         for (int index = 0; index < count; ++index)
         {
             string json = PlayerPrefs.GetString("syncdevicefbid" + index);
-            syncedFBIDs.Add(JsonConvert.DeserializeObject<SyncedFBID>(json));
+            deviceFBRecords.Add(JsonConvert.DeserializeObject<SyncedFBID>(json));
         }
 
 
@@ -167,11 +167,11 @@ public class SyncDataManager : MonoBehaviour
                         {
                             // load all synced fb id data
                             JSONArray fbIds = fullData["syncedfbid"].AsArray;
-                            syncedFBIDs.Clear();
+                            deviceFBRecords.Clear();
                             for (int i = 0; i < fbIds.Count; ++i)
                             {
                                 SyncedFBID sfbid = JsonConvert.DeserializeObject<SyncedFBID>(fbIds[i].Value);
-                                syncedFBIDs.Add(sfbid);
+                                deviceFBRecords.Add(sfbid);
 
                                 if (sfbid.deviceID.Equals(Static.GetDeviceId()))
                                 {
@@ -331,13 +331,13 @@ public class SyncDataManager : MonoBehaviour
 
                         // load all synced fb id data
                         JSONArray fbIds = fullData["syncedfbid"].AsArray;
-                        syncedFBIDs.Clear();
+                        deviceFBRecords.Clear();
                         syncedFBIds.Clear();
                         syncedFBIdTimes.Clear();
                         for (int i = 0; i < fbIds.Count; ++i)
                         {
                             SyncedFBID sfbid = JsonConvert.DeserializeObject<SyncedFBID>(fbIds[i].Value);
-                            syncedFBIDs.Add(sfbid);
+                            deviceFBRecords.Add(sfbid);
 
                             if (sfbid.deviceID.Equals(Static.GetDeviceId()))
                             {
@@ -521,32 +521,32 @@ public class SyncDataManager : MonoBehaviour
             PlayerPrefs.SetInt("syncfbtime" + i, syncedFBIdTimes[i]);
         }
 
-        PlayerPrefs.SetInt("syncdevicefbidcount", syncedFBIDs.Count);
+        PlayerPrefs.SetInt("syncdevicefbidcount", deviceFBRecords.Count);
 
-        bool needCreate = false;
-        for (int i = 0; i < syncedFBIDs.Count; ++i)
+        bool entryExists = false;
+        for (int i = 0; i < deviceFBRecords.Count; ++i)
         {
-            if (syncedFBIDs[i].deviceID.Equals(Static.GetDeviceId()))
+            if (deviceFBRecords[i].deviceID.Equals(Static.GetDeviceId()))
             {
-                needCreate = true;
-                syncedFBIDs[i].syncedFBIDs = new List<string>(syncedFBIds);
-                syncedFBIDs[i].syncedFBIDTimes = new List<int>(syncedFBIdTimes);
+                entryExists = true;
+                deviceFBRecords[i].syncedFBIDs = new List<string>(syncedFBIds);
+                deviceFBRecords[i].syncedFBIDTimes = new List<int>(syncedFBIdTimes);
                 break;
             }
         }
 
-        if (!needCreate)
+        if (!entryExists)
         {
             SyncedFBID sfbid = new SyncedFBID();
             sfbid.deviceID = Static.GetDeviceId();
             sfbid.syncedFBIDs = new List<string>(syncedFBIds);
             sfbid.syncedFBIDTimes = new List<int>(syncedFBIdTimes);
-            syncedFBIDs.Add(sfbid);
+            deviceFBRecords.Add(sfbid);
         }
 
-        for (int i = 0; i < syncedFBIDs.Count; ++i)
+        for (int i = 0; i < deviceFBRecords.Count; ++i)
         {
-            string json = JsonConvert.SerializeObject(syncedFBIDs[i]);
+            string json = JsonConvert.SerializeObject(deviceFBRecords[i]);
             PlayerPrefs.SetString("syncdevicefbid" + i, json);
         }
     }
@@ -612,9 +612,9 @@ public class SyncDataManager : MonoBehaviour
         }
 
         JSONArray allFBIds = new JSONArray();
-        for (int i = 0; i < syncedFBIDs.Count; ++i)
+        for (int i = 0; i < deviceFBRecords.Count; ++i)
         {
-            allFBIds.Add(JsonConvert.SerializeObject(syncedFBIDs[i]));
+            allFBIds.Add(JsonConvert.SerializeObject(deviceFBRecords[i]));
         }
 
         string PlayerDataJson = dataKeeper.GetPlayerDataJson();

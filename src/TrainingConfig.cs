@@ -34,7 +34,6 @@ public class TrainingConfig  {
         }
         // Returns the first entry whose level matches. It returns null when none matches or the
         // type is unlisted.
-        PilotTraningConfig pilotTrainingConfig = conf.Where(iCfg => iCfg.level.Equals(levelTraining)).FirstOrDefault();
-        return pilotTrainingConfig;
+        return conf.Where(iCfg => iCfg.level.Equals(levelTraining)).FirstOrDefault();
     }
 }

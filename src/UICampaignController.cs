@@ -120,18 +120,18 @@ public class UICampaignController : MonoBehaviour
 		{
 			// Here the value is a zero-based child index, so the first pass locks index
 			// maxLevelPass-1. The unlock loop below then overwrites that same child.
-			int level = i - 1;
-			GameObject lvButton = levelMap.GetChild(level).gameObject;
+			int childIndex = i - 1;
+			GameObject lvButton = levelMap.GetChild(childIndex).gameObject;
 			lvButton.GetComponent<Button>().enabled = false;
 			lvButton.transform.GetChild(1).GetComponent<Image>().sprite = ringLocked;
 			// Index 7, 15, ... is a boss (levels 8, 16). Index 3, 11, ... is a mini-boss (levels
 			// 4, 12). A locked mini-boss shows the plain lock sprite.
-			if (level % 8 == 7)
+			if (childIndex % 8 == 7)
 			{
 				SetLevelBoss(lvButton, false);
 			}
 			else
-			if (level % 8 == 3)
+			if (childIndex % 8 == 3)
 			{
 				SetLevelMiniBoss(lvButton, false);
 			}
@@ -145,13 +145,13 @@ public class UICampaignController : MonoBehaviour
 			var lvButton = levelMap.GetChild(i).gameObject;
 			lvButton.GetComponent<Button>().enabled = true;
 			int lv = i + 1;
-			var buttonHuB = lvButton.GetComponent<UIButtonOnClickHover>();
-			if (buttonHuB == null)
+			var hoverButton = lvButton.GetComponent<UIButtonOnClickHover>();
+			if (hoverButton == null)
 			{
-				buttonHuB = lvButton.gameObject.AddComponent<UIButtonOnClickHover>();
+				hoverButton = lvButton.gameObject.AddComponent<UIButtonOnClickHover>();
 			}
 			// The callback receives the one-based level number.
-			buttonHuB.SetButtonUpCallBack(ButtonLevelOnUp, lv);
+			hoverButton.SetButtonUpCallBack(ButtonLevelOnUp, lv);
 
 			bool isBossLevel = false;
 			bool isMiniBoss = false;

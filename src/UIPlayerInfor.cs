@@ -126,9 +126,9 @@ public class UIPlayerInfor : MonoBehaviour
 		// today is local midnight expressed as seconds counted from 1970. A new play day counts
 		// only when at least 86400 seconds separate it from the stored midnight. The stored
 		// default of 0 makes the first run count.
-		DateTime midnight = DateTime.Now;
-		TimeSpan midnightOffset = new TimeSpan(midnight.Hour,midnight.Minute,midnight.Second);
-		int today = (int)(midnight.Subtract(midnightOffset) - new DateTime(1970, 1, 1)).TotalSeconds;
+		DateTime now = DateTime.Now;
+		TimeSpan timeOfDay = new TimeSpan(now.Hour,now.Minute,now.Second);
+		int today = (int)(now.Subtract(timeOfDay) - new DateTime(1970, 1, 1)).TotalSeconds;
 		int totalPlayDay = PlayerPrefs.GetInt("totalPlayDay", 0);
 
 		if(today - lastPlayedDay >= 86400)
@@ -631,11 +631,11 @@ public class UIPlayerInfor : MonoBehaviour
         // the item's own background is used.
         foreach (var item in GameData.Instance.dataKeeper.GetListShips())
         {
-            ITEM_NAME item2 = UIConfig.Instance.GetUpgradeConfig().GetShipConfig(item.shipId).itemNamePieceForUpgrade;
+            ITEM_NAME pieceItemName = UIConfig.Instance.GetUpgradeConfig().GetShipConfig(item.shipId).itemNamePieceForUpgrade;
 
-            if (item2 == itemName)
+            if (pieceItemName == itemName)
             {
-                return UIConfig.Instance.GetUpgradeConfig().GetSpriteBackForEvole((int)item.evolve);
+                return UIConfig.Instance.GetUpgradeConfig().GetSpriteBackForEvole(item.evolve);
             }
 
         }

@@ -71,7 +71,7 @@ public class GQuestInGame : IQuestInfor
         // Example: levelQuest 1 gives 10 + 5 = 15 kills and levelQuest 3 gives 25. Weekly quests
         // multiply by 10, so 150 and 250. levelQuest * 5 is always whole, so rounding never
         // changes it.
-        progress = (int)Mathf.Round(10f + 10f * ((float)levelQuest * 0.5f));
+        progress = (int)Mathf.Round(10f + 10f * (levelQuest * 0.5f));
         if (questType == QUEST_TYPE.WEEKLY_QUEST)
         {
             progress = progress * 10;
@@ -94,7 +94,7 @@ public class GQuestInGame : IQuestInfor
         targetLevel = default_value;
         canRetry = true;
 
-        progress = (int)Mathf.Round(10f + 10f * ((float)levelQuest * 0.5f));
+        progress = (int)Mathf.Round(10f + 10f * (levelQuest * 0.5f));
         if (questType == QUEST_TYPE.WEEKLY_QUEST)
         {
             progress = progress * 10;

@@ -101,8 +101,8 @@ public class UIQuestController : SingletonLayer<UIQuestController>
             ItemQuest component;
             foreach (IQuestInfor item in listDailyQuest)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate(prefabItem, listViewDailyQuest.transform);
-                component = gameObject.GetComponent<ItemQuest>();
+                GameObject itemView = UnityEngine.Object.Instantiate(prefabItem, listViewDailyQuest.transform);
+                component = itemView.GetComponent<ItemQuest>();
                 listItemDailyQuest.Add(component);
             }
             isLoadDailyQuest = true;
@@ -112,8 +112,8 @@ public class UIQuestController : SingletonLayer<UIQuestController>
             ItemQuest component;
             foreach (IQuestInfor item2 in listWeeklyQuest)
             {
-                GameObject gameObject2 = UnityEngine.Object.Instantiate(prefabItem, listViewWeeklyQuest.transform);
-                component = gameObject2.GetComponent<ItemQuest>();
+                GameObject itemView = UnityEngine.Object.Instantiate(prefabItem, listViewWeeklyQuest.transform);
+                component = itemView.GetComponent<ItemQuest>();
                 listItemWeeklyQuest.Add(component);
             }
             isLoadWeekyQuest = true;

@@ -207,10 +207,10 @@ public class UIUpgradeController : SingletonLayer<UIUpgradeController>
         }
         for (int j = 0; j < CheckLiveTime.Instance.listIdShipCanEvolve.Count; j++)
         {
-            int x = CheckLiveTime.Instance.listIdShipCanEvolve[j];
+            int shipId = CheckLiveTime.Instance.listIdShipCanEvolve[j];
             // Each id in listIdShipCanEvolve is used directly as a cell index and must be below
             // listShipInView.Count.
-            GameObject cell = listShipInView[x];
+            GameObject cell = listShipInView[shipId];
             cell.GetComponent<ItemUpgrade>().SetCanEvolve();
         }
     }
@@ -587,13 +587,13 @@ public class UIUpgradeController : SingletonLayer<UIUpgradeController>
             // Level is shown out of the level cap for the ship's current evolve stage, not the
             // overall max level.
             txt_level.text = sp.level + "/" + UIPlayerInfor.Instance.GetMaxLevelForEvolve(sp.evolve);
-            int evoleId = GameData.Instance.dataKeeper.GetShipEvolve(idShip);
+            int evolve = GameData.Instance.dataKeeper.GetShipEvolve(idShip);
             txt_level.color = new Color(txt_level.color.r, txt_level.color.g, txt_level.color.b, 1);
             imgShipSelected.color = new Color(imgShipSelected.color.r, imgShipSelected.color.g, imgShipSelected.color.b, 1);
             Image bgShip = itemShipUpgrade.GetComponent<Image>();
             bgShip.color = new Color(bgShip.color.r, bgShip.color.g, bgShip.color.b, 1);
             itemShipUpgrade.transform.GetChild(0).GetComponent<Image>().sprite = UIConfig.Instance.GetUpgradeConfig().GetSpriteShipSelected(idShip);
-            itemShipUpgrade.GetComponent<Image>().sprite = UIConfig.Instance.GetUpgradeConfig().GetSpriteBackForEvole(evoleId);
+            itemShipUpgrade.GetComponent<Image>().sprite = UIConfig.Instance.GetUpgradeConfig().GetSpriteBackForEvole(evolve);
         }
         else
         {

@@ -54,11 +54,11 @@ public class UnlockProgConfig
         return 0;
     }
 
-    public int GetLevelUnlockProgress(UNLOCK_PROGRESS levelUnlock)
+    public int GetLevelUnlockProgress(UNLOCK_PROGRESS unlockProgress)
     {
-        if (dicUnlockLevel.ContainsKey(levelUnlock))
+        if (dicUnlockLevel.ContainsKey(unlockProgress))
         {
-            return dicUnlockLevel[levelUnlock];
+            return dicUnlockLevel[unlockProgress];
         }
         return 0;
     }

@@ -74,9 +74,7 @@ public class UpgradeConfig
 
     public float GetInforGoldToUpLevelSkill(int level, int idSkill)
     {
-        UpgradeTraining traiVm = _listTraining[idSkill];
-        float vl = traiVm.base_gold_to_up_level;
-        return vl;
+        return _listTraining[idSkill].base_gold_to_up_level;
     }
 
     /// <summary>
@@ -109,20 +107,18 @@ public class UpgradeConfig
 
     public int GetSumCardToUpGradeSkill(int idSkill, int numUpgrade)
     {
-        int cardToupGrade = _listTraining[idSkill].num_card_to_upgrade;
-        return cardToupGrade;
+        return _listTraining[idSkill].num_card_to_upgrade;
     }
    
     /// <summary>
     /// Returns null for an unknown key, unlike the sprite getters below, which index directly and
     /// throw KeyNotFoundException.
     /// </summary>
-    public UpgradeShip GetShipConfig(int shipName)
+    public UpgradeShip GetShipConfig(int idShip)
     {
-        if (_listUpgrade.ContainsKey(shipName))
+        if (_listUpgrade.ContainsKey(idShip))
         {
-            UpgradeShip ship = _listUpgrade[shipName];
-            return ship;
+            return _listUpgrade[idShip];
         }
         return null;
     }
@@ -143,17 +139,16 @@ public class UpgradeConfig
     {
         if (_listTraining.ContainsKey(idSkill))
         {
-            UpgradeTraining skill = _listTraining[idSkill];
-            return skill;
+            return _listTraining[idSkill];
         }
         return null;
     }
 
-    public UpgradeTraining GetSKillConfigFromPieceName(ITEM_NAME pieceShip)
+    public UpgradeTraining GetSKillConfigFromPieceName(ITEM_NAME pieceSkill)
     {
         foreach (KeyValuePair<int, UpgradeTraining> item in _listTraining)
         {
-            if (item.Value.itemNameForUpgrade == pieceShip)
+            if (item.Value.itemNameForUpgrade == pieceSkill)
             {
                 return item.Value;
             }
@@ -165,8 +160,7 @@ public class UpgradeConfig
     {
         if (_listTraining.ContainsKey(idTraining))
         {
-            UpgradeTraining training = _listTraining[idTraining];
-            return training;
+            return _listTraining[idTraining];
         }
         return null;
     }

@@ -120,7 +120,7 @@ public class Vampire : Elite
         aoeWarning.SetPosition(0, startPoint);
         aoeWarning.SetPosition(1, endPoint);
         aoeWarning.widthMultiplier = 0.15f;
-        float timeShowWarning = 0.3f;
+        float widthShrinkPerSecond = 0.3f;
         do
         {
             // From the first frame on, the start follows the warning's own transform rather than
@@ -128,7 +128,7 @@ public class Vampire : Elite
             aoeWarning.SetPosition(0, aoeWarning.transform.position);
             aoeWarning.SetPosition(1, endPoint);
 
-            aoeWarning.widthMultiplier -= Time.deltaTime * timeShowWarning;
+            aoeWarning.widthMultiplier -= Time.deltaTime * widthShrinkPerSecond;
             yield return null;
         } while (aoeWarning.widthMultiplier > 0f);
         aoeWarning.gameObject.SetActive(false);

@@ -42,23 +42,23 @@ public class VisionBlade : Bullet
     {
         if (throwing)
         {
-            Vector3 effect = myTransform.position;
+            Vector3 pos = myTransform.position;
 
             // Throw has already scaled direction by fixedDeltaTime. Speed 12 with a 0.02 s step
             // moves 0.24 units per step.
-            effect += direction;
+            pos += direction;
 
-            myTransform.position = effect;
+            myTransform.position = pos;
 
-            if (effect.y < minY)
+            if (pos.y < minY)
             {
                 // Throw sets teleTimes to 3. The first two exits re-enter at the top above the
                 // ship's x, and the third returns the blade to its parent.
                 teleTimes--;
                 if (teleTimes <= 0)
                 {
-                    effect = new Vector3(parent.position.x, maxY, 0);
-                    myTransform.position = effect;
+                    pos = new Vector3(parent.position.x, maxY, 0);
+                    myTransform.position = pos;
                     // Clearing the trail keeps the jump to the top from leaving a streak.
                     trail.Clear();
                     throwing = false;
@@ -77,8 +77,8 @@ public class VisionBlade : Bullet
                 }
                 else
                 {
-                    effect = new Vector3(GameController.Instance.ShipTransform.position.x, maxY, 0);
-                    myTransform.position = effect;
+                    pos = new Vector3(GameController.Instance.ShipTransform.position.x, maxY, 0);
+                    myTransform.position = pos;
                     trail.Clear();
                 }
             }

@@ -140,7 +140,7 @@ public class WaveAttack : WaveBehavior
         {
             // Bullets already in flight count against the volley; Take with zero or a negative
             // count yields no enemies.
-            BaseEnemy[] limit = GameController.Instance
+            BaseEnemy[] shooters = GameController.Instance
                 .enemies.Where(enemy => enemy.enemyType.Equals(EnemyType.Creep))
                 .Where(enemy => enemy.behaviors.ContainsKey(BehaviorType.Shoot))
                 .Where(enemy => enemy.isFree)
@@ -148,9 +148,9 @@ public class WaveAttack : WaveBehavior
                 .Take(times - GameController.Instance.enemyBullets.Count).ToArray();
             // Take runs before the shuffle, so the set is the first enemies in list order and only
             // the firing order is random.
-            Static.Shuffle(limit);
+            Static.Shuffle(shooters);
             coolDown = defaultCoolDown;
-            StartCoroutine(StartAttack(limit));
+            StartCoroutine(StartAttack(shooters));
         }
         
     }

@@ -136,7 +136,7 @@ public class WaveController : MonoBehaviour
             // picked. For example, 12 enemies gives 12*20/100 = 2 carriers.
             var goldEnemies = GameController.Instance.enemies
                 .Where(enemy => !enemy.enemyName.Equals("Hoarder"))
-                .OrderBy(t => Guid.NewGuid()).Take((int) (GameController.Instance.enemies.Count * 20 / 100)).ToArray();
+                .OrderBy(t => Guid.NewGuid()).Take(GameController.Instance.enemies.Count * 20 / 100).ToArray();
 
             // Each carrier gets an equal share. For example, 100 gold over 3 carriers gives 33
             // each, and the remainder is not handed out.
@@ -274,9 +274,9 @@ public class WaveController : MonoBehaviour
         CancelSwap();
         StopCoroutine(nameof(IncreaseMobDiff));
         difficultIncreasing = false;
-        foreach (var weakBehavior in waveBehaviors.Values)
+        foreach (var waveBehavior in waveBehaviors.Values)
         {
-            weakBehavior.StopWaveBehavior();
+            waveBehavior.StopWaveBehavior();
         }
         
         UIInGame.Instance.WarningUI(false);
@@ -394,14 +394,14 @@ public class WaveController : MonoBehaviour
     /// <summary>
     /// Realtime wait, so the delay ignores Time.timeScale.
     /// </summary>
-    private IEnumerator SpawnEnemy(float spawnDelay, BaseEnemy baseEnemy, EnemySlot enemy)
+    private IEnumerator SpawnEnemy(float spawnDelay, BaseEnemy baseEnemy, EnemySlot enemySlot)
     {
         baseEnemy.isInFormation = false;
         yield return new WaitForSecondsRealtime(spawnDelay);
 
         baseEnemy.gameObject.SetActive(true);
-        baseEnemy.myTransform.DOPath(enemy.enemyPath.ToArray(),
-            enemy.moveDuration * wave.mobDifficult.formationSpeed, enemy.pathType, PathMode.TopDown2D
+        baseEnemy.myTransform.DOPath(enemySlot.enemyPath.ToArray(),
+            enemySlot.moveDuration * wave.mobDifficult.formationSpeed, enemySlot.pathType, PathMode.TopDown2D
         , resolution:5, gizmoColor: Color.green
         ).SetEase(Ease.Linear).OnComplete(() =>
         {

@@ -128,9 +128,9 @@ public class WaveDive : WaveBehavior
             .Where(enemy => enemy.isInFormation)
             .Where(enemy => enemy.enemyType.Equals(EnemyType.Creep)).ToArray();
         Static.Shuffle(candidates);
-        BaseEnemy[] limit = candidates.Take(divingLimit - diving.Length).ToArray();
+        BaseEnemy[] divers = candidates.Take(divingLimit - diving.Length).ToArray();
         coolDown = defaultCoolDown;
-        StartCoroutine(StartDive(limit));
+        StartCoroutine(StartDive(divers));
     }
 
     private IEnumerator StartDive(BaseEnemy[] enemies)

@@ -36,14 +36,14 @@ public class WaveFreeShooting : WaveBehavior
         base.Action();
 
         int times = UnityEngine.Random.Range(1, bulletLimit + 1);
-        BaseEnemy[] limit = GameController.Instance.enemies.Where(enemy => enemy.enemyType.Equals(EnemyType.Creep))
+        BaseEnemy[] shooters = GameController.Instance.enemies.Where(enemy => enemy.enemyType.Equals(EnemyType.Creep))
             .Where(enemy => enemy.behaviors.ContainsKey(BehaviorType.Shoot))
             .Where(enemy => enemy.isFree)
             .Where(enemy => enemy.inScreen)
             .Where(enemy => enemy.myTransform.position.x < maxX && enemy.myTransform.position.x > minX).OrderBy(t => System.Guid.NewGuid())
             .Take(times - GameController.Instance.enemyBullets.Count).ToArray();
         coolDown = defaultCoolDown;
-        StartCoroutine(StartAttack(limit));
+        StartCoroutine(StartAttack(shooters));
     }
     private IEnumerator StartAttack(BaseEnemy[] enemies)
     {
