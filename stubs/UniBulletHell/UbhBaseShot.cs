@@ -49,7 +49,7 @@ public abstract class UbhBaseShot : MonoBehaviour
 
     protected UbhBullet FireBullet(float angle, float speed)
     {
-        GameObject go = _BulletPrefab != null ? (GameObject)Instantiate(_BulletPrefab, transform.position, Quaternion.identity) : new GameObject("Bullet");
+        GameObject go = _BulletPrefab != null ? Instantiate(_BulletPrefab, transform.position, Quaternion.identity) : new GameObject("Bullet");
         go.transform.position = transform.position;
         go.SetActive(true);
         UbhBullet bullet = go.GetComponent<UbhBullet>();

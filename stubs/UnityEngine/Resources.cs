@@ -57,8 +57,8 @@ namespace UnityEngine
             {
                 return LoadPrefab(path, file + ".prefab");
             }
-            string text = File.Exists(file + ".json") ? file + ".json" : File.Exists(file + ".txt") ? file + ".txt" : null;
-            if (text != null)
+            string textFile = File.Exists(file + ".json") ? file + ".json" : File.Exists(file + ".txt") ? file + ".txt" : null;
+            if (textFile != null)
             {
                 Type assetType = type;
                 if (wantsAny)
@@ -71,12 +71,12 @@ namespace UnityEngine
                 }
                 if (assetType == typeof(TextAsset))
                 {
-                    return new TextAsset(File.ReadAllText(text)) { name = System.IO.Path.GetFileName(path) };
+                    return new TextAsset(File.ReadAllText(textFile)) { name = System.IO.Path.GetFileName(path) };
                 }
                 if (typeof(ScriptableObject).IsAssignableFrom(assetType))
                 {
                     ScriptableObject asset = ScriptableObject.CreateInstance(assetType);
-                    JsonUtility.FromJsonOverwrite(File.ReadAllText(text), asset);
+                    JsonUtility.FromJsonOverwrite(File.ReadAllText(textFile), asset);
                     asset.name = System.IO.Path.GetFileName(path);
                     return asset;
                 }
@@ -119,8 +119,7 @@ namespace UnityEngine
                     string[] words = set.Value.Split(new[] { ' ' }, 2);
                     if (words[0] == "event")
                     {
-                        ClipEvent e = ClipEvent.Parse(words[1]);
-                        set.Key.GetComponent<Animator>().clipEvents.Add(e);
+                        set.Key.GetComponent<Animator>().clipEvents.Add(ClipEvent.Parse(words[1]));
                     }
                     else
                     {

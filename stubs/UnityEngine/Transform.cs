@@ -243,8 +243,7 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p)
         {
-            Vector3 world = rotation * Vector3.Scale(lossyScale, p);
-            return position + world;
+            return position + rotation * Vector3.Scale(lossyScale, p);
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
