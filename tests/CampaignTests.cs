@@ -158,9 +158,9 @@ public class CampaignTests
         Fresh.Type("key Escape");
         Assert.True(Live<PopupMenuInGame>());
         Assert.Equal(0f, Time.timeScale);
-        Vector3 enemy = Game.enemies[0].myTransform.position;
+        Vector3 enemyPosition = Game.enemies[0].myTransform.position;
         Fresh.Type("wait 2");
-        Assert.Equal(enemy, Game.enemies[0].myTransform.position);
+        Assert.Equal(enemyPosition, Game.enemies[0].myTransform.position);
 
         Fresh.Type("PopupMenuInGame.Resume_OnClick", "wait 1");
         Assert.Null(Live<PopupMenuInGame>());

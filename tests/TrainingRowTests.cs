@@ -3,8 +3,8 @@ using UnityEngine.UI;
 using Xunit;
 using static Fresh;
 
-/// <summary>Jobs that the first commit's empty members left without a result.</summary>
-public class AuditTests
+/// <summary>A pilot training row: its cards, and the skill's detail that it opens.</summary>
+public class TrainingRowTests
 {
     static string Label(object target, string field)
     {
