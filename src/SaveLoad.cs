@@ -345,6 +345,7 @@ public class SaveLoad
         if (File.Exists(path + fileName))
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new GameTypesBinder();
             using (Stream stream = File.Open(path + fileName, FileMode.Open))
             {
                 return bf.Deserialize(stream);
@@ -362,6 +363,43 @@ public class SaveLoad
         public override System.Type BindToType(string assemblyName, string typeName)
         {
             throw new SerializationException("Unexpected type in text file: " + typeName);
+        }
+    }
+
+    /// <summary>
+    /// Lets through the game's own types and the plain values, arrays and generic collections
+    /// that they hold, so a replaced save file cannot have the formatter build any other type.
+    /// </summary>
+    private sealed class GameTypesBinder : SerializationBinder
+    {
+        public override System.Type BindToType(string assemblyName, string typeName)
+        {
+            System.Type type = System.Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !IsGameData(type))
+            {
+                throw new SerializationException("Unexpected type in save file: " + typeName);
+            }
+            return type;
+        }
+
+        private static bool IsGameData(System.Type type)
+        {
+            if (type.IsArray)
+            {
+                return IsGameData(type.GetElementType());
+            }
+            if (type.IsGenericType)
+            {
+                foreach (System.Type argument in type.GetGenericArguments())
+                {
+                    if (!IsGameData(argument))
+                    {
+                        return false;
+                    }
+                }
+                return type.Assembly == typeof(SaveLoad).Assembly || type.Namespace == "System.Collections.Generic";
+            }
+            return type.Assembly == typeof(SaveLoad).Assembly || type.IsPrimitive || type == typeof(string);
         }
     }
     #endregion
