@@ -615,11 +615,12 @@ public class ShipController : MonoBehaviour
                 shipGunUpgradeEffect.SetActive(false);
                 shipGunUpgradeEffect.SetActive(true);
                 // The level rises only when the flying effect arrives, not when the item is picked
-                // up.
-                currentPowerUp++;
+                // up, so a second effect in flight may arrive at the cap. Overload keeps the guns
+                // at the cap.
+                currentPowerUp = Mathf.Min(currentPowerUp + 1, maxPowerUp);
                 for (int i = 0; i < listShips.Count; i++)
                 {
-                    listShips[i].GunUpgrade(currentPowerUp);
+                    listShips[i].GunUpgrade(overLoading ? maxPowerUp : currentPowerUp);
                 }
                 UINaviInGame.instance.InCreaseNumPowerActived();
                 Pooling.Instance.ReturnObject("Fx_powerUp_Damage_Exp",
@@ -734,7 +735,7 @@ public class ShipController : MonoBehaviour
         {
             // A fresh pickup on a broken shield repairs it and stops the break countdown. The main
             // countdown keeps running with the new time.
-            if (!shieldHit)
+            if (shieldHit)
             {
                 ShieldRecover();
             }
@@ -811,6 +812,8 @@ public class ShipController : MonoBehaviour
             yield return null;
         } while (coolDown > 0);
         InGameSound.Instance.ShieldDownEffect();
+        // The main countdown would else run on and drain the next shield's time as well.
+        StopCoroutine("ShieldCoolDownToBreak");
         TurnOffShield();
     }
 
@@ -891,7 +894,6 @@ public class ShipController : MonoBehaviour
             {
                 listShips[i].SetDamageBuff(1.3f);
             }
-            return;
         }
 
         StartCoroutine(CountDownDamageBuff(buffRemainTime));

@@ -95,6 +95,64 @@ public class CampaignTests
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
+    /// <summary>Runs the level that long while no shot can reach the ship.</summary>
+    static void Dodge(float seconds)
+    {
+        Engine.RunUntil(() =>
+        {
+            Ship.invulnerable = true;
+            return false;
+        }, seconds);
+        Ship.invulnerable = false;
+    }
+
+    /// <summary>
+    /// The pickups' rules as the ship meets them: a shield on a broken one mends it; a shield that
+    /// broke and went out leaves no countdown behind to shorten the next; a power-up that lands
+    /// during overload keeps the guns at the top level; two in flight stop at the cap; a damage buff
+    /// held at the start ends when its time is up.
+    /// </summary>
+    [Fact]
+    public void ShieldsPowerUpsOverloadAndTheDamageBuffKeepTheirRulesInALevel()
+    {
+        Fresh.Home();
+        Keeper.AddBuffTime(ITEM_NAME.DAMAGE_BOOST.ToString(), 5 / 3600f);
+        StartLevel(1);
+        BaseShip ship = Ship.CurrentShip;
+        Assert.Equal(1.3f, Field<float>(ship, "damageBuff"));
+        Assert.True(Engine.RunUntil(() => !Ship.invulnerable && !Ship.Shielding, 10f));
+        Ship.ShieldUp();
+        Ship.ShipGetHit();
+        Ship.ShieldUp();
+        Dodge(4f);
+        Assert.True(Ship.Shielding);
+        Ship.ShipGetHit();
+        Dodge(3f);
+        Assert.False(Ship.Shielding);
+        Ship.ShieldUp();
+        Dodge(10f);
+        Assert.True(Ship.Shielding);
+
+        string gunLevel = Field<bool>(ship, "gunUpDamage") ? "damageMultiply" : "gunCoolDownSpeedMultiple";
+        int power = Ship.CurrentPowerUp;
+        Ship.OverLoad();
+        Ship.PowerUp();
+        Assert.True(Engine.RunUntil(() => Ship.CurrentPowerUp == power + 1, 3f));
+        Assert.True(Ship.overLoading);
+        Assert.Equal(1 + 0.35f * Ship.MaxPowerUp, Field<float>(ship, gunLevel));
+        while (Ship.CurrentPowerUp < Ship.MaxPowerUp - 1)
+        {
+            Ship.PowerUp();
+            Dodge(3f);
+        }
+        Ship.PowerUp();
+        Ship.PowerUp();
+        Dodge(3f);
+        Assert.Equal(Ship.MaxPowerUp, Ship.CurrentPowerUp);
+        Assert.Equal(1f, Field<float>(ship, "damageBuff"));
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
     [Fact]
     public void DyingInLevelTwoOffersARevivalButNoAdThenSurrenderingShowsTheDefeatAndLeadsBackToTheMap()
     {
